@@ -1,0 +1,46 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace SYRATO.ConnectionInfoServiceClient
+{
+    partial class SelectConnectionComboBox
+    {
+        /// <summary> 
+        /// Erforderliche Designervariable.
+        /// </summary>
+        private IContainer components = null;
+
+        /// <summary> 
+        /// Verwendete Ressourcen bereinigen.
+        /// </summary>
+        /// <param name="disposing">True, wenn verwaltete Ressourcen gelöscht werden sollen; andernfalls False.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Vom Komponenten-Designer generierter Code
+
+        /// <summary> 
+        /// Erforderliche Methode für die Designerunterstützung. 
+        /// Der Inhalt der Methode darf nicht mit dem Code-Editor geändert werden.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // SelectConnectionComboBox
+            // 
+            this.DropDown += new System.EventHandler(this.SelectConnectionComboBox_DropDown);
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+    }
+}

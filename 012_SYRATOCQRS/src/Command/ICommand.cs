@@ -1,0 +1,12 @@
+using System;
+
+namespace SYRATO.CQRS.Command
+{
+    /// <summary>
+    /// Every command exposes an id, which a result store can use to tell commands apart.
+    /// </summary>
+    public interface ICommand
+    {
+        Guid Guid { get; }
+    }
+}

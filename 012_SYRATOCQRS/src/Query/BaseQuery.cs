@@ -1,0 +1,9 @@
+namespace SYRATO.CQRS.Query
+{
+    /// <summary>
+    /// Marker base for queries; handlers accept only types deriving from it.
+    /// </summary>
+    public abstract class BaseQuery<TResult> : IQuery<TResult>
+    {
+    }
+}

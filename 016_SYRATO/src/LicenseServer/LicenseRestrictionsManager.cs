@@ -1,0 +1,40 @@
+using SYRATO.LicensingContracts;
+using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
+using SYRATO.SELLEZO.OperationContracts.CQRS;
+using System.Collections.Generic;
+
+namespace SYRATO.LicenseServer
+{
+    class LicenseRestrictionsManager : ILicenseRestrictionsManager
+    {
+        private readonly IQueryProcessor _queryProcessor;
+
+        public LicenseRestrictionsManager(IQueryProcessor queryProcessor)
+        {
+            _queryProcessor = queryProcessor;
+        }
+
+        /// <summary>
+        /// Loads a single license with its restrictions through the query processor.
+        /// </summary>
+        public LicenseWithRestrictions Load(int licenseId)
+        {
+            var query = GetLicenseRestrictionsQuery.Create(licenseId);
+            var licenseWithRestrictions = _queryProcessor.Process(query);
+
+            return licenseWithRestrictions;
+        }
+
+        /// <summary>
+        /// Returns every license with its restrictions; the SignalR service keeps this list as its
+        /// snapshot.
+        /// </summary>
+        public List<LicenseWithRestrictions> LoadAll()
+        {
+            var query = new GetLicensesRestrictionsQuery();
+            var licenseWithRestrictions = _queryProcessor.Process(query);
+
+            return licenseWithRestrictions;
+        }
+    }
+}

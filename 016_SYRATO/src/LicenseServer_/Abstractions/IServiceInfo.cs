@@ -1,0 +1,12 @@
+using System;
+
+namespace SYRATO.LicenseServer_.Abstractions
+{
+	/// <summary>
+	/// Gives the base address this service is reached at.
+	/// </summary>
+	interface IServiceInfo
+	{
+		Uri BaseUri { get; }
+	}
+}

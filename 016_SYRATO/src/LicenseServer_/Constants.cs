@@ -1,0 +1,9 @@
+namespace SYRATO.LicenseServer_
+{
+  using System;
+
+  public class Constants
+  {
+    public static readonly TimeSpan LicenseRefreshWaitingPeriod = TimeSpan.FromHours(1);
+  }
+}

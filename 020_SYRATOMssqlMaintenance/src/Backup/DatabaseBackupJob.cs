@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SYRATO.MssqlMaintenance.Enums;
+using SYRATO.MssqlMaintenance.Extensions;
+using Quartz;
+
+namespace SYRATO.MssqlMaintenance.Backup
+{
+    /// <summary>
+    /// Quartz will not start a second run of the same job key while one is still executing, so each
+    /// backup type runs at most once at a time.
+    /// </summary>
+    [DisallowConcurrentExecution]
+    internal class DatabaseBackupJob : IDatabaseBackupJob
+    {
+        private readonly IBackupHandler _backupHandler;
+
+        public DatabaseBackupJob(IBackupHandler backupHandler)
+        {
+            _backupHandler = backupHandler;
+        }
+
+        public Task Execute(IJobExecutionContext context)
+        {
+            // The job key name selects the backup type, so jobs must be registered under a
+            // DatabaseBackupType name other than NotSpecified; any other key does nothing.
+            if (!Enum.TryParse(context.JobDetail.Key.Name, out DatabaseBackupType backupType) || backupType == DatabaseBackupType.NotSpecified)
+            {
+                return Task.CompletedTask;
+            }
+            var mergedJobDataMap = context.MergedJobDataMap;
+            var serverInstances = mergedJobDataMap.GetServerInstances();
+            var maintenanceDatabase = mergedJobDataMap.GetMaintenanceDatabaseName();
+
+            // Parameters are built eagerly with ToList, so a bad connection string or database
+            // list throws here, before any backup starts.
+            var backupParameters = serverInstances.Select(x => BackupParameter.Create(mergedJobDataMap.GetAdminConnection(x), maintenanceDatabase, backupType, mergedJobDataMap.GetDatabasesToMaintain(x))).ToList();
+            return Task.Run(() =>
+            {
+                backupParameters.ForEach(instance =>
+                {
+                    // Each instance backs up on its own task that nobody awaits, so the returned
+                    // task finishes before the backups do and their exceptions never reach Quartz.
+                    Task.Run(() =>
+                    {
+                        this._backupHandler.BackupDatabases(instance);
+                    });
+                });
+            });
+        }
+    }
+}

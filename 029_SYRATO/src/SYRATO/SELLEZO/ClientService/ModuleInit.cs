@@ -1,0 +1,19 @@
+using SYRATO.ModuleLoader;
+using SimpleInjector;
+using LazyCache;
+using System.ComponentModel.Composition;
+
+namespace SYRATO.SELLEZO.ClientService
+{
+    [Export(typeof(IModuleInit))]
+    public class ModuleInit : IModuleInit
+    {
+        public void Initialize(Container container)
+        {
+            // Registers a single shared LazyCache instance for all modules; the lambda is called
+            // once, on first resolution.
+            container.RegisterSingleton<IAppCache>(() => new CachingService());
+        }
+    }
+
+}

@@ -1,0 +1,20 @@
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using System.Collections.Generic;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.OnlineLicenseService.Queries
+{
+    /// <summary>
+    /// Query for a customer's clients, keyed by the id pair.
+    /// </summary>
+    public class GetCustomerClientsQuery : IQuery<IEnumerable<CustomerClientDto>>
+    {
+        public OsaSellezoDto OsaSellezo { get; }
+
+        public GetCustomerClientsQuery(OsaSellezoDto osaSellezo)
+        {
+            OsaSellezo = osaSellezo;
+        }
+    }
+}

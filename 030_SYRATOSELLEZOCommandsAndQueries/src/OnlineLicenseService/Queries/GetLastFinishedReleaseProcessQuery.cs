@@ -1,0 +1,12 @@
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.OnlineLicenseService.Queries
+{
+    /// <summary>
+    /// Query with no parameters for the last finished release process.
+    /// </summary>
+    public class GetLastFinishedReleaseProcessQuery : IQuery<ReleaseProcess>
+    {
+    }
+}

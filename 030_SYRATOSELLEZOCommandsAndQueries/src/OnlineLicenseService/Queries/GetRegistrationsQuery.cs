@@ -1,0 +1,14 @@
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using System.Collections.Generic;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.OnlineLicenseService.Queries
+{
+    /// <summary>
+    /// Query with no parameters that returns all registrations.
+    /// </summary>
+    public class GetRegistrationsQuery : IQuery<IEnumerable<RegistrationDto>>
+    {
+
+    }
+}

@@ -1,0 +1,26 @@
+namespace SYRATO.SELLEZO.DataAccess_.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Infrastructure;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Builders;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Data.Entity.Migrations.Model;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class AddTechAndUpdatesEmails : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddTechAndUpdatesEmails));
+        
+        string IMigrationMetadata.Id {
+            get { return "202112160849264_AddTechAndUpdatesEmails"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

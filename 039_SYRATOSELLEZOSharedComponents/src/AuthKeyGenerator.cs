@@ -1,0 +1,17 @@
+namespace SYRATO.SELLEZO.SharedComponents_
+{
+    using BCrypt.Net;
+    using SYRATO.SELLEZO.OperationContracts_.Shared;
+
+    public class AuthKeyGenerator : IAuthKeyGenerator
+    {
+        /// <summary>
+        /// The key is a BCrypt hash of the prefix concatenated with the JSON, at work factor 4, so
+        /// each call yields a different salted string for the same input.
+        /// </summary>
+        public string GetAuthKey(string passwordPrefix, string json)
+        {
+            return BCrypt.HashPassword(passwordPrefix + json, 4);
+        }
+    }
+}
