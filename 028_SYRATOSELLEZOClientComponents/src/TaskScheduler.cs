@@ -8,7 +8,7 @@ using Common.Logging;
 using Cassia;
 using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.OperationContracts_.Shared;
-using SYRATO.SELLEZO.SharedContracts;
+using SYRATO.SELLEZO.SharedContracts_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts.Extensions;
 using SYRATO.SELLEZO.SharedContracts_.Extensions;

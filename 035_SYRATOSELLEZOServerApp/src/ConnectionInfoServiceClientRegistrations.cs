@@ -1,5 +1,5 @@
 using SYRATO.ConnectionInfoServiceAdminClient_;
-using SYRATO.ConnectionInfoServiceClient_;
+using SYRATO.ConnectionInfoServiceClient;
 using SYRATO.ConnectionInfoServiceShared;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
 using SimpleInjector;

@@ -7,7 +7,7 @@ using System.Runtime.Caching;
 using System.ServiceModel;
 using SYRATO.ConnectionInfoServiceShared;
 
-namespace SYRATO.ConnectionInfoServiceClient_
+namespace SYRATO.ConnectionInfoServiceClient
 {
     /// <summary>
     /// Each call opens a fresh channel from one shared factory. The two connection-string caches

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
-using SYRATO.LicenseServer.Abstractions;
-using SYRATO.LicensingContracts;
+using SYRATO.LicenseServer_.Abstractions;
+using SYRATO.LicensingContracts_;
 
-namespace SYRATO.LicenseServer {
+namespace SYRATO.LicenseServer_ {
 	/// <summary>
 	/// Singleton behind four interfaces; the in-memory list mirrors the store and every change goes
 	/// to the store first, then to the list.

@@ -1,9 +1,9 @@
-using SYRATO.LicensingContracts;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using System.Collections.Generic;
 
-namespace SYRATO.LicenseServer
+namespace SYRATO.LicenseServer_
 {
     class LicenseRestrictionsManager : ILicenseRestrictionsManager
     {

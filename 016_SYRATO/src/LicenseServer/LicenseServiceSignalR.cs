@@ -1,14 +1,14 @@
 using Common.Logging;
 using SYRATO.CommonClasses;
 using SYRATO.CommonExtensions;
-using SYRATO.LicensingContracts;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 
-namespace SYRATO.LicenseServer
+namespace SYRATO.LicenseServer_
 {
     /// <summary>
     /// Tracks live usages in memory only; a usage stays held until the user logs off, with no

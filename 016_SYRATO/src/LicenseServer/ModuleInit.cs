@@ -1,10 +1,10 @@
 using System.ComponentModel.Composition;
-using SYRATO.LicenseServer.Abstractions;
-using SYRATO.LicensingContracts;
-using SYRATO.ModuleLoader;
+using SYRATO.LicenseServer_.Abstractions;
+using SYRATO.LicensingContracts_;
+using SYRATO.ModuleLoader_;
 using SimpleInjector;
 
-namespace SYRATO.LicenseServer
+namespace SYRATO.LicenseServer_
 {
     [Export(typeof(IModuleInit))]
     public class ModuleInit : IModuleInit

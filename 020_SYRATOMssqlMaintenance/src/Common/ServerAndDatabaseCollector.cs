@@ -2,9 +2,9 @@ using Common.Logging;
 using SYRATO.ConnectionInfoServiceShared.DataContracts;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
 using SYRATO.MssqlMaintenance.Extensions;
-using SYRATO.SELLEZO.Communication;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -42,7 +42,7 @@ namespace SYRATO.MssqlMaintenance.Common
 		{
 			var connections = GetAllConfiguredConnections();
 
-			var sellezoConnection = _queryProcessor.Process(new global::SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.GetSellezoDatabaseInformationQuery());
+			var sellezoConnection = _queryProcessor.Process(new global::SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.GetSellezoDatabaseInformationQuery());
 
 			var sellezoAddedConnection = AddSellezoDatabase(connections, sellezoConnection);
 
@@ -57,7 +57,7 @@ namespace SYRATO.MssqlMaintenance.Common
 		{
 			var connections = GetAllConfiguredConnections();
 
-			var sellezoConnection = _queryProcessor.Process(new global::SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.GetSellezoDatabaseInformationQuery());
+			var sellezoConnection = _queryProcessor.Process(new global::SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.GetSellezoDatabaseInformationQuery());
 
 			var sellezoAddedConnection = AddSellezoDatabase(connections, sellezoConnection);
 
@@ -68,7 +68,7 @@ namespace SYRATO.MssqlMaintenance.Common
 		{
 			var connections = GetAllConfiguredDefaultConnections();
 
-			var sellezoConnection = _queryProcessor.Process(new global::SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.GetSellezoDatabaseInformationQuery());
+			var sellezoConnection = _queryProcessor.Process(new global::SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.GetSellezoDatabaseInformationQuery());
 
 			// Unlike AddSellezoDatabase, here the SELLEZO connection is added as a default connection,
 			// with no duplicate check.

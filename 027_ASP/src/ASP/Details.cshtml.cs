@@ -31,19 +31,19 @@ namespace ASP {
     #line hidden
     
     #line 2 "..\..\Views\Files\Details.cshtml"
-    using SYRATO.SELLEZO.SharedContracts;
+    using SYRATO.SELLEZO.SharedContracts_;
 
     #line default
     #line hidden
     
     #line 3 "..\..\Views\Files\Details.cshtml"
-    using SYRATO.SELLEZO.SharedContracts.Model;
+    using SYRATO.SELLEZO.SharedContracts_.Model;
 
     #line default
     #line hidden
     
     #line 4 "..\..\Views\Files\Details.cshtml"
-    using SYRATO.SELLEZO.SharedContracts.PacketData;
+    using SYRATO.SELLEZO.SharedContracts_.PacketData;
 
     #line default
     #line hidden

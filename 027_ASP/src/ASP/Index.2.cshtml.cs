@@ -20,7 +20,7 @@ namespace ASP {
     using SYRATO.SELLEZO.ServerApp_.Models.Manage;
     using SYRATO.SELLEZO.ServerApp_.Models.Login;
     using SYRATO.SELLEZO.ServerApp_.Models.Reservation;
-    using SYRATO.SELLEZO.SharedContracts;
+    using SYRATO.SELLEZO.SharedContracts_;
     
     #line 1 "..\..\..\Views\ApplicationInfo\Index.cshtml"
     using SYRATO.SELLEZO.ServerApp_.Controllers;

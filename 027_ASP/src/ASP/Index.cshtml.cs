@@ -13,19 +13,19 @@ namespace ASP
     using System.Web.WebPages;
     
     #line 1 "..\..\Views\Connections\Index.cshtml"
-    using SYRATO.SELLEZO.ServerApp.Contracts.SharedContracts.Connections;
+    using SYRATO.SELLEZO.ServerApp_.Contracts.SharedContracts.Connections;
     
     #line default
     #line hidden
     
     #line 2 "..\..\Views\Connections\Index.cshtml"
-    using SYRATO.SELLEZO.SharedContracts.Connections;
+    using SYRATO.SELLEZO.SharedContracts_.Connections;
     
     #line default
     #line hidden
     
     #line 3 "..\..\Views\Connections\Index.cshtml"
-    using SYRATO.SELLEZO.SharedContracts.Serialization.Checksum;
+    using SYRATO.SELLEZO.SharedContracts_.Serialization.Checksum;
     
     #line default
     #line hidden

@@ -13,13 +13,13 @@ namespace ASP {
     using SYRATO.SELLEZO.AspNet;
     
     #line 1 "..\..\Views\Syrato\Tools.cshtml"
-    using SYRATO.SELLEZO.SharedContracts;
+    using SYRATO.SELLEZO.SharedContracts_;
     
     #line default
     #line hidden
     
     #line 2 "..\..\Views\Syrato\Tools.cshtml"
-    using SYRATO.SELLEZO.SharedContracts.SYRATO;
+    using SYRATO.SELLEZO.SharedContracts_.SYRATO;
     
     #line default
     #line hidden

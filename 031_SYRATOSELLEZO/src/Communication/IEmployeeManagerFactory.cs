@@ -1,6 +1,6 @@
 using SYRATO.EmployeeManager;
 
-namespace SYRATO.SELLEZO.Communication
+namespace SYRATO.SELLEZO.Communication_
 {
   /// <summary>
   /// Creates IManager instances.

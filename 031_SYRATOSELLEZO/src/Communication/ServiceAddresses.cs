@@ -2,9 +2,9 @@ using System;
 using System.Configuration;
 using System.Net.Sockets;
 using SYRATO.ConnectionInfoServiceShared;
-using SYRATO.SELLEZO.OperationContracts.Client;
+using SYRATO.SELLEZO.OperationContracts_.Client;
 
-namespace SYRATO.SELLEZO.Communication
+namespace SYRATO.SELLEZO.Communication_
 {
   using Common.Logging;
 

@@ -1,4 +1,4 @@
-namespace SYRATO.SELLEZO.Communication
+namespace SYRATO.SELLEZO.Communication_
 {
   using System;
   using System.IdentityModel.Selectors;
@@ -9,7 +9,7 @@ namespace SYRATO.SELLEZO.Communication
   using System.ServiceModel.Security;
   using System.Security.Cryptography.X509Certificates;
 
-  using SYRATO.SELLEZO.Communication;
+  using SYRATO.SELLEZO.Communication_;
 
   public static class ServiceHostExtensions
   {

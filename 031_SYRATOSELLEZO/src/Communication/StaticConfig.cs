@@ -1,4 +1,4 @@
-namespace SYRATO.SELLEZO.Communication
+namespace SYRATO.SELLEZO.Communication_
 {
   using System;
   using System.Configuration;

@@ -1,8 +1,8 @@
-using SYRATO.SELLEZO.OperationContracts;
+using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.ServerApp_.EventBroker;
 using SYRATO.SELLEZO.ServerApp_.ViewModels;
-using SYRATO.SELLEZO.ServerComponents;
-using SYRATO.SELLEZO.SharedContracts;
+using SYRATO.SELLEZO.ServerComponents_;
+using SYRATO.SELLEZO.SharedContracts_;
 using LazyCache;
 using System.Web.Mvc;
 

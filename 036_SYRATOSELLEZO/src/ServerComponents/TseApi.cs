@@ -6,13 +6,13 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
 using Common.Logging;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.TSE;
-using SYRATO.SELLEZO.OperationContracts.Server;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
-using SYRATO.SELLEZO.SharedContracts.DataContracts.TSE;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.TSE;
+using SYRATO.SELLEZO.OperationContracts_.Server;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts.TSE;
 
-namespace SYRATO.SELLEZO.ServerComponents
+namespace SYRATO.SELLEZO.ServerComponents_
 {
     /// <summary>
     /// A single shared instance serves concurrent calls, so members must stay free of per-call

@@ -4,19 +4,19 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Common.Logging;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Commands.TSE;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.TSE;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.VCS;
-using SYRATO.SELLEZO.OperationContracts;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.OperationContracts.Server;
-using SYRATO.SELLEZO.SharedContracts.DataContracts.TSE;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands.TSE;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.TSE;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.VCS;
+using SYRATO.SELLEZO.OperationContracts_;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Server;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts.TSE;
 using MoreLinq;
 using Newtonsoft.Json;
 using RestSharp;
 using RestSharp.Authenticators;
 
-namespace SYRATO.SELLEZO.ServerComponents
+namespace SYRATO.SELLEZO.ServerComponents_
 {
     /// <summary>
     /// Archives each missing day of fiscal security-module exports per active cash terminal, from

@@ -6,13 +6,13 @@ using Common.Logging;
 using Newtonsoft.Json;
 using System.Text;
 using System.Threading.Tasks;
-using SYRATO.LicensingContracts;
-using SYRATO.SELLEZO.Communication;
-using SYRATO.SELLEZO.OperationContracts;
-using SYRATO.SELLEZO.OperationContracts.Server;
-using SYRATO.SELLEZO.OperationContracts.Shared;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_;
+using SYRATO.SELLEZO.OperationContracts_.Server;
+using SYRATO.SELLEZO.OperationContracts_.Shared;
 
-namespace SYRATO.SELLEZO.ServerComponents
+namespace SYRATO.SELLEZO.ServerComponents_
 {
   /// <summary>
   /// Answers discovery datagrams on UDP port 31347 with a JSON description of the offered services,

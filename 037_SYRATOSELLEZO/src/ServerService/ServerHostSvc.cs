@@ -8,30 +8,30 @@ using System.ServiceModel.Description;
 using System.ServiceModel.Web;
 using System.Threading.Tasks;
 using Common.Logging;
-using SYRATO.AuthenticationClientShared.OperationContracts;
+using SYRATO.AuthenticationClientShared_.OperationContracts;
 using SYRATO.ConnectionInfoServiceClient;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
-using SYRATO.LicensingContracts;
-using SYRATO.ModuleLoader;
+using SYRATO.LicensingContracts_;
+using SYRATO.ModuleLoader_;
 using SYRATO.MssqlMaintenance;
 using SYRATO.PCSv2Clients;
 using SYRATO.PCSv2Clients.ApiClient;
-using SYRATO.PCSv2Clients.ApiRestClient;
+using SYRATO.PCSv2Clients.ApiRestClient_;
 using SYRATO.PCSv2Clients.SharedContracts.OperationContracts;
-using SYRATO.SELLEZO.CommandsAndQueries;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
-using SYRATO.SELLEZO.Communication;
-using SYRATO.SELLEZO.DataAccess;
-using SYRATO.SELLEZO.InformationTransmitter;
-using SYRATO.SELLEZO.OperationContracts;
-using SYRATO.SELLEZO.OperationContracts.Client;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.OperationContracts.Server;
-using SYRATO.SELLEZO.OperationContracts.Server.ConnectionManager;
-using SYRATO.SELLEZO.OperationContracts.Shared;
-using SYRATO.SELLEZO.ServerComponents;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
-using SYRATO.SELLEZO.SharedContracts.IdentificationItems;
+using SYRATO.SELLEZO.CommandsAndQueries_;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.DataAccess_;
+using SYRATO.SELLEZO.InformationTransmitter_;
+using SYRATO.SELLEZO.OperationContracts_;
+using SYRATO.SELLEZO.OperationContracts_.Client;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Server;
+using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
+using SYRATO.SELLEZO.OperationContracts_.Shared;
+using SYRATO.SELLEZO.ServerComponents_;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using SYRATO.SELLEZO.SharedContracts_.IdentificationItems;
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
 using Microsoft.Owin.Hosting;
@@ -39,7 +39,7 @@ using Owin;
 using SimpleInjector;
 using SimpleInjector.Lifestyles;
 
-namespace SYRATO.SELLEZO.ServerService
+namespace SYRATO.SELLEZO.ServerService_
 {
     internal class ServerHostSvc: IService
     {

@@ -7,32 +7,32 @@ using System.ServiceModel;
 using Common.Logging;
 
 using SYRATO.CommonExtensions;
-using SYRATO.LicensingContracts;
+using SYRATO.LicensingContracts_;
 using SYRATO.MssqlMaintenance;
 using SYRATO.MssqlMaintenance.Backup;
 using SYRATO.MssqlMaintenance.Common;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Commands;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Commands.Client;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.Client;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.RemoteDesktopConnection;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.VCS;
-using SYRATO.SELLEZO.Communication;
-using SYRATO.SELLEZO.OperationContracts;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.OperationContracts.SignalR;
-using SYRATO.SELLEZO.SharedContracts;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
-using SYRATO.SELLEZO.SharedContracts.RemoteDesktopConnection;
-using SYRATO.SELLEZO.ServerService.SignalRHubs;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands.Client;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.Client;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.RemoteDesktopConnection;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.VCS;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.SignalR;
+using SYRATO.SELLEZO.SharedContracts_;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using SYRATO.SELLEZO.SharedContracts_.RemoteDesktopConnection;
+using SYRATO.SELLEZO.ServerService_.SignalRHubs;
 using SYRATO.TCS.StampService.SharedContracts.DataContracts.DataExport;
 
 using MoreLinq;
 
-using ClientInfo = SYRATO.SELLEZO.SharedContracts.DataContracts.ClientInfo;
-using SqlMaintenanceSettingsDto = SYRATO.SELLEZO.SharedContracts.DataContracts.SqlMaintenanceSettingsDto;
+using ClientInfo = SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientInfo;
+using SqlMaintenanceSettingsDto = SYRATO.SELLEZO.SharedContracts_.DataContracts.SqlMaintenanceSettingsDto;
 
-namespace SYRATO.SELLEZO.ServerService
+namespace SYRATO.SELLEZO.ServerService_
 {
     public partial class ServerSvcCore : IServerSvc, Client.IClientSvcToServerSvc, Server.IServerAppToServerSvc, Server.IUserAdministration, ISvcHostToSvc
     {

@@ -3,7 +3,7 @@ using System.ServiceModel.Channels;
 
 using SYRATO.ConnectionInfoServiceShared;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
-using SYRATO.ConnectionInfoServiceClient_;
+using SYRATO.ConnectionInfoServiceClient;
 using SimpleInjector;
 
 

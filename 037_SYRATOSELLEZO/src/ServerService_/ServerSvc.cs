@@ -8,7 +8,7 @@ using SYRATO.ConnectionInfoServiceClient.Contracts;
 using SYRATO.ConnectionInfoServiceClient.SharedContracts;
 using SYRATO.EmployeeManager.Contracts;
 using SYRATO.LicensingContracts_;
-using SYRATO.PCSv2Clients.SharedContracts_.SellezoSystem;
+using SYRATO.PCSv2Clients.SharedContracts.SellezoSystem;
 using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.OperationContracts_.Common;
 using SYRATO.SELLEZO.OperationContracts_.Server;

@@ -15,7 +15,7 @@ using SYRATO.MailServiceClient;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
 using SYRATO.SELLEZO.Communication_;
-using SYRATO.SELLEZO.InformationTransmitter;
+using SYRATO.SELLEZO.InformationTransmitter_;
 using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Server;

@@ -6,7 +6,7 @@ using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.VCS;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
-using SYRATO.CommonExtensions_;
+using SYRATO.CommonExtensions;
 using System.Linq;
 using SYRATO.SELLEZO.DataAccess_.Extensions;
 using SYRATO.Vb6Foundation.CommonFunctions_;

@@ -4,21 +4,21 @@ using System.ServiceModel;
 using Common.Logging;
 using SYRATO.ConnectionInfoServiceShared.DataContracts;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
-using SYRATO.SELLEZO.OperationContracts.Server.ConnectionManager;
+using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 
-namespace SYRATO.SELLEZO.ServerComponents.ConnectionManager
+namespace SYRATO.SELLEZO.ServerComponents_.ConnectionManager
 {
   /// <summary>
   /// One shared instance serves concurrent calls, so the wrapped service has to cope with parallel
   /// access itself.
   /// </summary>
   [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
-  public class ConnectionInfoService : SYRATO.SELLEZO.OperationContracts.Server.ConnectionManager.IConnectionInfoService, IConnectionInfoServiceAdminClient, IConnectionInfoServiceClient
+  public class ConnectionInfoService : SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager.IConnectionInfoService, IConnectionInfoServiceAdminClient, IConnectionInfoServiceClient
   {
     private readonly ILog _log;
-    private readonly SYRATO.SELLEZO.OperationContracts.Server.ConnectionManager.IConnectionInfoService _connectionInfoService;
+    private readonly SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager.IConnectionInfoService _connectionInfoService;
 
-    public ConnectionInfoService(SYRATO.SELLEZO.OperationContracts.Server.ConnectionManager.IConnectionInfoService connectionInfoService)
+    public ConnectionInfoService(SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager.IConnectionInfoService connectionInfoService)
     {
       _connectionInfoService = connectionInfoService;
       _log = LogManager.GetLogger<ConnectionInfoService>();

@@ -1,10 +1,10 @@
 using System;
 using Microsoft.AspNet.SignalR;
 using Common.Logging;
-using SYRATO.LicensingContracts;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
-namespace SYRATO.SELLEZO.SignalRComponents.Hubs
+namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 {
     public class LicenseServerSvcHub : Hub
     {

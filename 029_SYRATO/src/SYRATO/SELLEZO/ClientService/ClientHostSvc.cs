@@ -1,8 +1,8 @@
 using Common.Logging;
-using SYRATO.ModuleLoader;
-using SYRATO.SELLEZO.Communication;
-using SYRATO.SELLEZO.OperationContracts.Client;
-using SYRATO.SELLEZO.OperationContracts.Shared;
+using SYRATO.ModuleLoader_;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_.Client;
+using SYRATO.SELLEZO.OperationContracts_.Shared;
 using SimpleInjector;
 using System;
 using System.Linq;

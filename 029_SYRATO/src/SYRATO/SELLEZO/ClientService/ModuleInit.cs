@@ -1,4 +1,4 @@
-using SYRATO.ModuleLoader;
+using SYRATO.ModuleLoader_;
 using SimpleInjector;
 using LazyCache;
 using System.ComponentModel.Composition;

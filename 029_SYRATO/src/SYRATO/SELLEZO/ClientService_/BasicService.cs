@@ -4,7 +4,7 @@ using System.ServiceProcess;
 using Common.Logging;
 using Gibraltar.Agent;
 
-namespace SYRATO.SELLEZO.ClientService_
+namespace SYRATO.SELLEZO.ClientService
 {
     /// <summary>
     /// Base-Class for BaseService

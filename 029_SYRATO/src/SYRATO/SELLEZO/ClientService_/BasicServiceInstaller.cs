@@ -3,7 +3,7 @@ using System.Configuration.Install;
 using System.Reflection;
 using System.ServiceProcess;
 
-namespace SYRATO.SELLEZO.ClientService_
+namespace SYRATO.SELLEZO.ClientService
 {
     /// <summary>
     /// Basic Implementation of ServiceInstaller

@@ -5,7 +5,7 @@ using System.Linq;
 using System.ServiceProcess;
 using Common.Logging;
 
-namespace SYRATO.SELLEZO.ClientService_
+namespace SYRATO.SELLEZO.ClientService
 {
     /// <summary>
     /// Basic Class for ServiceStarter

@@ -1,4 +1,4 @@
-namespace SYRATO.SELLEZO.DataAccess.Migrations
+namespace SYRATO.SELLEZO.DataAccess_.Migrations
 {
     using System;
     using System.Data.Entity.Migrations;

@@ -1,14 +1,14 @@
 using System;
 using System.Data.Entity;
 using System.Linq;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
-using SYRATO.SELLEZO.DataAccess.Context;
-using SYRATO.SELLEZO.DataAccess.OperationContracts;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.OperationContracts.Context;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.DataAccess_.Context;
+using SYRATO.SELLEZO.DataAccess_.OperationContracts;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Context;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
-namespace SYRATO.SELLEZO.DataAccess.QueryHandler
+namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
 {
     /// <summary>
     /// Looks up one user by login name, with roles, their permissions and the resource key loaded

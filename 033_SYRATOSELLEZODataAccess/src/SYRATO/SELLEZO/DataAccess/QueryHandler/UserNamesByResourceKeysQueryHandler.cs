@@ -3,12 +3,12 @@ using System.Data.SqlClient;
 using System.Linq;
 using Common.Logging;
 using Dapper;
-using SYRATO.AuthenticationClientShared.DataContracts;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.OperationContracts.Server.ConnectionManager;
+using SYRATO.AuthenticationClientShared_.DataContracts;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 
-namespace SYRATO.SELLEZO.DataAccess.QueryHandler
+namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
 {
     /// <summary>
     /// Reads display names of staff resources from the legacy table and returns an empty list

@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.Core;
 using System.Linq;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
-using SYRATO.SELLEZO.DataAccess.Context;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.OperationContracts.Context;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.DataAccess_.Context;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Context;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using SYRATO.PCSv2Clients.SharedContracts.OperationContracts;
 using MoreLinq;
 
-namespace SYRATO.SELLEZO.DataAccess.QueryHandler
+namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
 {
     /// <summary>
     /// Computes a user's effective permissions across all roles. A permission granted by any role

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries;
-using SYRATO.SELLEZO.DataAccess.Context;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
-using SYRATO.SELLEZO.OperationContracts.Context;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.DataAccess_.Context;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Context;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
-namespace SYRATO.SELLEZO.DataAccess.QueryHandler
+namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
 {
     /// <summary>
     /// Lists the roles assigned to a user; an unknown user gives an empty sequence.

@@ -5,23 +5,23 @@ using System.ServiceModel;
 using System.Web;
 using System.Web.Mvc;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
-using SYRATO.LicensingContracts;
-using SYRATO.SELLEZO.Communication;
-using SYRATO.SELLEZO.OperationContracts.Server;
-using SYRATO.SELLEZO.ServerApp.Attributes;
-using SYRATO.SELLEZO.ServerApp.Extensions;
-using SYRATO.SELLEZO.ServerApp.Helper;
-using SYRATO.SELLEZO.ServerApp.Models;
-using SYRATO.SELLEZO.SharedContracts.DataContracts;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_.Server;
+using SYRATO.SELLEZO.ServerApp_.Attributes;
+using SYRATO.SELLEZO.ServerApp_.Extensions;
+using SYRATO.SELLEZO.ServerApp_.Helper;
+using SYRATO.SELLEZO.ServerApp_.Models;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using SYRATO.SELLEZO.TcsServiceClient.ServiceContracts;
 using SYRATO.TCS.StampService.SharedContracts.DataContracts;
 using SYRATO.TCS.StampService.SharedContracts.DataContracts.DataExport;
 using Newtonsoft.Json;
-using static SYRATO.SELLEZO.ServerApp.Models.SharedControllerMethods;
+using static SYRATO.SELLEZO.ServerApp_.Models.SharedControllerMethods;
 using Common.Logging;
-using SYRATO.SELLEZO.ServerApp.ViewModels;
+using SYRATO.SELLEZO.ServerApp_.ViewModels;
 
-namespace SYRATO.SELLEZO.ServerApp.Controllers;
+namespace SYRATO.SELLEZO.ServerApp_.Controllers;
 
 [NoCache]
 [Authorize]

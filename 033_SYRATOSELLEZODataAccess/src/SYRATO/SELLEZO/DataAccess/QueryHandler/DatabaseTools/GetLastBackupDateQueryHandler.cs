@@ -1,11 +1,11 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.DatabaseTools;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.DatabaseTools;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using Common.Logging;
 
-namespace SYRATO.SELLEZO.DataAccess.QueryHandler.DatabaseTools
+namespace SYRATO.SELLEZO.DataAccess_.QueryHandler.DatabaseTools
 {
 	/// <summary>
 	/// This class holds the logic for the <see cref="GetLastBackupDateQuery"/> query.

@@ -1,8 +1,8 @@
 using System.Data.SqlClient;
-using SYRATO.SELLEZO.CommandsAndQueries.Sellezo.Queries.DatabaseTools;
-using SYRATO.SELLEZO.OperationContracts.CQRS;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.DatabaseTools;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
 
-namespace SYRATO.SELLEZO.DataAccess.QueryHandler.DatabaseTools
+namespace SYRATO.SELLEZO.DataAccess_.QueryHandler.DatabaseTools
 {
 	public class IsCashTerminalResetNeededQueryHandler : IQueryHandler<IsCashTerminalResetNeededQuery, bool>
 	{

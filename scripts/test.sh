@@ -1,0 +1,27 @@
+#!/usr/bin/env bash
+# Installs what a fresh Debian machine lacks, builds SELLEZO.sln and runs every test under mono inside a
+# network namespace that has only the loopback. Ends with the line "N passed, N failed".
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1 MONO_IOMAP=all
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+if ((${#need[@]})); then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
+fi
+dotnet build SELLEZO.sln -c Release -v q -nologo
+rm -rf TestResults
+set +e
+unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh; dotnet test SELLEZO.sln -c Release --no-build --logger trx --results-directory TestResults'
+rc=$?
+set -e
+passed=0; failed=0
+for f in TestResults/*.trx; do
+  [ -f "$f" ] || continue
+  c=$(grep -o '<Counters [^>]*' "$f")
+  passed=$((passed + $(sed -E 's/.* passed="([0-9]+)".*/\1/' <<<"$c")))
+  failed=$((failed + $(sed -E 's/.* failed="([0-9]+)".*/\1/' <<<"$c")))
+done
+echo "$passed passed, $failed failed"
+exit $rc
