@@ -280,10 +280,10 @@ namespace SYRATO.Licensing
         public int User_GetRemainingVolume(int licenseId)
         {
             int remainingVolume = 0;
-            string installationKey = _addLicenseFunctions.Get_InstallationKey(_sqlConnection);
-
             if (!_logon_Flag)
                 return 0;
+            string installationKey = _addLicenseFunctions.Get_InstallationKey(_sqlConnection);
+
             try
             {
                 OpenDatabaseAgainWhenClosed();
@@ -437,10 +437,10 @@ namespace SYRATO.Licensing
         public int User_GetRemainingDays(int licenseId)
         {
             OpenDatabaseAgainWhenClosed();
-            string installationKey = _addLicenseFunctions.Get_InstallationKey(_sqlConnection);
             int remainingDays = 0;
             if (!_logon_Flag)
                 return 0;
+            string installationKey = _addLicenseFunctions.Get_InstallationKey(_sqlConnection);
             try
             {
                 if (_generalFunctions.CheckVerifyKey(_sqlConnection))

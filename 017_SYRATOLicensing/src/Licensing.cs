@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using Common.Logging;
 using SYRATO.Licensing.DataContracts;
 using SYRATO.Vb6Foundation;
+using DatabaseFunctions_ = SYRATO.Vb6Foundation.DatabaseFunctions_;
 using Microsoft.VisualBasic;
 
 namespace SYRATO.Licensing
@@ -267,7 +268,10 @@ namespace SYRATO.Licensing
                             if (Strings.InStr("ACDEFGHKL123456789PRSTUWXYZV", licenses.Substring(i - 1, 1), CompareMethod.Text) > 0)
                                 license += licenses.Substring(i - 1, 1);
                             else
+                            {
                                 returnValue.InvalidLicenses.Add(license + " -> " + "-11 -> " + _generalFunctions.GetErrorTextSaveLicense(-11));
+                                license = string.Empty;
+                            }
                         }
                         return returnValue;
                     }
@@ -426,7 +430,7 @@ namespace SYRATO.Licensing
 
                     if (licenseInfo2.LicenseKeyValid)
                     {
-                        if (licenseInfo2.LicenseKind == DefLicenseKind.Undefined)
+                        if (licenseInfo2.LicenseKind == DefLicenseKind.licenseSingle)
                             return -10;
 
                         returnVal = Convert.ToInt32(DateAndTime.DateDiff("d", DateAndTime.DateSerial(2000, 1, 1), _generalFunctions.GetNow(connection).Date, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1));
@@ -481,7 +485,7 @@ namespace SYRATO.Licensing
                     if (licenseInfo3.LicenseKeyValid == false)
                         return -4;
 
-                    if (licenseInfo3.LicenseKind == DefLicenseKind.Undefined)
+                    if (licenseInfo3.LicenseKind == DefLicenseKind.licenseSingle)
                         return -10;
                 }
 

@@ -1,5 +1,5 @@
 using SYRATO.ModuleLoader_;
-using SYRATO.SELLEZO.OperationContracts_.Licensing;
+using SYRATO.OlsSyncClient.SharedContracts.OperationContracts;
 using SimpleInjector;
 using System.ComponentModel.Composition;
 

@@ -1,7 +1,7 @@
 using SYRATO.PCSv2Clients.SharedContracts;
 using SYRATO.PCSv2Clients.SharedContracts.OperationContracts;
-using SYRATO.SELLEZO.OperationContracts_.Licensing;
-using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using SYRATO.OlsSyncClient.SharedContracts.OperationContracts;
+using SYRATO.OlsSyncClient.SharedContracts.DataContracts;
 using Newtonsoft.Json;
 using System;
 using System.Configuration;

@@ -1,4 +1,3 @@
-using SYRATO.Public.Enums.Databases;
 using System;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Serialization;

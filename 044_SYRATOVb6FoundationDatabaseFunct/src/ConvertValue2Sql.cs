@@ -8,7 +8,7 @@ namespace SYRATO.Vb6Foundation.DatabaseFunctions_
     /// </summary>
     public static class ConvertValue2Sql
     {
-        public static string GetConvertValue2Sql(object value)
+        public static string GetConvertValue2Sql(this object value)
         {
             // Null gives an empty string rather than NULL; only DBNull gives NULL.
             if (value == null)

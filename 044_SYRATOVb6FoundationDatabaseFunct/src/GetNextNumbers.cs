@@ -77,7 +77,7 @@ namespace SYRATO.Vb6Foundation.DatabaseFunctions_
                         if (UpdateMaxValueInSystemCounter(sqlCommand, nextNumber, tableWithField, currentNumber, getNextNumberParams.Conditions) == 1)
                         {
                             // actually incremented by this session 
-                            return new RangeBounds(lowerBound: currentNumber + 1, upperBound: nextNumber);
+                            return new RangeBounds(minimum: currentNumber + 1, maximum: nextNumber);
                         }
                     }
 

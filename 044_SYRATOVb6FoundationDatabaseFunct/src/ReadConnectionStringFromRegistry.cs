@@ -114,7 +114,7 @@ namespace SYRATO.Vb6Foundation.DatabaseFunctions_
                 // unchanged.
                 if (strText.StartsWith(">!§$%&SYRATO<"))
                 {
-                    strText = strText.Substring(Math.Max(10, 0));
+                    strText = strText.Substring(">!§$%&SYRATO<".Length);
                     if (strText == "")
                     { Temp = ""; }
                     else

@@ -59,7 +59,7 @@ namespace SYRATO.VvwApiClients.ApiRestClient
 
         private static RestRequest CreateRequest(string requestMethod, object objectToSerialize, TargetController targetController)
         {
-            // The method name is appended to the controller prefix, e.g. Admin plus "GetUsers"
+            // The method name is appended to the controller prefix, e.g. ApiAdmin plus "GetUsers"
             // gives "/ApiAdmin/GetUsers".
             var request = new RestRequest(GetTargetController(targetController) + requestMethod, Method.POST);
             var serializedObjectString = JsonConvert.SerializeObject(objectToSerialize);
@@ -76,12 +76,12 @@ namespace SYRATO.VvwApiClients.ApiRestClient
         {
             switch (targetController)
             {
-                case TargetController.Admin:
+                case TargetController.ApiAdmin:
                     return "/ApiAdmin/";
-                case TargetController.User:
+                case TargetController.Query:
                     return "/Query/";
                 default:
-                    // Any enum value other than Admin or User ends here.
+                    // Any enum value other than ApiAdmin or Query ends here.
                     throw new NullReferenceException("Der angegebene Controller existiert nicht.");
             }
         }

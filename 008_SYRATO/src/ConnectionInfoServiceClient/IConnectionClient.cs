@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Discovery;
-using SYRATO.ApplicationFoundation.Contracts.DataContracts ;
-using SYRATO.ApplicationFoundation.Contracts.OperationContracts ;
 using SYRATO.ConnectionManager.Contracts.SharedContracts;
 
 namespace SYRATO.ConnectionInfoServiceClient

@@ -50,7 +50,8 @@ namespace SYRATO.ConnectionInfoServiceClient
                     ConnectionInfoSvcChannelFactory.CreateChannel(),
                     channel => channel.GetDefaultConnectionString(applicationId));
             // MemoryCache.Add keeps an existing entry under the same key and does not replace it.
-            ConnectionStringCacheByDatabaseType.Add(applicationId.ToString(), results, DateTimeOffset.Now.AddMinutes(15));
+            // A null reply is not cached (MemoryCache rejects null values).
+            if (results != null) ConnectionStringCacheByDatabaseType.Add(applicationId.ToString(), results, DateTimeOffset.Now.AddMinutes(15));
             return results;
         }
 
@@ -68,7 +69,7 @@ namespace SYRATO.ConnectionInfoServiceClient
                 ChannelHelper.Execute<IConnectionInfoServiceClient, string>(
                     ConnectionInfoSvcChannelFactory.CreateChannel(),
                     channel => channel.GetConnectionString(name));
-            ConnectionStringCacheByName.Add(name, results, DateTimeOffset.Now.AddMinutes(15));
+            if (results != null) ConnectionStringCacheByName.Add(name, results, DateTimeOffset.Now.AddMinutes(15));
             return results;
         }
         /// <summary>

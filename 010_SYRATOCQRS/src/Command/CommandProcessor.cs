@@ -1,4 +1,3 @@
-using SYRATO.CQRS.Contracts.Command;
 using SimpleInjector;
 using System;
 using System.Diagnostics;

@@ -1,4 +1,3 @@
-using SYRATO.CQRS.Contracts.Command;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

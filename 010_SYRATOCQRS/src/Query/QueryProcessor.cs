@@ -1,4 +1,3 @@
-using SYRATO.CQRS.Contracts.Query;
 using SimpleInjector;
 using System;
 using System.Diagnostics;

@@ -99,7 +99,7 @@ namespace SYRATO.CQRS.ContainerExtensions.Extensions
                         .Select(i => new { Type = i, TypeInfo = i.GetTypeInfo() })
                         .Where(i => i.TypeInfo.IsInterface && i.TypeInfo.IsGenericType)
                         .Where(i => commandHandlerTypeInfo.IsAssignableFrom(i.TypeInfo) || queryHandlerTypeInfo.IsAssignableFrom(i.TypeInfo))
-                        .Select(i => new HandlerAndServiceType(x.Type, i.Type)));
+                        .Select(i => new HandlerAndServiceType(x.Type, i.Type.ContainsGenericParameters ? i.Type.GetGenericTypeDefinition() : i.Type)));
         }
 
         /// <summary>

@@ -9,4 +9,11 @@ namespace SYRATO.CQRS.Command
     {
         Guid Guid { get; }
     }
+
+    /// <summary>
+    /// A command whose handler returns a result of type TResult.
+    /// </summary>
+    public interface ICommand<TResult> : ICommand
+    {
+    }
 }

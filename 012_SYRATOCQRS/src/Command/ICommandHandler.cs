@@ -24,4 +24,11 @@ namespace SYRATO.CQRS.Command
     /// <param name="command">The command.</param>
         TResult Execute(TCommand command);
     }
+
+    /// <summary>
+    /// Non-generic marker of all command handlers, used for assembly scanning and constraints.
+    /// </summary>
+    public interface ICommandHandler
+    {
+    }
 }

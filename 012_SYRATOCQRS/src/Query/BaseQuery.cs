@@ -6,4 +6,11 @@ namespace SYRATO.CQRS.Query
     public abstract class BaseQuery<TResult> : IQuery<TResult>
     {
     }
+
+    /// <summary>
+    /// A query whose handler returns a result of type TResult.
+    /// </summary>
+    public interface IQuery<TResult>
+    {
+    }
 }

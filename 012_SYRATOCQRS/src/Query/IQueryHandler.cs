@@ -11,4 +11,11 @@ namespace SYRATO.CQRS.Query
     /// <param name="query">The query.</param>
         TResult Execute(TQuery query);
     }
+
+    /// <summary>
+    /// Non-generic marker of all query handlers, used for assembly scanning and constraints.
+    /// </summary>
+    public interface IQueryHandler
+    {
+    }
 }

@@ -60,6 +60,16 @@ namespace SYRATO.SELLEZO.Communication_
     public const int UdpBroadcastDiscoveryListenerPort = 31347;
     internal const int TseApiHttpsPort = 31348;
 
+    // Under Mono the pipes run over TCP on 127.0.0.1 (BindingFactory), one port per pipe base address.
+    private const int ClientSvcPipePort = 31360;
+    private const int ServerSvcPipePort = 31361;
+    private const int ServerAppPipePort = 31362;
+    private const int ConnectionInfoServicePipePort = 31363;
+    private const int LicenseServerPipePort = 31364;
+    private const int AuthenticationServerPipePort = 31365;
+    private const int FileServerPipePort = 31366;
+    private const int EndpointsServicePipePort = 31367;
+
     private static readonly ILog Log = LogManager.GetLogger<ServiceAddresses>();
 
     /// <summary>
@@ -137,9 +147,9 @@ namespace SYRATO.SELLEZO.Communication_
 
     /// <summary>
     /// Pipe addresses use localhost and port -1, which UriBuilder treats as no port, since named
-    /// pipes are local only.
+    /// pipes are local only (under Mono, loopback TCP addresses instead; see PipeUri).
     /// </summary>
-    public static readonly Uri ClientSvcPipeBase = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, SellezoClientSvcPath).Uri;
+    public static readonly Uri ClientSvcPipeBase = PipeUri(ClientSvcPipePort, SellezoClientSvcPath);
     /// <summary>
     /// Static initialisers call GetConfiguredIp, so the first touch of this class reads the config
     /// and may detect the IP; if detection throws, the type initialiser fails.
@@ -149,11 +159,11 @@ namespace SYRATO.SELLEZO.Communication_
 
     public static readonly Uri ServerSvcTcpBase = new UriBuilder(Uri.UriSchemeNetTcp, GetConfiguredIp(), SellezoServerSvcTcpPort, SellezoServerSvcPath).Uri;
     public static readonly Uri ServerSvcTcpUri = new UriBuilder(Uri.UriSchemeNetTcp, GetConfiguredIp(), SellezoServerSvcTcpPort, SellezoServerSvcTcpPath).Uri;
-    public static readonly Uri ServerSvcPipeBase = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, SellezoServerSvcPath).Uri;
-    public static readonly Uri ServerSvcPipeUri = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, SellezoServerSvcPipePath).Uri;
+    public static readonly Uri ServerSvcPipeBase = PipeUri(ServerSvcPipePort, SellezoServerSvcPath);
+    public static readonly Uri ServerSvcPipeUri = PipeUri(ServerSvcPipePort, SellezoServerSvcPipePath);
 
-    public static readonly Uri ServerAppPipeBase = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, SellezoServerAppPath).Uri;
-    public static readonly Uri ServerAppPipeUri = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, SellezoServerAppPipePath).Uri;
+    public static readonly Uri ServerAppPipeBase = PipeUri(ServerAppPipePort, SellezoServerAppPath);
+    public static readonly Uri ServerAppPipeUri = PipeUri(ServerAppPipePort, SellezoServerAppPipePath);
 
     public static readonly Uri ConnectionInfoService = new UriBuilder(Uri.UriSchemeNetTcp, GetConfiguredIp(), ConnectionInfoServiceTcpPort, ConnectionInfoServicePath).Uri;
     public static readonly Uri ConnectionInfoServiceClient = new UriBuilder(Uri.UriSchemeNetTcp, GetConfiguredIp(), ConnectionInfoServiceTcpPort, ConnectionInfoServiceClientPath).Uri;
@@ -161,8 +171,8 @@ namespace SYRATO.SELLEZO.Communication_
     /// <summary>
     /// This one uses the base path, while the next one uses the pipe path.
     /// </summary>
-    public static readonly Uri ConnectionInfoServiceAdminPipe = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, ConnectionInfoServicePath).Uri;
-    public static readonly Uri ConnectionInfoServiceAdminPipeClient = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, ConnectionInfoServiceAdminPipePath).Uri;
+    public static readonly Uri ConnectionInfoServiceAdminPipe = PipeUri(ConnectionInfoServicePipePort, ConnectionInfoServicePath);
+    public static readonly Uri ConnectionInfoServiceAdminPipeClient = PipeUri(ConnectionInfoServicePipePort, ConnectionInfoServiceAdminPipePath);
 
     public static readonly Uri ConnectionInfoServiceRest = new UriBuilder(Uri.UriSchemeHttps, GetConfiguredIp(), ConnectionInfoServiceHttpsPort, ConnectionInfoServicePath).Uri;
     public static readonly Uri ConnectionInfoServiceRestClient = new UriBuilder(Uri.UriSchemeHttps, GetConfiguredIp(), ConnectionInfoServiceHttpsPort, ConnectionInfoServiceClientPath).Uri;
@@ -170,8 +180,8 @@ namespace SYRATO.SELLEZO.Communication_
 
     public static readonly Uri TseApiUri = new UriBuilder(Uri.UriSchemeHttps, GetConfiguredIp(), TseApiHttpsPort, TseApiPath).Uri;
 
-    public static readonly Uri LicenseServicePipeBase = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, LicenseServerPath).Uri;
-    public static readonly Uri LicenseServicePipeUri = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, LicenseServerPipePath).Uri;
+    public static readonly Uri LicenseServicePipeBase = PipeUri(LicenseServerPipePort, LicenseServerPath);
+    public static readonly Uri LicenseServicePipeUri = PipeUri(LicenseServerPipePort, LicenseServerPipePath);
 
     //Authentication Service
 
@@ -179,27 +189,34 @@ namespace SYRATO.SELLEZO.Communication_
     public static readonly Uri AuthenticationServiceTcpUri = new UriBuilder(Uri.UriSchemeNetTcp, GetConfiguredIp(), AuthenticationServiceTcpPort, AuthenticationServerTcpPath).Uri;
     public static readonly Uri AuthenticationServiceHttpsUri = new UriBuilder(Uri.UriSchemeHttps, GetConfiguredIp(), AuthenticationServiceHttpsPort, AuthenticationServerPath).Uri;
 
-    public static readonly Uri AuthenticationServicePipeBase = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, AuthenticationServerPath).Uri;
-    public static readonly Uri AuthenticationServicePipeUri = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, AuthenticationServerPipePath).Uri;
+    public static readonly Uri AuthenticationServicePipeBase = PipeUri(AuthenticationServerPipePort, AuthenticationServerPath);
+    public static readonly Uri AuthenticationServicePipeUri = PipeUri(AuthenticationServerPipePort, AuthenticationServerPipePath);
 
     //File Service
 
     public static readonly Uri FileServiceTcpBase = new UriBuilder(Uri.UriSchemeNetTcp, GetConfiguredIp(), FileServicePort, FileServerPath).Uri;
     public static readonly Uri FileServiceTcpUri = new UriBuilder(Uri.UriSchemeNetTcp, GetConfiguredIp(), FileServicePort, FileServerTcpPath).Uri;
 
-    public static readonly Uri FileServicePipeBase = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, FileServerPath).Uri;
-    public static readonly Uri FileServicePipeUri = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, FileServerPipePath).Uri;
+    public static readonly Uri FileServicePipeBase = PipeUri(FileServerPipePort, FileServerPath);
+    public static readonly Uri FileServicePipeUri = PipeUri(FileServerPipePort, FileServerPipePath);
 
     //Endpoints Service
 
-    public static readonly Uri EndpointsServicePipeBase = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, EndpointsServicePath).Uri;
-    public static readonly Uri EndpointsServicePipeUri = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, EndpointsServicePipePath).Uri;
+    public static readonly Uri EndpointsServicePipeBase = PipeUri(EndpointsServicePipePort, EndpointsServicePath);
+    public static readonly Uri EndpointsServicePipeUri = PipeUri(EndpointsServicePipePort, EndpointsServicePipePath);
 
     //Notify Service
 
     public static readonly Uri SignalRServerUri = new UriBuilder(Uri.UriSchemeHttps, GetConfiguredIp(), SignalRPort, string.Empty).Uri;
 
     public static readonly Uri SignalRHubUri = new UriBuilder(Uri.UriSchemeHttps, GetConfiguredIp(), SignalRPort, "signalr").Uri;
+
+    private static Uri PipeUri(int loopbackTcpPort, string path)
+    {
+      return BindingFactory.PipeOverLoopbackTcp
+        ? new UriBuilder(BindingFactory.LoopbackPipeScheme, LocalhostIp, loopbackTcpPort, path).Uri
+        : new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, path).Uri;
+    }
 
     public static Uri DiscoveryUri() {
       var discoveryUri = new Uri("http://Standard");
@@ -262,7 +279,7 @@ namespace SYRATO.SELLEZO.Communication_
     {
       endpointUri = null;
 
-      var serverUri = TryGetAppSetting(Communication.StaticConfig.Configuration, SellezoServerAddressSettingKey);
+      var serverUri = TryGetAppSetting(Communication_.StaticConfig.Configuration, SellezoServerAddressSettingKey);
       if (serverUri == null)
       {
         return false;
@@ -295,16 +312,16 @@ namespace SYRATO.SELLEZO.Communication_
     /// </summary>
     public static void SetServerAddress(string address)
     {
-      if (Communication.StaticConfig.Configuration.AppSettings.Settings[SellezoServerAddressSettingKey] == null)
+      if (Communication_.StaticConfig.Configuration.AppSettings.Settings[SellezoServerAddressSettingKey] == null)
       {
-        Communication.StaticConfig.Configuration.AppSettings.Settings.Add(SellezoServerAddressSettingKey, address);
+        Communication_.StaticConfig.Configuration.AppSettings.Settings.Add(SellezoServerAddressSettingKey, address);
       }
       else
       {
-        Communication.StaticConfig.Configuration.AppSettings.Settings[SellezoServerAddressSettingKey].Value = address;
+        Communication_.StaticConfig.Configuration.AppSettings.Settings[SellezoServerAddressSettingKey].Value = address;
       }
 
-      Communication.StaticConfig.Configuration.Save(ConfigurationSaveMode.Modified);
+      Communication_.StaticConfig.Configuration.Save(ConfigurationSaveMode.Modified);
       // Refreshes the default application config; StaticConfig keeps its own Configuration object
       // in memory, so it already holds the new value.
       ConfigurationManager.RefreshSection("appSettings");

@@ -2,6 +2,7 @@ namespace SYRATO.SELLEZO.Communication_
 {
   using System;
   using System.IdentityModel.Selectors;
+  using System.Linq;
   using System.ServiceModel;
   using System.ServiceModel.Channels;
   using System.ServiceModel.Description;
@@ -45,6 +46,9 @@ namespace SYRATO.SELLEZO.Communication_
     /// </summary>
     private static void AddServiceEndpoint<T>(ServiceHost serviceHost, Uri endpointAddress, Binding tcpBinding)
     {
+      // Mono opens one TCP listener per binding object, so endpoints of a host on one port share one.
+      tcpBinding = serviceHost.Description.Endpoints.FirstOrDefault(x => x.Address.Uri.Port == endpointAddress.Port && x.Binding.Scheme == tcpBinding.Scheme)?.Binding ?? tcpBinding;
+
       var tcpEndpoint = serviceHost.AddServiceEndpoint(
             typeof(T),
             tcpBinding,

@@ -1,6 +1,8 @@
 using System;
 using System.Net.Security;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Xml;
 
 namespace SYRATO.SELLEZO.Communication_
 {
@@ -34,10 +36,23 @@ namespace SYRATO.SELLEZO.Communication_
             binding.TransferMode = TransferMode.Streamed;
             binding.SendTimeout = TimeSpan.MaxValue;
             binding.ReceiveTimeout = TimeSpan.MaxValue;
+            // Mono reads a streamed message whole, so the default reader quotas would refuse a file.
+            binding.ReaderQuotas = XmlDictionaryReaderQuotas.Max;
             return binding;
         }
 
-        public static NetNamedPipeBinding CreateNetNamedPipeBinding()
+        /// <summary>
+        /// Mono has no client channel for named pipes. There the local "pipe" endpoints run over TCP on
+        /// 127.0.0.1 instead, under the scheme LoopbackPipeScheme (ServiceAddresses gives each pipe base
+        /// address its own port), so a host can keep a pipe base address beside its net.tcp one.
+        /// </summary>
+        public static readonly bool PipeOverLoopbackTcp = Type.GetType("Mono.Runtime") != null;
+
+        public const string LoopbackPipeScheme = "net.tcppipe";
+
+        public static Binding CreateNetNamedPipeBinding() => ForThisRuntime(NewNetNamedPipeBinding());
+
+        private static NetNamedPipeBinding NewNetNamedPipeBinding()
         {
             var timeout = TimeSpan.FromMinutes(15);
             var binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None)
@@ -51,13 +66,49 @@ namespace SYRATO.SELLEZO.Communication_
             return binding;
         }
 
-        public static NetNamedPipeBinding CreateNetNamedPipeStreamingBinding()
+        public static Binding CreateNetNamedPipeStreamingBinding()
         {
-            var binding = CreateNetNamedPipeBinding();
+            var binding = NewNetNamedPipeBinding();
             binding.TransferMode = TransferMode.Streamed;
             binding.SendTimeout = TimeSpan.MaxValue;
             binding.ReceiveTimeout = TimeSpan.MaxValue;
+            return ForThisRuntime(binding);
+        }
+
+        /// <summary>
+        /// Under Mono: a NetTcpBinding without security with the pipe binding's timeouts, size and transfer
+        /// mode, whose transport answers to LoopbackPipeScheme.
+        /// </summary>
+        private static Binding ForThisRuntime(NetNamedPipeBinding pipeBinding)
+        {
+            if (!PipeOverLoopbackTcp)
+                return pipeBinding;
+
+            var tcpBinding = new NetTcpBinding(SecurityMode.None)
+            {
+                OpenTimeout = pipeBinding.OpenTimeout,
+                CloseTimeout = pipeBinding.CloseTimeout,
+                SendTimeout = pipeBinding.SendTimeout,
+                ReceiveTimeout = pipeBinding.ReceiveTimeout,
+                MaxReceivedMessageSize = pipeBinding.MaxReceivedMessageSize,
+                TransferMode = pipeBinding.TransferMode,
+                ReaderQuotas = XmlDictionaryReaderQuotas.Max
+            };
+            var binding = new CustomBinding(tcpBinding);
+            binding.Elements.Add(new LoopbackPipeTransportBindingElement(binding.Elements.Remove<TcpTransportBindingElement>()));
             return binding;
+        }
+
+        private class LoopbackPipeTransportBindingElement : TcpTransportBindingElement
+        {
+            public LoopbackPipeTransportBindingElement(TcpTransportBindingElement elementToBeCloned)
+                : base(elementToBeCloned)
+            {
+            }
+
+            public override string Scheme => LoopbackPipeScheme;
+
+            public override BindingElement Clone() => new LoopbackPipeTransportBindingElement(this);
         }
     }
 }

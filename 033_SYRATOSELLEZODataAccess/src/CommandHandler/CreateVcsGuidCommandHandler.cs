@@ -22,18 +22,18 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler
             // cast throws InvalidCastException for any other implementation.
             var connectionString = ((SYRATO.ConnectionInfoServiceShared.OperationContracts.IConnectionInfoServiceClient)_connectionInfoService).GetDefaultConnectionString(9000);
 
-            // Reserves one RecordID from the ApplicationParameters number range. Minimum is the
-            // first reserved value and becomes the new row's RecordID.
-            var nextId = GetNextNumbers.GetNextNumber(new SYRATO.Vb6Foundation.DataContracts.GetNextNumbers.GetNextNumberParams(connectionString, "ApplicationParameters", "RecordID", null, 1)).Minimum;
-
             // The B format gives the braced form, for example
             // {xxxxxxxx-xxxx-xxxx-xxxx-xxxxxxxxxxxx}.
             string cpGuid = commmand.Guid.ToString("B");
 
             if (String.IsNullOrEmpty(connectionString))
             {
-                throw new ArgumentException("Es konnte keine Verbindung zur VCS-Datenbank hergestellt werden. Bitte prüfen Sie, ob Sie eine Verbindung konfiguriert haben und ob diese funktioniert.", connectionString);
+                throw new ArgumentException("Es konnte keine Verbindung zur VCS-Datenbank hergestellt werden. Bitte prüfen Sie, ob Sie eine Verbindung konfiguriert haben und ob diese funktioniert.", nameof(connectionString));
             }
+
+            // Reserves one RecordID from the ApplicationParameters number range. Minimum is the
+            // first reserved value and becomes the new row's RecordID.
+            var nextId = GetNextNumbers.GetNextNumber(new SYRATO.Vb6Foundation.DataContracts.GetNextNumbers.GetNextNumberParams(connectionString, "ApplicationParameters", "RecordID", null, 1)).Minimum;
 
             using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
             {

@@ -33,7 +33,12 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler
                 {
                     Name = command.OsaRegistration.Name,
                     Osa = command.OsaRegistration.Osa,
-                    Email = oldOsaRegistration?.Email ?? string.Empty
+                    Email = oldOsaRegistration?.Email ?? string.Empty,
+                    TechEmail = oldOsaRegistration?.TechEmail,
+                    UpdatesEmail = oldOsaRegistration?.UpdatesEmail,
+                    Street = oldOsaRegistration?.Street,
+                    Postal = oldOsaRegistration?.Postal,
+                    City = oldOsaRegistration?.City
                 });
                 context.SaveChanges();
             }

@@ -24,12 +24,10 @@ namespace SYRATO.SELLEZO.DataAccess_.Context
         public AcceptanceProtocolMapping(string schema)
         {
 
-			// Both Id and Created are marked Identity, so Entity Framework reads them back from
-			// the database after insert instead of sending them.
+			// Id and Created are filled by the database (Created through its default), so Entity
+			// Framework reads them back after insert instead of sending them.
 			this.ToTable("AcceptanceProtocol", schema);
 			this.HasKey(x => x.Id);
-			this.HasOptional(x => x.SuccessfulAcceptanceProtocols);
-			this.HasOptional(x => x.FailedAcceptanceProtocols);
 
             // Properties
             // Property ( "Created" )
@@ -37,10 +35,9 @@ namespace SYRATO.SELLEZO.DataAccess_.Context
 				.HasColumnName(@"Created")
 				.HasColumnType("datetime")
 				.IsRequired()
-				.HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+				.HasDatabaseGeneratedOption(DatabaseGeneratedOption.Computed);
 
-            // These declare the same navigations already set as optional above; later calls refine
-            // the same relationship configuration.
+            // Each protocol holds its failed and successful test entries.
             this.HasMany(t => t.FailedAcceptanceProtocols);
             this.HasMany(t => t.SuccessfulAcceptanceProtocols);
 

@@ -32,7 +32,7 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
         {
             // Each application id is resolved to its default connection string. Connection strings
             // that come out empty are dropped.
-            var sqlConnections = _connectionInfoService.GetConnectionTypes().Where(x => x.Kind == ConnectionInfoServiceShared.DataContracts.Kind.Sql)
+            var sqlConnections = _connectionInfoService.GetConnectionTypes().Where(x => x.Kind == ConnectionInfoServiceShared.DataContracts.Kind.Database)
                 .Select(x => x.ApplicationId)
                 .Select(x => new
                 {

@@ -16,7 +16,7 @@ namespace SYRATO.Vb6Foundation.DataContracts.AppParameters
         /// constructor.
         /// </summary>
         public WriteAppParameters(string connectionString, int applicationId, int parameterId, string username, string textValue,
-            double numericValue, DateTime? dateValue)
+            double numericValue, DateTime? dateValue = null)
         {
             ConnectionString = connectionString;
             ApplicationId = applicationId;

@@ -13,9 +13,9 @@ namespace SYRATO.VvwApiClients.Contracts.OperationContracts
         /// Siehe <see cref="OperationContracts.IConfigAccess.ServerAddress"/>
         /// </summary>
         /// <param name="requestMethod"></param>
-        /// <param name="targetController"></param>
+        /// <param name="targetController">ohne Angabe der ApiAdmin-Controller</param>
         /// <returns></returns>
-        TResult SendRequest<TResult>(string requestMethod, TargetController targetController);
+        TResult SendRequest<TResult>(string requestMethod, TargetController targetController = TargetController.ApiAdmin);
 
         /// <summary>
         /// Sendet eine Anfrage, die einem Objekt entspricht.
@@ -24,9 +24,9 @@ namespace SYRATO.VvwApiClients.Contracts.OperationContracts
         /// </summary>
         /// <param name="requestMethod"></param>
         /// <param name="objectToSerialize"></param>
-        /// <param name="targetController"></param>
+        /// <param name="targetController">ohne Angabe der ApiAdmin-Controller</param>
         /// <returns></returns>
-        TResult SendRequest<TResult>(string requestMethod, object objectToSerialize, TargetController targetController);
+        TResult SendRequest<TResult>(string requestMethod, object objectToSerialize, TargetController targetController = TargetController.ApiAdmin);
 
         /// <summary>
         /// Sendet einen Methodenaufruf an den im <see cref="OperationContracts.IConfigAccess.ServerAddress"/>

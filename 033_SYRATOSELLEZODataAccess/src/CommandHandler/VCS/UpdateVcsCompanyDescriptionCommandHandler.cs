@@ -136,7 +136,7 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler.VCS
             using (var conn = new SqlConnection(vcsConnectionString))
             {
                 string osaId = conn.ExecuteScalar<string>(sql);
-                return osaId.Contains("Mustermann");
+                return osaId?.Contains("Mustermann") == true;
             }
         }
 
@@ -147,7 +147,7 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler.VCS
             using (var conn = new SqlConnection(vcsConnectionString))
             {
                 string osaId = conn.ExecuteScalar<string>(sql);
-                return osaId.Contains("Mustermann");
+                return osaId?.Contains("Mustermann") == true;
             }
         }
         private bool CompanyPostageAddressIsDefault(string vcsConnectionString)
@@ -157,7 +157,7 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler.VCS
             using (var conn = new SqlConnection(vcsConnectionString))
             {
                 string osaId = conn.ExecuteScalar<string>(sql);
-                return osaId.Contains("Mustermann");
+                return osaId?.Contains("Mustermann") == true;
             }
         }
     }

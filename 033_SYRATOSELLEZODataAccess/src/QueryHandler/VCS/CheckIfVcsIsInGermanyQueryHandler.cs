@@ -44,7 +44,7 @@ public class CheckIfVcsIsInGermanyQueryHandler : IQueryHandler<CheckIfVcsIsInGer
             {
                 // Logged as a warning and swallowed, so callers cannot tell a database error from
                 // a plain false.
-                _log.Warn(m => m("Fehler bei der Überprüfung der VCS Länder Version. {0}", ex.Message, ex));
+                _log.Warn(m => m("Fehler bei der Überprüfung der VCS Länder Version. {0}", ex.Message), ex);
                 return false;
             }
 

@@ -23,7 +23,7 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler.VCS;
 
 internal class GetLicensesFromLicenseManagerQueryHandler : IQueryHandler<GetLicensesFromLicenseManagerQuery, List<LicenseInfoWithUserRestrictionDto>>
 {
-    private readonly ILog _log = LogManager.GetLogger<GetSqlServerVersionInformationsQueryHandler>();
+    private readonly ILog _log = LogManager.GetLogger<GetLicensesFromLicenseManagerQueryHandler>();
     private readonly IConnectionInfoService _connectionInfoService;
     private readonly IDbLicenseFunctionsProxy _dbLicenseFunctionsProxy;
     private readonly IEnumerable<LicenseModule> _syratoLicenses;
@@ -125,21 +125,21 @@ internal class GetLicensesFromLicenseManagerQueryHandler : IQueryHandler<GetLice
     {
         switch (licenseType)
         {
-            case DefLicenseType.LIGENS_NORMAL:
+            case DefLicenseType.Vollversion:
                 return KindOfLicense.productLicense;
-            case DefLicenseType.LIGENS_DEMO:
+            case DefLicenseType.Demoversion:
                 return KindOfLicense.demo;
-            case DefLicenseType.LIGENS_TEMP:
+            case DefLicenseType.Datum:
                 return KindOfLicense.tempLicense;
-            case DefLicenseType.LIGENS_FREEVERSION: //(Unknown -> außerhalb des Vertrages)
+            case DefLicenseType.Volumen: //(Unknown -> außerhalb des Vertrages)
                 return KindOfLicense.unknown;
-            case DefLicenseType.LIGENS_FULL:
+            case DefLicenseType.StartUp:
                 return KindOfLicense.full;
-            case DefLicenseType.LIGENS_TEST:
+            case DefLicenseType.StartUpShort:
                 return KindOfLicense.test;
-            case DefLicenseType.LICENS_DEFINTION_1:
-            case DefLicenseType.LICENS_DEFINTION_2:
-            case DefLicenseType.LICENS_DEFINTION_3:
+            case DefLicenseType.RecreateVerifyKey:
+            case DefLicenseType.KillAllLicences:
+            case DefLicenseType.KillAllNonStartupLicences:
                 return KindOfLicense.unknown;
             default:
                 throw new ArgumentOutOfRangeException(nameof(licenseType), licenseType, null);

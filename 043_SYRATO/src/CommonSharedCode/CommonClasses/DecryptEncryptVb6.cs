@@ -29,7 +29,7 @@ namespace CommonSharedCode.CommonClasses
 
             for (var i = 0; i < inputBytes.Length; i++)
             {
-                dataSb.Append((char)MakeXor(inputBytes[i]));
+                dataSb.Append(Encoding.GetEncoding(1252).GetString(new[] { (byte)MakeXor(inputBytes[i]) }));
             }
 
             var returnString = dataSb.ToString();

@@ -13,6 +13,7 @@ using System.Linq;
 using static SYRATO.Vb6Foundation.CommonFunctions_.ClassExtensions.StringExtensions;
 using static SYRATO.Vb6Foundation.DatabaseFunctions_.AdoConnectionStringFunctions;
 using static SYRATO.Vb6Foundation.DatabaseFunctions_.GetNextNumbers;
+using EmployeeKey = SYRATO.EmployeeManager.Contracts.Internals.DataContracts.EmployeeKey;
 
 namespace SYRATO.EmployeeManager.DataAccess.Commands 
 {

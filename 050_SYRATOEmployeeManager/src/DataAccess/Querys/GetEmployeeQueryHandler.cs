@@ -4,7 +4,6 @@ using SYRATO.EmployeeManager.Contracts.Internals.DataContracts;
 using SYRATO.EmployeeManager.DataAccess.Components;
 using System.Linq;
 using System;
-using SYRATO.Vb6FoundationV2.CommonFunctions.Extensions;
 
 namespace SYRATO.EmployeeManager.DataAccess.Querys
 {

@@ -1,5 +1,3 @@
-using SYRATO.Vb6FoundationV2.DataContracts.Interfaces;
-
 namespace SYRATO.EmployeeManager.Contracts.Internals.DataContracts
 {
    /// <summary>

@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
+{
+    [DataContract]
+    public class EmptyDatebaseNameInfo
+    {
+        [DataMember(Order = 1)]
+        public Guid OsaId { get; set; }
+        [DataMember(Order = 2)]
+        public string SellezoId { get; set; }
+        [DataMember(Order = 3)]
+        public string MachineName { get; set; }
+    }
+}

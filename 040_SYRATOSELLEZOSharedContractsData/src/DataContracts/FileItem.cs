@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
+{
+    [DataContract]
+    public class FileItem
+    {
+        [DataMember(Order = 1)]
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Runtime.Serialization;
+
+namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
+{
+    [DataContract]
+    public class SqlDatabaseInformationDto
+    {
+        [DataMember(Order = 1)]
+        public string Hostname { get; set; }
+        [DataMember(Order = 2)]
+        public string Instance { get; set; }
+        [DataMember(Order = 3)]
+        public string DatabaseName { get; set; }
+        [DataMember(Order = 4)]
+        public int RecoveryModel { get; set; }
+        [DataMember(Order = 5)]
+        public string HostAndInstance { get; set; }
+    }
+}
