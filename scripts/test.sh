@@ -6,11 +6,13 @@ cd "$(dirname "$0")/.."
 export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1 MONO_IOMAP=all
 need=()
 command -v mono >/dev/null || need+=(mono-complete)
+ls /usr/lib/postgresql/*/bin/initdb >/dev/null 2>&1 || need+=(postgresql)
 if ((${#need[@]})); then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
 dotnet build SELLEZO.sln -c Release -v q -nologo
+dotnet build stubs/SqlServer/SqlServer.csproj -c Release -v q -nologo
 rm -rf TestResults
 set +e
 unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh; dotnet test SELLEZO.sln -c Release --no-build --logger trx --results-directory TestResults'

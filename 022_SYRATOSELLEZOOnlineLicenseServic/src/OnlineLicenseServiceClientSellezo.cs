@@ -1,7 +1,6 @@
 using System;
 using SYRATO.LicensingContracts_;
-using SYRATO.SELLEZO.OperationContracts_.Licensing;
-using SYRATO.SELLEZO.OperationContracts_.Shared;
+using SYRATO.OlsSyncClient.SharedContracts.OperationContracts;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts.TSE;
 using Newtonsoft.Json;

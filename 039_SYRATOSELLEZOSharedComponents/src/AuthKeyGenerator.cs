@@ -1,7 +1,7 @@
 namespace SYRATO.SELLEZO.SharedComponents_
 {
     using BCrypt.Net;
-    using SYRATO.SELLEZO.OperationContracts_.Shared;
+    using SYRATO.OlsSyncClient.SharedContracts.OperationContracts;
 
     public class AuthKeyGenerator : IAuthKeyGenerator
     {

@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using SYRATO.ModuleLoader_;
+using SYRATO.OlsSyncClient.SharedContracts.OperationContracts;
 using SYRATO.SELLEZO.OperationContracts_.Shared;
 using SimpleInjector;
 

@@ -6,7 +6,7 @@ namespace SYRATO.SELLEZO.SharedComponents_;
 
 public static class StringTurncator
 {
-    public static List<SoftwareDtoWithInstallPath> TurncateSoftwareEntries(IEnumerable<SoftwareDtoWithInstallPath> softwareDtos, int maxStringLength)
+    public static List<SoftwareDtoWithInstallPath> TurncateSoftwareEntries(this IEnumerable<SoftwareDtoWithInstallPath> softwareDtos, int maxStringLength)
     {
         return softwareDtos.Select(x => new SoftwareDtoWithInstallPath
             {

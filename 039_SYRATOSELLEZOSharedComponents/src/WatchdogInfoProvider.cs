@@ -66,7 +66,10 @@ namespace SYRATO.SELLEZO.SharedComponents_
             mmfSecurity.AddAccessRule(rule);
 
             //Set those security settings to the memory mapped file.
-            _memoryMappedFile.SetAccessControl(mmfSecurity);
+            // Mono has no access control on memory-mapped files (NotImplementedException), so there
+            // the rule is not set.
+            if (Type.GetType("Mono.Runtime") == null)
+                _memoryMappedFile.SetAccessControl(mmfSecurity);
 
             _watchdogInfoProviderTimer = new(_interval);
             _watchdogInfoProviderTimer.Elapsed += (object sender, ElapsedEventArgs args) => WriteTimestampToSharedMemory();

@@ -41,6 +41,26 @@ namespace SqlServerStandIn
             }
         }
 
+        public static object ServerProperty(string name)
+        {
+            switch (name.ToLowerInvariant())
+            {
+                case "machinename": case "servername": case "computernamephysicalnetbios": return ServerName;
+                case "instancename": return null;
+                case "productversion": return "13.0.4001.0";
+                case "productlevel": return "SP1";
+                case "productmajorversion": return "13";
+                case "edition": return "Developer Edition (64-bit)";
+                case "engineedition": return 3;
+                case "editionid": return 1493152144;
+                case "collation": return "Latin1_General_CI_AS";
+                case "isclustered": case "isintegratedsecurityonly": case "ishadrenabled": case "issingleuser": return 0;
+                case "isfulltextinstalled": return 0;
+                case "processid": return Environment.ProcessId;
+                default: return null;
+            }
+        }
+
         public static void Log(string s)
         {
             lock (LogLock) Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff ") + s);
@@ -154,6 +174,7 @@ namespace SqlServerStandIn
                     if (!Ready.ContainsKey(PgName(db)))
                     {
                         Run(c, SetupSql.Replace("{SERVER}", ServerName.Replace("'", "''")));
+                        c.ReloadTypes();
                         Ready[PgName(db)] = true;
                     }
                 }
@@ -200,6 +221,7 @@ CREATE TABLE IF NOT EXISTS dbo.backupmediafamily (
 ";
 
         private const string SetupSql = @"
+SET check_function_bodies = off;
 CREATE EXTENSION IF NOT EXISTS citext SCHEMA public;
 CREATE SCHEMA IF NOT EXISTS dbo;
 CREATE SCHEMA IF NOT EXISTS sys;
@@ -282,6 +304,7 @@ CREATE OR REPLACE FUNCTION dbo.db_id(text DEFAULT NULL) RETURNS integer LANGUAGE
  $$SELECT database_id FROM sys.databases WHERE pg_name = coalesce(lower($1), current_database())$$;
 CREATE OR REPLACE FUNCTION dbo.db_name(integer DEFAULT NULL) RETURNS citext LANGUAGE sql STABLE AS
  $$SELECT name FROM sys.databases WHERE CASE WHEN $1 IS NULL THEN pg_name = current_database() ELSE database_id = $1 END$$;
+CREATE OR REPLACE FUNCTION dbo.schema_id(text DEFAULT 'dbo') RETURNS integer LANGUAGE sql STABLE AS $$SELECT oid::integer FROM pg_namespace WHERE nspname = lower($1)$$;
 CREATE OR REPLACE FUNCTION dbo.schema_name(integer DEFAULT NULL) RETURNS citext LANGUAGE sql STABLE AS $$SELECT 'dbo'::citext$$;
 CREATE OR REPLACE FUNCTION dbo.is_srvrolemember(text, text DEFAULT NULL) RETURNS integer LANGUAGE sql STABLE AS $$SELECT 1$$;
 CREATE OR REPLACE FUNCTION dbo.is_member(text) RETURNS integer LANGUAGE sql STABLE AS $$SELECT 1$$;
@@ -304,8 +327,8 @@ CREATE OR REPLACE FUNCTION dbo.tsql_bool_int_eq(boolean, integer) RETURNS boolea
 CREATE OR REPLACE FUNCTION dbo.tsql_int_bool_eq(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$SELECT $2 = ($1 <> 0)$$;
 CREATE OR REPLACE FUNCTION dbo.tsql_bool_int_ne(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$SELECT $1 <> ($2 <> 0)$$;
 CREATE OR REPLACE FUNCTION dbo.tsql_int_bool_ne(integer, boolean) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$SELECT $2 <> ($1 <> 0)$$;
-CREATE OR REPLACE FUNCTION dbo.tsql_ts_plus(timestamp, double precision) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$SELECT $1 + $2 * interval '1 day'$$;
-CREATE OR REPLACE FUNCTION dbo.tsql_ts_minus(timestamp, double precision) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$SELECT $1 - $2 * interval '1 day'$$;
+CREATE OR REPLACE FUNCTION dbo.tsql_ts_plus(timestamp, integer) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$SELECT $1 + $2 * interval '1 day'$$;
+CREATE OR REPLACE FUNCTION dbo.tsql_ts_minus(timestamp, integer) RETURNS timestamp LANGUAGE sql IMMUTABLE AS $$SELECT $1 - $2 * interval '1 day'$$;
 DO $$ BEGIN
   CREATE OPERATOR dbo.= (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = dbo.tsql_bool_int_eq);
   CREATE OPERATOR dbo.= (LEFTARG = integer, RIGHTARG = boolean, FUNCTION = dbo.tsql_int_bool_eq);

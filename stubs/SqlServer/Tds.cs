@@ -225,7 +225,7 @@ namespace SqlServerStandIn
         public static Col Describe(string name, string pgType, List<object[]> rows, int ordinal)
         {
             var c = new Col { Name = name };
-            switch (pgType)
+            switch (System.Text.RegularExpressions.Regex.Replace(pgType, @"\([^)]*\)", "").Replace("  ", " ").Trim())
             {
                 case "integer": case "int4": c.Type = 0x26; c.Len = 4; break;
                 case "bigint": case "int8": c.Type = 0x26; c.Len = 8; break;

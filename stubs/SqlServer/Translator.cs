@@ -495,7 +495,7 @@ namespace SqlServerStandIn
                 try
                 {
                     value = kind == "single_blob"
-                        ? "'\\x" + Convert.ToHexString(System.IO.File.ReadAllBytes(Backend.LocalPath(file))) + "'::bytea"
+                        ? "'\\x" + System.Convert.ToHexString(System.IO.File.ReadAllBytes(Backend.LocalPath(file))) + "'::bytea"
                         : "'" + System.IO.File.ReadAllText(Backend.LocalPath(file)).Replace("'", "''") + "'";
                 }
                 catch (Exception)
@@ -567,6 +567,14 @@ namespace SqlServerStandIn
                         return "cast(count";
                     }
                     case "sum": return "dbo.tsum";
+                    case "serverproperty":
+                        if (_t[i + 2].K == TK.Str && _t[i + 3].IsOp(")"))
+                        {
+                            var prop = Backend.ServerProperty(_t[i + 2].T);
+                            _t.RemoveRange(i + 1, 3);
+                            return prop == null ? "null::citext" : prop is int n ? n.ToString() : "'" + prop.ToString().Replace("'", "''") + "'::citext";
+                        }
+                        return "null::citext";
                     case "convert": return Convert(i);
                     case "datediff": case "dateadd": case "datepart": case "datename": case "datediff_big":
                         if (_t[i + 2].K == TK.Word) _t[i + 2] = Tok.Raw("'" + _t[i + 2].L + "'");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Discovery;
 using SYRATO.ApplicationFoundation.Components.ConfigFileIo;
 using SYRATO.ConnectionInfoServiceAdminClient_;
 using SYRATO.ConnectionInfoServiceClient;
@@ -58,7 +59,7 @@ namespace Clients.Tests
         private readonly ServiceHost _host;
         public readonly Uri Admin, Client;
 
-        public ConnectionInfoHost()
+        public ConnectionInfoHost(string discoveryScope = null)
         {
             var port = LoopbackApi.FreePort();
             Admin = new Uri($"net.tcp://127.0.0.1:{port}/ConnectionInfoService/admin");
@@ -70,7 +71,16 @@ namespace Clients.Tests
             _host.Credentials.ServiceCertificate.Certificate = new ChannelFactoryBuilder(new ConfigAccess(TestConfig.Create())).Certificate;
             _host.Credentials.ClientCertificate.Authentication.CertificateValidationMode = System.ServiceModel.Security.X509CertificateValidationMode.None;
             _host.AddServiceEndpoint(typeof(IConnectionInfoServiceAdminClient), binding, Admin);
-            _host.AddServiceEndpoint(typeof(IConnectionInfoServiceClient), binding, Client);
+            var client = _host.AddServiceEndpoint(typeof(IConnectionInfoServiceClient), binding, Client);
+            if (discoveryScope != null)
+            {
+                // Announced over WS-Discovery like the server's endpoints, with the scope clients look for.
+                var scope = new EndpointDiscoveryBehavior();
+                scope.Scopes.Add(new Uri(discoveryScope));
+                client.Behaviors.Add(scope);
+                _host.Description.Behaviors.Add(new ServiceDiscoveryBehavior());
+                _host.AddServiceEndpoint(new UdpDiscoveryEndpoint());
+            }
             _host.Open();
         }
 
@@ -123,6 +133,20 @@ namespace Clients.Tests
                 legacy.RemoveConnectionServiceAddressSetting();
                 Assert.Null(legacy.GetConnectionServiceAddressFromAppConfig());
                 Assert.DoesNotContain("CIS_ServerAddress", File.ReadAllText(config.FilePath));
+            }
+        }
+
+        [Fact]
+        public void ClientWithoutAddress_FindsTheServiceByItsScope()
+        {
+            var scope = "http://filiale-" + Guid.NewGuid().ToString("N");
+            using (var host = new ConnectionInfoHost(scope))
+            {
+                host.Store.AddOrUpdateConnection(new ConnectionBase("VCS", 9000, "Data Source=db1"));
+                var builder = new ChannelFactoryBuilder(new ConfigAccess(TestConfig.Create("CIS_Scope", scope)));
+                Assert.Equal("VCS", new ConnectionInfoServiceClient(builder).GetConnections().Single().Name);
+                var other = new ChannelFactoryBuilder(new ConfigAccess(TestConfig.Create("CIS_Scope", scope + "x")));
+                Assert.Throws<EndpointNotFoundException>(() => new ConnectionInfoServiceClient(other).GetConnections());
             }
         }
 

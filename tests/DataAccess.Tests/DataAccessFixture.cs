@@ -79,7 +79,7 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             Execute(Server + "Initial Catalog=master", "CREATE DATABASE [SellezoVcsTests]");
             Execute(VcsConnectionString, @"
 CREATE TABLE ApplicationParameters (RecordID int, ApPaApplicationID int, ApPaParameterID int, ApPaTextValue nvarchar(255), ApPaNumericValue float, ApPaDateValue datetime, CreateDate datetime, CreateBy nvarchar(50), ChangeDate datetime, ChangeBy nvarchar(50));
-CREATE TABLE SystemCounter (SyCoTableFieldName nvarchar(100), SyCoCondition nvarchar(100), SyCoNCondition int, SyCoFieldValue int);
+CREATE TABLE SystemCounter (SyCoTableFieldName nvarchar(100), SyCoCondition int, SyCoFieldValue int, SyCoNCondition nvarchar(100));
 CREATE TABLE Company (CompCompId int, CompAddrID int, CompDescription1 nvarchar(100), CompPostageAdress nvarchar(255));
 CREATE TABLE Adress (AdreAddrId int, AdreStrasse nvarchar(100), AdrePlz nvarchar(20), AdreOrt nvarchar(100), AdreSearchField nvarchar(100));
 CREATE TABLE Ansprechpartner (AnspAddrId int, AnspContactID int, AnspDied int, AnspName nvarchar(100));

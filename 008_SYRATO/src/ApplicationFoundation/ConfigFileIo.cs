@@ -33,7 +33,8 @@ namespace SYRATO.ApplicationFoundation.Components.ConfigFileIo
         public void RemoveSetting(string key)
         {
             Configuration.AppSettings.Settings.Remove(key);
-            Configuration.Save(ConfigurationSaveMode.Modified);
+            // forceSaveAll: Mono does not write the removal of the last key with Modified alone.
+            Configuration.Save(ConfigurationSaveMode.Modified, true);
         }
     }
 }

@@ -6,10 +6,8 @@ using Dapper;
 using SYRATO.MssqlMaintenance.Enums;
 using SYRATO.MssqlMaintenance.Extensions;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
-using SYRATO.MssqlMaintenance.Helpers;
 using Common.Logging;
 using SYRATO.LicensingContracts_;
-using SYRATO.MssqlMaintenance.Mapper;
 using SYRATO.SELLEZO.OperationContracts_;
 
 namespace SYRATO.MssqlMaintenance.Common

@@ -84,10 +84,14 @@ namespace SYRATO.SELLEZO.Communication_
         });
 
     /// <summary>
-    /// Any non-blank value enables the search, so "false" or "0" still turns it on.
+    /// Any non-blank value enables the search, except "false" and "0".
     /// </summary>
     private static readonly Lazy<bool> ConfiguredWmiSoftwareSearch = new Lazy<bool>(
-      () => string.IsNullOrWhiteSpace(TryGetAppSetting(StaticConfig.Configuration, WmiSoftwareSearchEnabledKey)) ? false : true);
+      () =>
+        {
+          var wmi = TryGetAppSetting(StaticConfig.Configuration, WmiSoftwareSearchEnabledKey)?.Trim();
+          return !string.IsNullOrEmpty(wmi) && wmi != "0" && !wmi.Equals("false", StringComparison.OrdinalIgnoreCase);
+        });
 
     private static readonly Lazy<string> DetectedIp = new Lazy<string>(
       () =>

@@ -18,6 +18,7 @@ using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using Group = SYRATO.AuthenticationClientShared_.DataContracts.Group;
 using JpsResourceKey = SYRATO.AuthenticationClientShared_.DataContracts.JpsResourceKey;
 using Language = SYRATO.AuthenticationClientShared_.DataContracts.Language;
 

@@ -10,7 +10,7 @@ namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
     public class ClientSvcToServerSvcHub : Hub
     {
         private readonly IConnectionIdToClientStore _connectionIdToClientStore;
-        private readonly ILog _log = LogManager.GetLogger<ServerSvcToClientSvcHub>();
+        private readonly ILog _log = LogManager.GetLogger<ClientSvcToServerSvcHub>();
 
         public ClientSvcToServerSvcHub(IConnectionIdToClientStore connectionIdToClientStore)
         {

@@ -9,6 +9,7 @@ using SYRATO.SELLEZO.OperationContracts_.SignalR;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
 using Microsoft.AspNet.SignalR;
+using Microsoft.AspNet.SignalR.Hubs;
 
 namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 {
@@ -78,7 +79,7 @@ namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 			}
 			else
 			{
-				Clients.Caller.SendStatus( machineName, ClientStatus.Error );
+				Clients.Caller.SendClientStatus( new ClientWithStatus { MachineName = machineName, ClientStatus = ClientStatus.Error } );
 			}
 		}
 
@@ -86,7 +87,7 @@ namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 		{
 			var serverConnectionId = _connectionIdToClientStore.GetServerSvcConnectionId(  );
 
-			Clients.Client( serverConnectionId ).SendStatus( clientStatus );
+			Clients.Client( serverConnectionId ).SendClientStatus( clientStatus );
 		}
 
 		public void InstallClientsWithLogOff( IEnumerable<string> machineNames, FileInformationDto fileInfo )
@@ -108,7 +109,8 @@ namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 		public void NotifyLogOffUsers( IReadOnlyList<UserAccountWithConnectionState> userAccountWithConnectionStates )
 		{
 			var serverConnectionId = _connectionIdToClientStore.GetServerSvcConnectionId( );
-			Clients.Client( serverConnectionId ).NotifyLogOffUsers( userAccountWithConnectionStates );
+			var (_, machineName) = _connectionIdToClientStore.TryGetMachineNameById( Context.ConnectionId );
+			Clients.Client( serverConnectionId ).NotifyLogOffUsers( userAccountWithConnectionStates, machineName );
 		}
 
 		public void SendAllClientsInfo()
@@ -146,6 +148,11 @@ namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 			}
 		}
 
+		public void BroadcastMessageToClient( string user, string message )
+		{
+			Clients.All.BroadcastMessageToClient( user, message );
+		}
+
 		public async Task BroadcastServerShutdown()
 		{
 			await Clients.All.BroadcastServerShutdown();
@@ -161,10 +168,12 @@ namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 			}
 			else
 			{
-				Clients.Caller.NotifyLogOffUsers( Enumerable.Empty<UserAccountWithConnectionState>() );
+				Clients.Caller.NotifyLogOffUsers( Enumerable.Empty<UserAccountWithConnectionState>(), machineName );
 			}
 		}
 
+		// SignalR unterscheidet Überladungen nur nach der Anzahl der Parameter: die Liste bekommt einen eigenen Namen.
+		[HubMethodName( "getUserSessionsOfMachines" )]
 		public void GetUserSessions( IEnumerable<string> machineNames )
 		{
 			var connectionsIds = _connectionIdToClientStore.GetConnectionIdsByName( machineNames ).ToList();
@@ -264,7 +273,7 @@ namespace SYRATO.SELLEZO.SignalRComponents_.Hubs
 			}
 			else
 			{
-				Clients.Caller.NotifyRestartService( machineName , false );
+				Clients.Caller.NotifyRestartService( false, machineName );
 			}
 		}
 

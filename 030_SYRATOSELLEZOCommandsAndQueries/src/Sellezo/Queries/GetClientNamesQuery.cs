@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries
+{
+    public class GetClientNamesQuery : IQuery<IEnumerable<string>>
+    {
+    }
+}

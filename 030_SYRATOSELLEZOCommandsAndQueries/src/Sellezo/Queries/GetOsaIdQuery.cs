@@ -1,0 +1,9 @@
+using System;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries
+{
+    public class GetOsaIdQuery : IQuery<Guid>
+    {
+    }
+}

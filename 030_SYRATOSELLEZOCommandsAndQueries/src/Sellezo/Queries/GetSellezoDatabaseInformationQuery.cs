@@ -1,0 +1,9 @@
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries
+{
+    public class GetSellezoDatabaseInformationQuery : IQuery<SqlDatabaseInformationWithConnectString>
+    {
+    }
+}

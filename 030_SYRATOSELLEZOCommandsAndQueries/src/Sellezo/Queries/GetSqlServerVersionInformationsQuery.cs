@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries
+{
+    public class GetSqlServerVersionInformationsQuery : IQuery<IReadOnlyList<SqlServerVersionInfos>>
+    {
+    }
+}

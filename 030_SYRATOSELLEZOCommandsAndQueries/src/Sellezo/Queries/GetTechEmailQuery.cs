@@ -1,0 +1,8 @@
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries
+{
+    public class GetTechEmailQuery : IQuery<string>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries
+{
+    public class GetUnsendInstallReportsQuery : IQuery<IReadOnlyList<InstallReportData>>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+
+namespace SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries
+{
+    public class UserByUsernameQuery : IQuery<UserDto>
+    {
+        public string Username { get; }
+
+        public UserByUsernameQuery(string username)
+        {
+            Username = username;
+        }
+    }
+}
