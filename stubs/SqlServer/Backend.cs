@@ -32,13 +32,6 @@ namespace SqlServerStandIn
                 if (!DatabaseExists(db)) CreateDatabase(db);
             using (var c = Open("msdb"))
                 Run(c, MsdbSql);
-            using (var c = Open("master"))
-            {
-                Run(c, "CREATE TABLE IF NOT EXISTS public.tds_names (lname text PRIMARY KEY, name text)");
-                using var cmd = new NpgsqlCommand("SELECT name FROM public.tds_names", c);
-                using var r = cmd.ExecuteReader();
-                while (r.Read()) Names.Record(r.GetString(0));
-            }
         }
 
         public static object ServerProperty(string name)
@@ -81,7 +74,12 @@ namespace SqlServerStandIn
         public static string LocalPath(string path)
         {
             if (path.Length >= 2 && path[1] == ':')
-                return Path.Combine(Path.GetDirectoryName(BackupDirectory) ?? "/tmp", path.Substring(0, 1) + path.Substring(2).Replace('\\', '/').TrimStart('/'));
+            {
+                // A Windows drive is a folder below the backup root's parent; its directories exist as on the server's disk.
+                var local = Path.Combine(Path.GetDirectoryName(BackupDirectory) ?? "/tmp", path.Substring(0, 1) + "/" + path.Substring(2).Replace('\\', '/').TrimStart('/'));
+                Directory.CreateDirectory(Path.GetDirectoryName(local) ?? "/tmp");
+                return local;
+            }
             return path.Replace('\\', '/');
         }
 
@@ -112,7 +110,7 @@ namespace SqlServerStandIn
             using var c = Admin();
             try
             {
-                Run(c, "CREATE DATABASE \"" + PgName(db).Replace("\"", "\"\"") + "\" TEMPLATE template0 ENCODING 'UTF8' LC_COLLATE 'C' LC_CTYPE 'C'");
+                Run(c, "CREATE DATABASE \"" + PgName(db).Replace("\"", "\"\"") + "\" TEMPLATE template0 ENCODING 'UTF8' LC_COLLATE 'C.UTF-8' LC_CTYPE 'C.UTF-8'");
             }
             catch (PostgresException e) when (e.SqlState == "42P04")
             {
@@ -175,6 +173,9 @@ namespace SqlServerStandIn
                     {
                         Run(c, SetupSql.Replace("{SERVER}", ServerName.Replace("'", "''")));
                         c.ReloadTypes();
+                        using (var cmd = new NpgsqlCommand("SELECT name FROM public.tds_names", c))
+                        using (var r = cmd.ExecuteReader())
+                            while (r.Read()) Names.Record(r.GetString(0));
                         Ready[PgName(db)] = true;
                     }
                 }
@@ -182,9 +183,8 @@ namespace SqlServerStandIn
             return c;
         }
 
-        public static void SaveNames(IEnumerable<string> names)
+        public static void SaveNames(NpgsqlConnection c, IEnumerable<string> names)
         {
-            using var c = Open("master");
             foreach (var n in names)
             {
                 if (n.StartsWith("#") || n.StartsWith("@")) continue;
@@ -358,6 +358,36 @@ CREATE OR REPLACE VIEW sys.master_files AS
 CREATE OR REPLACE VIEW sys.database_files AS
  SELECT file_id, name, physical_name, type, type_desc, size, state_desc, max_size, growth, is_percent_growth
  FROM sys.master_files WHERE database_id = (SELECT database_id FROM sys.databases WHERE pg_name = current_database());
+CREATE TABLE IF NOT EXISTS public.tds_names (lname text PRIMARY KEY, name text);
+CREATE SCHEMA IF NOT EXISTS tds_is;
+CREATE OR REPLACE FUNCTION tds_is.spelled(text) RETURNS citext LANGUAGE sql STABLE AS $$SELECT coalesce((SELECT name FROM public.tds_names WHERE lname = $1), $1)::citext$$;
+CREATE OR REPLACE VIEW tds_is.tables AS
+ SELECT dbo.db_name() AS table_catalog, n.nspname::citext AS table_schema, tds_is.spelled(c.relname) AS table_name,
+  (CASE c.relkind WHEN 'v' THEN 'VIEW' ELSE 'BASE TABLE' END)::citext AS table_type
+ FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
+ WHERE c.relkind IN ('r', 'p', 'v') AND n.nspname NOT IN ('pg_catalog', 'information_schema', 'sys', 'tds_is', 'public') AND n.nspname NOT LIKE 'pg\_%';
+CREATE OR REPLACE VIEW tds_is.columns AS
+ SELECT dbo.db_name() AS table_catalog, n.nspname::citext AS table_schema, tds_is.spelled(c.relname) AS table_name,
+  tds_is.spelled(a.attname) AS column_name, a.attnum::integer AS ordinal_position, pg_get_expr(d.adbin, d.adrelid)::citext AS column_default,
+  (CASE WHEN a.attnotnull THEN 'NO' ELSE 'YES' END)::citext AS is_nullable,
+  (CASE format_type(a.atttypid, NULL) WHEN 'citext' THEN 'nvarchar' WHEN 'integer' THEN 'int' WHEN 'boolean' THEN 'bit' WHEN 'uuid' THEN 'uniqueidentifier'
+    WHEN 'timestamp without time zone' THEN CASE WHEN a.atttypmod = 3 THEN 'datetime' ELSE 'datetime2' END WHEN 'numeric' THEN 'decimal' WHEN 'bytea' THEN 'varbinary'
+    WHEN 'double precision' THEN 'float' WHEN 'timestamp with time zone' THEN 'datetimeoffset' WHEN 'time without time zone' THEN 'time' ELSE format_type(a.atttypid, NULL) END)::citext AS data_type,
+  (CASE WHEN a.atttypid IN ('citext'::regtype, 'bytea'::regtype, 'text'::regtype) THEN -1 END) AS character_maximum_length,
+  (CASE WHEN a.atttypid = 'numeric'::regtype AND a.atttypmod > 0 THEN ((a.atttypmod - 4) >> 16) END) AS numeric_precision,
+  (CASE WHEN a.atttypid = 'numeric'::regtype AND a.atttypmod > 0 THEN ((a.atttypmod - 4) & 65535) END) AS numeric_scale
+ FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid JOIN pg_namespace n ON n.oid = c.relnamespace
+  LEFT JOIN pg_attrdef d ON d.adrelid = a.attrelid AND d.adnum = a.attnum
+ WHERE a.attnum > 0 AND NOT a.attisdropped AND c.relkind IN ('r', 'p', 'v')
+  AND n.nspname NOT IN ('pg_catalog', 'information_schema', 'sys', 'tds_is', 'public') AND n.nspname NOT LIKE 'pg\_%';
+CREATE OR REPLACE VIEW tds_is.schemata AS SELECT dbo.db_name() AS catalog_name, n.nspname::citext AS schema_name, 'dbo'::citext AS schema_owner
+ FROM pg_namespace n WHERE n.nspname NOT IN ('pg_catalog', 'information_schema', 'sys', 'tds_is', 'public', 'pg_toast') AND n.nspname NOT LIKE 'pg\_%';
+CREATE OR REPLACE VIEW sys.default_constraints AS
+ SELECT (c.relname || '_' || a.attname || '_df')::citext AS name, d.adrelid::integer AS parent_object_id, d.adnum::integer AS parent_column_id,
+  pg_get_expr(d.adbin, d.adrelid)::citext AS definition, 'D'::citext AS type
+ FROM pg_attrdef d JOIN pg_class c ON c.oid = d.adrelid JOIN pg_attribute a ON a.attrelid = d.adrelid AND a.attnum = d.adnum;
+CREATE OR REPLACE FUNCTION dbo.col_name(integer, integer) RETURNS citext LANGUAGE sql STABLE AS
+ $$SELECT tds_is.spelled(attname) FROM pg_attribute WHERE attrelid = $1 AND attnum = $2$$;
 CREATE OR REPLACE VIEW sys.schemas AS SELECT n.nspname::citext AS name, n.oid::integer AS schema_id FROM pg_namespace n
  WHERE n.nspname NOT LIKE 'pg\_%' AND n.nspname NOT IN ('information_schema', 'sys', 'public');
 CREATE OR REPLACE VIEW sys.tables AS SELECT c.relname::citext AS name, c.oid::integer AS object_id, c.relnamespace::integer AS schema_id,

@@ -390,7 +390,7 @@ namespace SqlServerStandIn
                 if (ex > 0) { InsertExec(t, ex); return; }
             }
             RunTranslated(t, false);
-            if (first == "create" || first == "alter") Backend.SaveNames(t.Where(k => k.IsName).Select(k => k.T).Distinct());
+            if (first == "create" || first == "alter") Backend.SaveNames(_pg, t.Where(Translator.IsNameToken).Select(k => k.T).Distinct());
         }
 
         private static int IndexTop(List<Tok> t, Func<Tok, bool> f)
@@ -615,6 +615,24 @@ namespace SqlServerStandIn
                     Emit(rs2, 0xC1);
                     return;
                 }
+                case "sp_rename":
+                {
+                    // sp_rename 'schema.table[.column|.index]', 'new name', 'OBJECT'|'COLUMN'|'INDEX'
+                    var parts = Convert.ToString(Arg(0)).Split('.').Select(x => x.Trim('[', ']')).ToList();
+                    var newName = Convert.ToString(Arg(1));
+                    var kind = Convert.ToString(Arg(2)).ToUpperInvariant();
+                    string Q(string x) => "\"" + x.ToLowerInvariant().Replace("\"", "\"\"") + "\"";
+                    var schema = parts.Count > (kind == "COLUMN" || kind == "INDEX" ? 2 : 1) ? Q(parts[0]) + "." : "";
+                    if (kind == "COLUMN")
+                        Pg("ALTER TABLE " + schema + Q(parts[parts.Count - 2]) + " RENAME COLUMN " + Q(parts[parts.Count - 1]) + " TO " + Q(newName));
+                    else if (kind == "INDEX")
+                        Pg("ALTER INDEX " + schema + Q(parts[parts.Count - 2] + "$" + parts[parts.Count - 1]) + " RENAME TO " + Q(parts[parts.Count - 2] + "$" + newName));
+                    else
+                        Pg("ALTER TABLE " + schema + Q(parts[parts.Count - 1]) + " RENAME TO " + Q(newName));
+                    Backend.SaveNames(_pg, new[] { newName });
+                    Names.Record(newName);
+                    return;
+                }
                 case "xp_instance_regread": case "xp_regread":
                 {
                     // The only key the code reads is the instance's default backup directory.
@@ -630,9 +648,76 @@ namespace SqlServerStandIn
                     }
                     return;
                 }
+                case "databasebackup": case "databaseintegritycheck": case "indexoptimize":
+                    MaintenanceProcedure(name, args.Where(a => a.Item1 != null).ToDictionary(a => a.Item1, a => Convert.ToString(a.Item2.Value, CultureInfo.InvariantCulture)));
+                    return;
                 default:
                     throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
             }
+        }
+
+        // The maintenance procedures the code calls by name (DatabaseBackup, DatabaseIntegrityCheck, IndexOptimize with
+        // @Databases, @Directory, @BackupType, @CleanupTime): each database is backed up, checked or vacuumed.
+        private void MaintenanceProcedure(string name, Dictionary<string, string> p)
+        {
+            string P(string key) => p.TryGetValue(key, out var v) && !string.IsNullOrEmpty(v) ? v : null;
+            var all = new List<string>();
+            using (var cmd = new NpgsqlCommand("SELECT name FROM sys.databases ORDER BY database_id", _pg))
+            using (var r = cmd.ExecuteReader())
+                while (r.Read()) all.Add(r.GetString(0));
+            var system = new[] { "master", "msdb" };
+            var dbs = new List<string>();
+            foreach (var item in (P("databases") ?? "").Split(',').Select(x => x.Trim()).Where(x => x != ""))
+            {
+                var key = item.ToUpperInvariant();
+                if (key == "ALL_DATABASES") dbs.AddRange(all);
+                else if (key == "SYSTEM_DATABASES") dbs.AddRange(all.Where(d => system.Contains(d, StringComparer.OrdinalIgnoreCase)));
+                else if (key == "USER_DATABASES") dbs.AddRange(all.Where(d => !system.Contains(d, StringComparer.OrdinalIgnoreCase)));
+                else if (item.StartsWith("-")) dbs.RemoveAll(d => d.Equals(item.Substring(1), StringComparison.OrdinalIgnoreCase));
+                else dbs.Add(all.FirstOrDefault(d => d.Equals(item, StringComparison.OrdinalIgnoreCase)) ?? throw new SqlError(50000, "The following databases in the @Databases parameter do not exist: [" + item + "]."));
+            }
+            if (dbs.Count == 0) throw new SqlError(50000, "The value for the parameter @Databases is not supported.");
+            foreach (var db in dbs.Distinct(StringComparer.OrdinalIgnoreCase))
+            {
+                if (name == "databaseintegritycheck")
+                {
+                    Dbcc(new List<Tok> { Tok.Raw("dbcc"), new Tok { K = TK.Word, T = "checkdb" }, new Tok { K = TK.Op, T = "(" }, new Tok { K = TK.Str, T = db }, new Tok { K = TK.Op, T = ")" } });
+                    continue;
+                }
+                if (name == "indexoptimize")
+                {
+                    using (var c = Backend.Open(db)) Backend.Run(c, "VACUUM ANALYZE");
+                    _w.Message(false, 0, 0, "IndexOptimize: " + db);
+                    continue;
+                }
+                var type = (P("backuptype") ?? "FULL").ToUpperInvariant();
+                var model = Backend.GetComment(db)[1];
+                var isSystem = system.Contains(db, StringComparer.OrdinalIgnoreCase);
+                if (type != "FULL" && (P("changebackuptype") ?? "N") == "Y" && !HasFullBackup(db)) type = "FULL";
+                if (type == "LOG" && !model.Equals("FULL", StringComparison.OrdinalIgnoreCase) || type != "FULL" && isSystem)
+                {
+                    _w.Message(false, 50000, 10, "The database " + db + " is skipped for " + type + " backups (recovery model " + model + ").");
+                    continue;
+                }
+                var dir = Path.Combine(Backend.LocalPath(P("directory") ?? Backend.BackupDirectory), Backend.ServerName, db, type);
+                Directory.CreateDirectory(dir);
+                var file = Path.Combine(dir, Backend.ServerName + "_" + db + "_" + type + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + (type == "LOG" ? ".trn" : ".bak"));
+                var t = new List<Tok> { Tok.Raw("backup"), new Tok { K = TK.Word, T = type == "LOG" ? "log" : "database" }, new Tok { K = TK.Quoted, T = db },
+                    new Tok { K = TK.Word, T = "to" }, new Tok { K = TK.Word, T = "disk" }, new Tok { K = TK.Op, T = "=" }, new Tok { K = TK.Str, T = file } };
+                if (type == "DIFF") { t.Add(new Tok { K = TK.Word, T = "with" }); t.Add(new Tok { K = TK.Word, T = "differential" }); }
+                Backup(t);
+                if (int.TryParse(P("cleanuptime"), out var hours) && hours > 0)
+                    foreach (var old in Directory.GetFiles(dir).Where(f => f != file && File.GetLastWriteTime(f) < DateTime.Now.AddHours(-hours)))
+                        File.Delete(old);
+            }
+        }
+
+        private static bool HasFullBackup(string db)
+        {
+            using var msdb = Backend.Open("msdb");
+            using var cmd = new NpgsqlCommand("SELECT count(*) FROM dbo.backupset WHERE database_name = @d AND type = 'D' AND NOT is_copy_only", msdb);
+            cmd.Parameters.AddWithValue("d", db);
+            return Convert.ToInt64(cmd.ExecuteScalar()) > 0;
         }
 
         // INSERT [INTO] t (cols) EXEC ...: the procedure's first result set is inserted row by row.
@@ -854,7 +939,7 @@ namespace SqlServerStandIn
                 foreach (var p in tr.Params)
                 {
                     var v = GetVar(p);
-                    var np = new NpgsqlParameter(p, v.Type) { Value = v.Value ?? DBNull.Value };
+                    var np = v.PgType == "citext" ? new NpgsqlParameter(p, v.Value ?? DBNull.Value) { DataTypeName = "citext" } : new NpgsqlParameter(p, v.Type) { Value = v.Value ?? DBNull.Value };
                     if (v.Type == NpgsqlDbType.Unknown && !(v.Value is string) && !(v.Value is DBNull))
                         np.Value = Convert.ToString(v.Value, CultureInfo.InvariantCulture);
                     cmd.Parameters.Add(np);
@@ -869,7 +954,8 @@ namespace SqlServerStandIn
                             var rs = new ResultSet();
                             for (var i = 0; i < r.FieldCount; i++)
                             {
-                                rs.Names.Add(Names.Restore(r.GetName(i)));
+                                var n = r.GetName(i);
+                                rs.Names.Add(tr.SelectStar || tr.ColumnNames.Contains(n) ? Names.Restore(n) : "");
                                 rs.Types.Add(r.GetDataTypeName(i));
                             }
                             while (r.Read())

@@ -34,12 +34,20 @@ namespace SqlServerStandIn
         public Func<string, bool> IsTableVar = _ => false;
         public Func<string, string> SysVar = _ => "null";
         public string CurrentDatabase;
+        public readonly HashSet<string> ColumnNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        public bool SelectStar;
         private List<Tok> _t;
 
         public string Translate(List<Tok> toks)
         {
             _t = new List<Tok>(toks);
-            foreach (var k in _t) if (k.IsName) Names.Record(k.T);
+            for (var i = 0; i < _t.Count; i++)
+            {
+                var k = _t[i];
+                if (IsNameToken(k)) Names.Record(k.T);
+                if ((k.IsName || k.K == TK.Str) && !(i + 1 < _t.Count && _t[i + 1].IsOp("("))) ColumnNames.Add(k.T);
+                if (k.IsOp("*") && i > 0 && (_t[i - 1].Is("select") || _t[i - 1].IsOp(",") || _t[i - 1].IsOp(".") || _t[i - 1].Is("distinct"))) SelectStar = true;
+            }
             var first = _t[0].L;
             if (first == "create") CreateStatement();
             else if (first == "alter" && _t.Count > 1 && _t[1].Is("table")) AlterTable();
@@ -55,6 +63,9 @@ namespace SqlServerStandIn
             OpenRowset();
             return Emit();
         }
+
+        public static bool IsNameToken(Tok k) =>
+            k.K == TK.Quoted || (k.K == TK.Word && !Keywords.Contains(k.T) && !SoftKeywords.Contains(k.T) && MapType(k.T, new List<string>()) == null);
 
         // ---- structural rewrites -------------------------------------------------------------------------------
 
@@ -278,6 +289,19 @@ namespace SqlServerStandIn
                 return;
             }
             var drop = _t.FindIndex(k => k.Is("drop"));
+            if (drop > 0 && drop + 2 < _t.Count && _t[drop + 1].Is("constraint"))
+            {
+                // The names sys.default_constraints gives are "<table>_<column>_df": such a constraint is the column default.
+                var cname = _t[drop + 2].L;
+                var table = _t[drop - 1].L;
+                if (cname.StartsWith(table + "_") && cname.EndsWith("_df"))
+                {
+                    var col = cname.Substring(table.Length + 1, cname.Length - table.Length - 4);
+                    _t.RemoveRange(drop, _t.Count - drop);
+                    _t.Add(Tok.Raw("alter column " + Ident(col).T + " drop default"));
+                    return;
+                }
+            }
             if (drop > 0 && drop + 1 < _t.Count && !_t[drop + 1].Is("constraint") && !_t[drop + 1].Is("column"))
                 _t.Insert(drop + 1, Tok.Raw("column"));
         }
@@ -306,8 +330,13 @@ namespace SqlServerStandIn
                 else if (_t[i + 2].IsName && _t[i + 3].IsOp(".") && i + 4 < _t.Count && _t[i + 4].IsName && !(i + 5 < _t.Count && _t[i + 5].IsOp("."))) objAt = i + 4;
                 else continue;
                 if (i + 4 < _t.Count && objAt == i + 4 && _t[i + 4].IsName && i + 5 < _t.Count && _t[i + 5].IsOp(".")) continue;
+                var before = i > 0 ? _t[i - 1] : null;
+                if (before == null || !(before.Is("from") || before.Is("join") || before.Is("into") || before.Is("update") || before.Is("table") ||
+                                        before.Is("exec") || before.Is("execute") || before.Is("delete") || before.Is("insert") || before.IsOp(","))) continue;
+                if (_t[i].Is("sys")) continue;
                 var db = _t[i].T;
-                if (!string.Equals(db, CurrentDatabase, StringComparison.OrdinalIgnoreCase) && !OtherDatabases.Contains(db, StringComparer.OrdinalIgnoreCase))
+                var sys = objAt == i + 4 && _t[i + 2].Is("sys");
+                if (!sys && !string.Equals(db, CurrentDatabase, StringComparison.OrdinalIgnoreCase) && !OtherDatabases.Contains(db, StringComparer.OrdinalIgnoreCase))
                     OtherDatabases.Add(db);
                 if (objAt == i + 3) _t.RemoveRange(i, 3);
                 else _t.RemoveRange(i, 2);
@@ -534,10 +563,14 @@ namespace SqlServerStandIn
                     case TK.Var:
                         if (k.T.StartsWith("@@")) s = SysVar(k.L);
                         else if (IsTableVar(k.L)) s = Ident(k.L).T;
-                        else { Params.Add(k.L.Substring(1)); s = "@" + k.L.Substring(1); }
+                        else
+                        {
+                            Params.Add(k.L.Substring(1));
+                            s = "@" + k.L.Substring(1) + (next != null && next.Is("is") ? "::text" : "");
+                        }
                         break;
                     case TK.Quoted:
-                        s = Ident(k.T).T;
+                        s = k.L == "information_schema" && next != null && next.IsOp(".") ? "tds_is" : Ident(k.T).T;
                         break;
                     default:
                         s = Word(i, k, prev, next);
@@ -605,6 +638,7 @@ namespace SqlServerStandIn
                 }
             }
             if (l.StartsWith("#")) return Ident(l).T;
+            if (l == "information_schema" && next != null && next.IsOp(".")) return "tds_is";
             if (prev != null && prev.Is("as")) return Ident(k.T).T;
             if (Keywords.Contains(l)) return l;
             if (SoftKeywords.Contains(l) && (prev == null || prev.K == TK.Num || prev.K == TK.Raw || (prev.K == TK.Word && (Keywords.Contains(prev.T) || SoftKeywords.Contains(prev.T))) || prev.IsOp(")") || prev.K == TK.Var))

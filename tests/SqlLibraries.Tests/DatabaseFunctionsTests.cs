@@ -71,7 +71,7 @@ namespace SqlLibraries.Tests
         public void AppLog_KeepsOneRowPerMonthAndCountsRuns()
         {
             Db.SystemCounter();
-            Db.Exec("DROP TABLE IF EXISTS AppLog");
+            Db.Drop("AppLog");
             AppLog.WriteAppLog(new AppLogParams(Cs, 9000, "Test", ApplicationType.Application)); // no table: skipped
 
             Db.Table("AppLog", "ApLAppID int, ApLAppName nvarchar(50), ApLComputerName nvarchar(50), ApLComputerIP nvarchar(50), ApLCountRun int, ApLVersion nvarchar(50)");

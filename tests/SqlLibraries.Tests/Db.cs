@@ -55,9 +55,15 @@ namespace SqlLibraries.Tests
         /// <summary>Creates the table anew; the columns every SYRATO table carries are added.</summary>
         public static void Table(string name, string columns, bool auditColumns = true)
         {
-            Exec($"DROP TABLE IF EXISTS {name}");
+            Drop(name);
             Exec($"CREATE TABLE {name} ({columns}" +
                  (auditColumns ? ", CreateDate datetime NULL, CreateBy nvarchar(50) NULL, ChangeDate datetime NULL, ChangeBy nvarchar(50) NULL, RecordID int NULL" : "") + ")");
+        }
+
+        public static void Drop(string name)
+        {
+            try { Exec($"DROP TABLE {name}"); }
+            catch (SqlException) { } // not there yet
         }
 
         public static void SystemCounter() =>

@@ -125,15 +125,23 @@ namespace SqlLibraries.Tests
             var add = new DbAddLicenseFunctions();
 
             Assert.Equal(string.Empty, add.Get_InstallationKey(Cs));
-            var result = add.Add_Licenses(Cs, "ACDEFGHKL12BACDEFGHKL123\rKDRAHL7PCTBCDEFGHKLACDEF");
+            var result = add.Add_Licenses(Cs, "ACDEFGHKL12ACDEFGHKL123\rKDRAHL7PCTCDEFGHKLACDEF");
             Assert.Equal(0, result.AddedLicenses);
-            Assert.Equal(new[] { "ACDEFGHKL12BACDEFGHKL123 -> -3 -> Ungültiger InstallationKey", "KDRAHL7PCTBCDEFGHKLACDEF -> -3 -> Ungültiger InstallationKey" },
+            Assert.Equal(new[] { "ACDEFGHKL12ACDEFGHKL123 -> -3 -> Ungültiger InstallationKey", "KDRAHL7PCTCDEFGHKLACDEF -> -3 -> Ungültiger InstallationKey" },
                 result.InvalidLicenses);
             Assert.Equal(0, Db.Scalar<int>("SELECT COUNT(*) FROM SYRATOSystem_Licenses"));
 
             // with a connection that is not open every licence is refused as "not logged on"
             result = add.Add_Licenses(new SqlConnection(Cs), "ACDEF\rGHKL\r");
             Assert.Equal(new[] { "ACDEF -> -11 -> Nicht an der Datenbank angemeldet", "GHKL -> -11 -> Nicht an der Datenbank angemeldet" }, result.InvalidLicenses);
+
+            // the installation key comes from the file the subscriber row points to; this one holds no valid key
+            var keyFile = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(keyFile, "ACDEFGHKL12\r\nSonstiges");
+            Db.Exec("INSERT INTO SYRATOSystem_LicenseSubscriber VALUES ('53911cc5-c2ef-414a-be32-4f065c7c5bbc', @path)", new { path = Crypt(keyFile) });
+            Assert.Equal("ACDEFGHKL12", add.Get_InstallationKey(Cs));
+            Assert.Equal("ACDEF -> -3 -> Ungültiger InstallationKey", add.Add_Licenses(Cs, "ACDEF").InvalidLicenses.Single());
+            System.IO.File.Delete(keyFile);
         }
     }
 }

@@ -727,7 +727,7 @@ namespace SYRATO.MssqlMaintenance.Backup
             {
                 return data;
             }
-            return data.Substring(0, length - 1);
+            return data.Substring(0, length);
         }
 
         /// <summary>

@@ -28,12 +28,11 @@ namespace SYRATO.MssqlMaintenance.Extensions
                 if (!@this.RunOncePerDay)
                 {
                     // Quartz cron fields are seconds, minutes, hours, day of month, month, day of
-                    // week. Here the seconds and hour range come from the start and stop times,
-                    // while the minute comes from PointInTimeForDailyRun. A period under 60 adds a
-                    // step; for example minute 5, period 15 and hours 8 to 17 give "0 5/15 8-17 *
-                    // * ?".
+                    // week. Here the seconds, minute and hour range come from the start and stop
+                    // times. A period under 60 adds a step; for example start 08:05, period 15 and
+                    // stop 17:00 give "0 5/15 8-17 * * ?".
                     return
-                        $"{@this.StartFromPointInTime.Seconds} {@this.PointInTimeForDailyRun.Minutes}{(@this.PeriodInMinutes < 60 ? $"/{@this.PeriodInMinutes}" : string.Empty)} {@this.StartFromPointInTime.Hours}-{@this.StopAtPointInTime.Hours} * * ?";
+                        $"{@this.StartFromPointInTime.Seconds} {@this.StartFromPointInTime.Minutes}{(@this.PeriodInMinutes < 60 ? $"/{@this.PeriodInMinutes}" : string.Empty)} {@this.StartFromPointInTime.Hours}-{@this.StopAtPointInTime.Hours} * * ?";
                 }
 
                 // Fires once a day at PointInTimeForDailyRun, for example 02:30:00 gives "0 30 2 *
@@ -90,7 +89,7 @@ namespace SYRATO.MssqlMaintenance.Extensions
                 // Quartz does not allow both day of month and day of week to be set, so day of
                 // month is "?". The days are joined with commas, for example "MON,WED,FRI".
                 return
-                    $"{@this.StartFromPointInTime.Seconds} {@this.PointInTimeForDailyRun.Minutes}{(@this.PeriodInMinutes < 60 ? $"/{@this.PeriodInMinutes}" : string.Empty)} {@this.StartFromPointInTime.Hours}-{@this.StopAtPointInTime.Hours} ? * {days.Aggregate((a, b) => a + "," + b)}";
+                    $"{@this.StartFromPointInTime.Seconds} {@this.StartFromPointInTime.Minutes}{(@this.PeriodInMinutes < 60 ? $"/{@this.PeriodInMinutes}" : string.Empty)} {@this.StartFromPointInTime.Hours}-{@this.StopAtPointInTime.Hours} ? * {days.Aggregate((a, b) => a + "," + b)}";
             }
 
             return

@@ -1,12 +1,8 @@
 using System.Data.Entity;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands;
 using SYRATO.SELLEZO.DataAccess_.Context;
-using SYRATO.SELLEZO.OperationContracts_.CommandsAndQueries_.Sellezo.SharedCommandHandler;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Context;
-using SYRATO.SELLEZO.OperationContracts_.Handler;
-using SYRATO.SELLEZO.SharedContracts_.Queries;
-using SYRATO.SELLEZO.SharedContracts_.Structs;
 
 namespace SYRATO.SELLEZO.DataAccess_.CommandHandler
 {

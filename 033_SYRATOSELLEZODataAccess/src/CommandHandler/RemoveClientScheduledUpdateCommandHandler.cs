@@ -1,7 +1,6 @@
 using System.Linq;
 
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands;
-using SYRATO.SELLEZO.SharedContracts_.Queries;
 using SYRATO.SELLEZO.DataAccess_.Context;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Context;

@@ -4,7 +4,6 @@ using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
 using SYRATO.SELLEZO.DataAccess_.Context;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Context;
-using SYRATO.SELLEZO.SharedContracts_.DataContracts.SellezoTasks.AcceptanceProtocols;
 
 namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
 {

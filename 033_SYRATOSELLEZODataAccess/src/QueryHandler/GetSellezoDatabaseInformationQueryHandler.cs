@@ -2,7 +2,6 @@ using System;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
 using SYRATO.SELLEZO.OperationContracts_.Context;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
-using SYRATO.SELLEZO.SharedContracts_.AppConfigContracts;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Dapper;
 using System.Data.SqlClient;

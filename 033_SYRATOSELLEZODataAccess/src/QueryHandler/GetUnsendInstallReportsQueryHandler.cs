@@ -4,7 +4,6 @@ using System.Linq;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
 using SYRATO.SELLEZO.OperationContracts_.Context;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
-using SYRATO.SELLEZO.SharedContracts_.AppConfigContracts;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
 namespace SYRATO.SELLEZO.DataAccess_.QueryHandler

@@ -31,7 +31,7 @@ namespace SYRATO.SELLEZO.ServerComponents_
             
             container.Register<ITseClient, TseClient>(Lifestyle.Singleton);
 
-            container.RegisterSingleton<IConfigAccess, ConfigAccess>();
+            container.RegisterSingleton<SYRATO.VvwApiClients.Contracts.OperationContracts.IConfigAccess, ConfigAccess>();
             container.Register<IVvwRestClient, VvwRestClient>(Lifestyle.Singleton);
             container.Register<IVvwClient, VvwClient>(Lifestyle.Singleton);
             container.Register<ISetupProvider, SetupProvider>(Lifestyle.Singleton);

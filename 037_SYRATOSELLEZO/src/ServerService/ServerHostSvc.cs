@@ -38,6 +38,7 @@ using Microsoft.Owin.Hosting;
 using Owin;
 using SimpleInjector;
 using SimpleInjector.Lifestyles;
+using SYRATO.SELLEZO.ClientService;
 
 namespace SYRATO.SELLEZO.ServerService_
 {
@@ -98,7 +99,7 @@ namespace SYRATO.SELLEZO.ServerService_
                 _container.Register<IFileSvc, FileSvc>(Lifestyle.Singleton);
                 _container.Register<ISystemInfoCollector, SystemInfoCollector>(Lifestyle.Singleton);
 
-                _container.RegisterSingleton<SignalRHubs.IServerSvcSignalR, SignalRHubs.ServerSvcSignalR>();
+                _container.RegisterSingleton<SignalRHubs.IServerSvcSignalR, ServerSvcSignalR>();
                 
                 // One registration object serves both interfaces, so IServerSvc and
                 // IServerAppToServerSvc resolve to the same ServerSvcCore instance rather than two

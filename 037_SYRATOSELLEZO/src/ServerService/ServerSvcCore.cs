@@ -19,7 +19,9 @@ using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.RemoteDesktopConnection
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.VCS;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.OperationContracts_;
+using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.OperationContracts_.SignalR;
 using SYRATO.SELLEZO.SharedContracts_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
@@ -34,7 +36,7 @@ using SqlMaintenanceSettingsDto = SYRATO.SELLEZO.SharedContracts_.DataContracts.
 
 namespace SYRATO.SELLEZO.ServerService_
 {
-    public partial class ServerSvcCore : IServerSvc, Client.IClientSvcToServerSvc, Server.IServerAppToServerSvc, Server.IUserAdministration, ISvcHostToSvc
+    public partial class ServerSvcCore : IServerSvc, IClientSvcToServerSvc, IServerAppToServerSvc, IUserAdministration, ISvcHostToSvc
     {
         #region IClientSvcToServerSvc Members
 
@@ -252,7 +254,7 @@ namespace SYRATO.SELLEZO.ServerService_
 
         public void SwitchRecoveryModelToSimple(SqlDatabaseInformationDto sqlDatabaseInformation)
         {
-            _sqlMaintenanceFunctions.SwitchRecoveryModelToSimple(SqlDatabaseInformation.Create(sqlDatabaseInformation.Hostname, sqlDatabaseInformation.Instance, sqlDatabaseInformation.DatabaseName));
+            _sqlMaintenanceFunctions.SwitchRecoveryModelToSimple(SqlDatabaseInformation.Create(sqlDatabaseInformation.Hostname, sqlDatabaseInformation.Instance, sqlDatabaseInformation.DatabaseName, sqlDatabaseInformation.RecoveryModel));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using Gibraltar.Agent;
 using SYRATO.CommonLoggingLoupeAdapter;
 using Common.Logging;
+using SYRATO.SELLEZO.ClientService;
 
 namespace SYRATO.SELLEZO.ServerService_ {
 	class Program {

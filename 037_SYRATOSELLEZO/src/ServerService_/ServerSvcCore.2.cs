@@ -373,7 +373,7 @@ namespace SYRATO.SELLEZO.ServerService_
         public IEnumerable<UserAccountWithConnectionState> LogOffUsers(String machineName)
         {
             //if machine exists
-            if (_connectionIdToClientStore.TryGetConnectionIdByName(machineName).exists)
+            if (_connectionIdToClientStore.TryGetConnectionIdByName(machineName).found)
             {
                 //Call Signalr Program
                 _serverSvcSignalR.LogOffUsers(machineName);
@@ -414,7 +414,7 @@ namespace SYRATO.SELLEZO.ServerService_
         /// </summary>
         public IEnumerable<UserAccountWithConnectionState> GetUserSessionsOfMachine(String machineName)
         {
-            if (_connectionIdToClientStore.TryGetConnectionIdByName(machineName).exists)
+            if (_connectionIdToClientStore.TryGetConnectionIdByName(machineName).found)
             {
                 _serverSvcSignalR.GetUserSessionsOfMachine(machineName);
                 return Enumerable.Empty<UserAccountWithConnectionState>();

@@ -436,7 +436,7 @@ namespace SYRATO.SELLEZO.ServerService_
             var fileInformation = GetFileInformation(fileId);
             // A live SignalR connection means the install is pushed directly and logged here.
             // Without one, the request goes to the overload that takes the file information.
-            if (google.hasResult)
+            if (google.found)
             {
                 _serverSvcSignalR.Install(machineName, fileId);
                 var protocol = new ProtocolDto

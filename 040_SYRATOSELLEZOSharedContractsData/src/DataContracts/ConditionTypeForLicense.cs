@@ -8,6 +8,10 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         [EnumMember]
         Vcs,
         [EnumMember]
-        Tcs
+        Tcs,
+        [EnumMember]
+        ProductDays,
+        [EnumMember]
+        ProductStates
     }
 }

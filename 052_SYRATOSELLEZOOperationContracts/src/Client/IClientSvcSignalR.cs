@@ -4,6 +4,8 @@ using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
 namespace SYRATO.SELLEZO.OperationContracts_.Client
 {
+    using Server = SYRATO.SELLEZO.SharedContracts_.DataContracts.Server;
+
     /// <summary>
     /// The ClientService's SignalR connection to the ServerService.
     /// </summary>

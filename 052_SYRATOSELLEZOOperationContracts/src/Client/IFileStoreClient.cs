@@ -5,6 +5,8 @@ using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
 namespace SYRATO.SELLEZO.OperationContracts_.Client
 {
+    using Server = SYRATO.SELLEZO.SharedContracts_.DataContracts.Server;
+
     [ServiceContract]
     public interface IFileStoreClient
     {

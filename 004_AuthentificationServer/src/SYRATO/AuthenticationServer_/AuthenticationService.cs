@@ -21,6 +21,7 @@ using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Group = SYRATO.AuthenticationClientShared_.DataContracts.Group;
 using JpsResourceKey = SYRATO.AuthenticationClientShared_.DataContracts.JpsResourceKey;
 using Language = SYRATO.AuthenticationClientShared_.DataContracts.Language;
+using OsaSellezoDto = SYRATO.AuthenticationClientSharedContracts_.DataContracts.OsaSellezoDto;
 
 namespace SYRATO.AuthenticationServer_
 {

@@ -6,6 +6,18 @@ namespace SYRATO.LicensingContracts_
     public enum KindOfLicense
     {
         [EnumMember]
+        unknown,
+        [EnumMember]
+        full,
+        [EnumMember]
+        demo,
+        [EnumMember]
+        test,
+        [EnumMember]
+        tempLicense,
+        [EnumMember]
+        productLicense,
+        [EnumMember]
         Concurrent
     }
 }

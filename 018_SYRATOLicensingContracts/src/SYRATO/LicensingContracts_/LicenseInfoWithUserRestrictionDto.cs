@@ -1,11 +1,14 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace SYRATO.LicensingContracts_
 {
     [DataContract]
-    public class LicenseInfoWithUserRestrictionDto : ProductLicenseInfoDto
+    public class LicenseInfoWithUserRestrictionDto
     {
         [DataMember(Order = 1)]
-        public bool Restricted { get; set; }
+        public ConcurrentProductLicenseInfo LicenseInfo { get; set; }
+        [DataMember(Order = 2)]
+        public List<LicenseRestriction> UsersRestriction { get; set; }
     }
 }

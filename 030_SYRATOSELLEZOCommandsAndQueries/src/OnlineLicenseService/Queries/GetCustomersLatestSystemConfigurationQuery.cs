@@ -1,7 +1,6 @@
 using SYRATO.LicensingContracts_;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
-using SYRATO.SELLEZO.SharedContracts_.DataContracts.ServerInfo;
 
 namespace SYRATO.SELLEZO.CommandsAndQueries_.OnlineLicenseService.Queries
 {

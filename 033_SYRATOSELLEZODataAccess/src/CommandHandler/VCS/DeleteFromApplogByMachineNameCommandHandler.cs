@@ -3,7 +3,6 @@ using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 using System.Data.SqlClient;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
-using SYRATO.SELLEZO.SharedContracts_.DataContracts.ConnectionManager;
 
 namespace SYRATO.SELLEZO.DataAccess_.CommandHandler.VCS
 {

@@ -8,7 +8,6 @@ using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using SYRATO.CommonExtensions;
 using System.Linq;
-using SYRATO.SELLEZO.DataAccess_.Extensions;
 using SYRATO.Vb6Foundation.CommonFunctions_;
 using System.Data.SqlClient;
 

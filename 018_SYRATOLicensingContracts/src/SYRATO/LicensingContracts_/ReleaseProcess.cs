@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace SYRATO.LicensingContracts_
+{
+    [DataContract]
+    public class ReleaseProcess
+    {
+    }
+}

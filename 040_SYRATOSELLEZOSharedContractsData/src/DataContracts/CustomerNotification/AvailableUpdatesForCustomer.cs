@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace SYRATO.SELLEZO.SharedContracts_.DataContracts.CustomerNotification
+{
+    [DataContract]
+    public class AvailableUpdatesForCustomer
+    {
+    }
+}

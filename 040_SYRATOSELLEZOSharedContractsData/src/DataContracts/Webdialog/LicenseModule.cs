@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace SYRATO.SELLEZO.SharedContracts_.DataContracts.Webdialog
+{
+    [DataContract]
+    public class LicenseModule
+    {
+        [DataMember(Order = 1)]
+        public int Id { get; set; }
+        [DataMember(Order = 2)]
+        public string Name { get; set; }
+    }
+}
