@@ -14,6 +14,7 @@ asPostgres() { if [ "$(id -u)" = 0 ]; then runuser -u postgres -- "$@"; else "$@
 asPostgres "$PGBIN/initdb" -D "$SQLSTANDIN_DIR/pg" -U postgres -A trust --no-sync >/dev/null
 asPostgres "$PGBIN/pg_ctl" -D "$SQLSTANDIN_DIR/pg" -l "$SQLSTANDIN_DIR/pg.log" -w \
   -o "-p 54329 -k $SQLSTANDIN_DIR -c listen_addresses=127.0.0.1 -c fsync=off -c max_connections=300" start >/dev/null
+[ -f "$SELLEZO_ROOT/stubs/SqlServer/bin/Release/SqlServer.dll" ] || dotnet build "$SELLEZO_ROOT/stubs/SqlServer/SqlServer.csproj" -c Release -v q -nologo >/dev/null
 dotnet "$SELLEZO_ROOT/stubs/SqlServer/bin/Release/SqlServer.dll" >"$SQLSTANDIN_DIR/standin.log" 2>&1 &
 SQLSTANDIN_PID=$!
 trap 'kill $SQLSTANDIN_PID 2>/dev/null; asPostgres "$PGBIN/pg_ctl" -D "$SQLSTANDIN_DIR/pg" -m fast stop >/dev/null 2>&1' EXIT

@@ -5,9 +5,9 @@ using System.IO;
 
 namespace SYRATO.SELLEZO.ClientComponents_
 {
-    public class FileStoreClient : IFileStoreClient
+    public partial class FileStoreClient : IFileStoreClient
     {
-        private readonly ILog _log = LogManager.GetLogger<FileStoreClient>();
+        // The logger is declared in the other half (FileStoreClient.cs).
 
         private readonly string _syratoSellezoStorePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments),
             "SYRATO SELLEZO");

@@ -12,7 +12,7 @@ namespace SYRATO.SELLEZO.ClientComponents_;
 /// Each request gets a new instance, though the container also registers this type as a singleton.
 /// </summary>
 [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall)]
-public class FileStoreClient : IFileStoreClient
+public partial class FileStoreClient : IFileStoreClient
 {
     private readonly IClientSvcSignalR _clientSvcSignalR;
     private readonly IEndpointsClientService _endpointsClientService;
@@ -103,10 +103,10 @@ public class FileStoreClient : IFileStoreClient
     {
         var storeServiceResopnse = _clientSvcSignalR.CallHubMethod<StoreServiceResponse, dynamic>(new StoreServiceRequest
         {
-            RequestId = new Guid(),
+            RequestId = Guid.NewGuid(),
             MethodName = "GetStoreService",
             ServiceContractName = nameof(IFileStoreService),
-            UseSignalR = _clientSvcSignalR.UseWcf
+            UseSignalR = !_clientSvcSignalR.UseWcf
 
         }, null)?.StoreServiceResponse;
         switch (storeServiceResopnse)

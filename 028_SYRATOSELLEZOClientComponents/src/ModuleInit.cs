@@ -10,8 +10,8 @@ namespace SYRATO.SELLEZO.ClientComponents_;
 public class ModuleInit : IModuleInit
 {
     /// <summary>
-    /// Called through the MEF export when the module loads; the endpoint service uses the
-    /// container's default lifestyle, and the others are singletons.
+    /// Called through the MEF export when the module loads; all services are singletons (the
+    /// singleton FileStoreClient depends on the endpoint service).
     /// </summary>
     public void Initialize(Container container)
     {
@@ -22,7 +22,7 @@ public class ModuleInit : IModuleInit
         container.Register<IClientInformationBuilder, ClientInformationBuilder>(Lifestyle.Singleton);
         container.Register<IWindowsAccount, WindowsAccount>(Lifestyle.Singleton);
         container.Register<ITaskScheduler, TaskScheduler>(Lifestyle.Singleton);
-        container.Register<IEndpointsClientService, EndpointsClientService>();
+        container.Register<IEndpointsClientService, EndpointsClientService>(Lifestyle.Singleton);
         container.Register<IFileStoreClient, FileStoreClient>(Lifestyle.Singleton);
         container.RegisterSingleton<IAppCache>(() => new CachingService());
     }

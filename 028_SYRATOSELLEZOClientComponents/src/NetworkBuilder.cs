@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using NetworkCategory = SYRATO.SELLEZO.SharedContracts_.DataContracts.NetworkCategory;
 
 namespace SYRATO.SELLEZO.ClientComponents_;
 
@@ -26,7 +27,7 @@ public class NetworkBuilder : INetworkBuilder
             {
                 IpAddress = ipAddress,
                 MacAddress = macAddress,
-                NetworkList = networkInfoDtos,
+                NetworkList = networkInfoDtos.ToList(),
             };
         }
         catch (Exception ex)

@@ -25,7 +25,7 @@ namespace SqlServerStandIn
 
         public static void Init(string pg)
         {
-            _base = new NpgsqlConnectionStringBuilder(pg) { SearchPath = "dbo,public", Pooling = true, MaxPoolSize = 200 };
+            _base = new NpgsqlConnectionStringBuilder(pg) { SearchPath = "dbo,public", Pooling = true, MaxPoolSize = 200, IncludeErrorDetail = true };
             BackupDirectory = Environment.GetEnvironmentVariable("SQLSTANDIN_BACKUPDIR") ?? Path.Combine(Path.GetTempPath(), "sqlserver-standin", "Backup");
             Directory.CreateDirectory(BackupDirectory);
             foreach (var db in new[] { "master", "msdb" })
@@ -112,7 +112,7 @@ namespace SqlServerStandIn
             {
                 Run(c, "CREATE DATABASE \"" + PgName(db).Replace("\"", "\"\"") + "\" TEMPLATE template0 ENCODING 'UTF8' LC_COLLATE 'C.UTF-8' LC_CTYPE 'C.UTF-8'");
             }
-            catch (PostgresException e) when (e.SqlState == "42P04")
+            catch (PostgresException e) when (e.SqlState == "42P04" || e.SqlState == "23505")
             {
                 throw new SqlError(1801, "Database '" + db + "' already exists. Choose a different database name.");
             }
@@ -173,9 +173,11 @@ namespace SqlServerStandIn
                     {
                         Run(c, SetupSql.Replace("{SERVER}", ServerName.Replace("'", "''")));
                         c.ReloadTypes();
-                        using (var cmd = new NpgsqlCommand("SELECT name FROM public.tds_names", c))
+                        using (var cmd = new NpgsqlCommand("SELECT lname, name FROM public.tds_names", c))
                         using (var r = cmd.ExecuteReader())
-                            while (r.Read()) Names.Record(r.GetString(0));
+                            while (r.Read())
+                                if (r.GetString(0).Contains('.')) Names.RecordColumn(r.GetString(0).Substring(0, r.GetString(0).LastIndexOf('.')), r.GetString(1));
+                                else Names.Record(r.GetString(1));
                         Ready[PgName(db)] = true;
                     }
                 }
@@ -183,13 +185,13 @@ namespace SqlServerStandIn
             return c;
         }
 
-        public static void SaveNames(NpgsqlConnection c, IEnumerable<string> names)
+        public static void SaveNames(NpgsqlConnection c, IEnumerable<(string, string)> names)
         {
-            foreach (var n in names)
+            foreach (var (key, n) in names)
             {
                 if (n.StartsWith("#") || n.StartsWith("@")) continue;
                 using var cmd = new NpgsqlCommand("INSERT INTO public.tds_names VALUES (@l, @n) ON CONFLICT (lname) DO UPDATE SET name = excluded.name", c);
-                cmd.Parameters.AddWithValue("l", n.ToLowerInvariant());
+                cmd.Parameters.AddWithValue("l", key);
                 cmd.Parameters.AddWithValue("n", n);
                 cmd.ExecuteNonQuery();
             }
@@ -295,8 +297,13 @@ DECLARE s text; v numeric; BEGIN
    WHERE c.oid = to_regclass(lower(replace(replace($1, '[', ''), ']', ''))) AND a.attidentity <> '' LIMIT 1;
   IF s IS NULL THEN RETURN NULL; END IF;
   EXECUTE 'SELECT last_value FROM ' || s INTO v; RETURN v; END$$;
+CREATE TABLE IF NOT EXISTS public.tds_procs (name text PRIMARY KEY, params text, body text);
+CREATE OR REPLACE FUNCTION dbo.tsql_object_name(text) RETURNS text LANGUAGE sql IMMUTABLE AS
+ $$SELECT lower(replace(replace(regexp_replace($1, '^[^.]+\.([^.]*\.[^.]+)$', '\1'), '[', ''), ']', ''))$$;
 CREATE OR REPLACE FUNCTION dbo.object_id(text, text DEFAULT NULL) RETURNS integer LANGUAGE sql STABLE AS
- $$SELECT to_regclass(lower(replace(replace(regexp_replace($1, '^[^.]+\.([^.]*\.[^.]+)$', '\1'), '[', ''), ']', '')))::oid::integer$$;
+ $$SELECT coalesce(to_regclass(dbo.tsql_object_name($1))::oid::integer,
+   (SELECT -abs(hashtext(name)) FROM public.tds_procs WHERE name = regexp_replace(dbo.tsql_object_name($1), '^.*\.', '')))$$;
+CREATE OR REPLACE FUNCTION dbo.quotename(text) RETURNS citext LANGUAGE sql IMMUTABLE AS $$SELECT ('[' || replace($1, ']', ']]') || ']')::citext$$;
 CREATE OR REPLACE FUNCTION dbo.col_length(text, text) RETURNS integer LANGUAGE sql STABLE AS
  $$SELECT CASE WHEN a.attlen > 0 THEN a.attlen::integer ELSE -1 END FROM pg_attribute a
    WHERE a.attrelid = to_regclass(lower(replace(replace($1, '[', ''), ']', ''))) AND a.attname = lower($2) AND NOT a.attisdropped$$;
@@ -368,7 +375,7 @@ CREATE OR REPLACE VIEW tds_is.tables AS
  WHERE c.relkind IN ('r', 'p', 'v') AND n.nspname NOT IN ('pg_catalog', 'information_schema', 'sys', 'tds_is', 'public') AND n.nspname NOT LIKE 'pg\_%';
 CREATE OR REPLACE VIEW tds_is.columns AS
  SELECT dbo.db_name() AS table_catalog, n.nspname::citext AS table_schema, tds_is.spelled(c.relname) AS table_name,
-  tds_is.spelled(a.attname) AS column_name, a.attnum::integer AS ordinal_position, pg_get_expr(d.adbin, d.adrelid)::citext AS column_default,
+  coalesce((SELECT name FROM public.tds_names WHERE lname = c.relname || '.' || a.attname), tds_is.spelled(a.attname)) AS column_name, a.attnum::integer AS ordinal_position, pg_get_expr(d.adbin, d.adrelid)::citext AS column_default,
   (CASE WHEN a.attnotnull THEN 'NO' ELSE 'YES' END)::citext AS is_nullable,
   (CASE format_type(a.atttypid, NULL) WHEN 'citext' THEN 'nvarchar' WHEN 'integer' THEN 'int' WHEN 'boolean' THEN 'bit' WHEN 'uuid' THEN 'uniqueidentifier'
     WHEN 'timestamp without time zone' THEN CASE WHEN a.atttypmod = 3 THEN 'datetime' ELSE 'datetime2' END WHEN 'numeric' THEN 'decimal' WHEN 'bytea' THEN 'varbinary'

@@ -136,7 +136,7 @@ namespace SqlServerStandIn
                 foreach (var t in _tableVars) { try { Pg("DROP TABLE IF EXISTS \"" + t + "\""); } catch (Exception) { } }
                 _tableVars.Clear();
             }
-            if (!inProc) w.Done(0xFD, ok ? 0 : 0x02, 0, 0);
+            if (!inProc) w.Done(0xFD, 0, 0, 0);
             else LastOk = ok;
         }
 
@@ -149,7 +149,7 @@ namespace SqlServerStandIn
             switch (e)
             {
                 case SqlError se: number = se.Number; cls = se.Class; msg = se.Message; break;
-                case PostgresException pe: (number, msg) = MapError(pe); Backend.Log("[" + _spid + "] " + pe.SqlState + " " + pe.MessageText + " in: " + pe.InternalQuery + " " + LastSql); break;
+                case PostgresException pe: (number, msg) = MapError(pe, _lastTr); Backend.Log("[" + _spid + "] " + pe.SqlState + " " + pe.MessageText + " in: " + pe.InternalQuery + " " + LastSql); break;
                 default: number = 50000; msg = e.Message; Backend.Log("[" + _spid + "] " + e); break;
             }
             _w.Message(true, number, cls, msg);
@@ -158,8 +158,11 @@ namespace SqlServerStandIn
 
         private string LastSql;
 
-        private (int, string) MapError(PostgresException e)
+        private Translator _lastTr;
+
+        private (int, string) MapError(PostgresException e, Translator tr)
         {
+            string Spelled(string n) => tr != null && tr.Mentioned.TryGetValue(n, out var m) ? m : Names.Restore(n);
             string Quoted(string s)
             {
                 var a = s.IndexOf('"'); var b = a >= 0 ? s.IndexOf('"', a + 1) : -1;
@@ -175,8 +178,8 @@ namespace SqlServerStandIn
                     return (547, "The statement conflicted with the FOREIGN KEY constraint \"" + Names.Restore(e.ConstraintName ?? "") + "\". The conflict occurred in database \"" + _db + "\", table \"" + (e.SchemaName ?? "dbo") + "." + obj + "\". " + e.Detail);
                 case "23502":
                     return (515, "Cannot insert the value NULL into column '" + Names.Restore(e.ColumnName ?? "") + "', table '" + _db + "." + (e.SchemaName ?? "dbo") + "." + obj + "'; column does not allow nulls. INSERT fails.");
-                case "42P01": return (208, "Invalid object name '" + Names.Restore(Quoted(e.MessageText)) + "'.");
-                case "42703": return (207, "Invalid column name '" + Names.Restore(Quoted(e.MessageText).Split('.').Last()) + "'.");
+                case "42P01": return (208, "Invalid object name '" + Spelled(Quoted(e.MessageText)) + "'.");
+                case "42703": return (207, "Invalid column name '" + Spelled(Quoted(e.MessageText).Split('.').Last()) + "'.");
                 case "42P07": return (2714, "There is already an object named '" + Names.Restore(Quoted(e.MessageText)) + "' in the database.");
                 case "22001": return (8152, "String or binary data would be truncated.");
                 case "22012": return (8134, "Divide by zero error encountered.");
@@ -370,7 +373,18 @@ namespace SqlServerStandIn
                 }
                 case "return": throw new ReturnException();
                 case "backup": Backup(t); return;
-                case "restore": throw new SqlError(3101, "RESTORE is not supported by the SQL Server stand-in.");
+                case "restore":
+                {
+                    // RESTORE VERIFYONLY FROM DISK = 'file': the dump file must be there and readable.
+                    if (second != "verifyonly") throw new SqlError(3101, "RESTORE is not supported by the SQL Server stand-in.");
+                    var file = NameArg(t[t.FindIndex(k => k.Is("disk")) + 2]);
+                    var local = Backend.LocalPath(file);
+                    if (!File.Exists(local) || new FileInfo(local).Length == 0)
+                        throw new SqlError(3201, "Cannot open backup device '" + file + "'. Operating system error 2(The system cannot find the file specified.).");
+                    _w.Message(false, 0, 0, "The backup set on file 1 is valid.");
+                    _w.Done(_doneToken, 0x01, 0, 0);
+                    return;
+                }
                 case "dbcc": Dbcc(t); return;
                 case "checkpoint": case "grant": case "revoke": case "deny": return;
                 case "waitfor":
@@ -381,16 +395,32 @@ namespace SqlServerStandIn
                     return;
             }
             if (second == "database" && (first == "create" || first == "drop" || first == "alter")) { Database(t); return; }
-            if (first == "create" && (second == "procedure" || second == "proc" || second == "function" || second == "trigger"))
+            if ((first == "create" || first == "alter") && (second == "procedure" || second == "proc" || second == "or")) { DefineProcedure(t); return; }
+            if (first == "drop" && (second == "procedure" || second == "proc")) { DropProcedure(t); return; }
+            if (first == "create" && (second == "function" || second == "trigger"))
                 throw new SqlError(50000, "CREATE " + second.ToUpperInvariant() + " is not supported by the SQL Server stand-in.");
+            if (first == "alter" && second == "index")
+            {
+                // ALTER INDEX ALL|name ON table REBUILD|REORGANIZE: the table's indexes are rebuilt.
+                var on = t.FindIndex(k => k.Is("on"));
+                if (t.Any(k => k.Is("rebuild")))
+                    RunTranslated(new List<Tok> { Tok.Raw("reindex table") }.Concat(t.Skip(on + 1).TakeWhile(k => !k.Is("rebuild") && !k.Is("with"))).ToList(), false);
+                else _w.Done(_doneToken, 0x01, 0, 0);
+                return;
+            }
             if (first == "select" && t.Count > 2 && t[1].K == TK.Var && t[2].IsOp("=")) { SelectAssign(t); return; }
             if (first == "insert")
             {
                 var ex = IndexTop(t, k => k.Is("exec") || k.Is("execute"));
                 if (ex > 0) { InsertExec(t, ex); return; }
             }
-            RunTranslated(t, false);
-            if (first == "create" || first == "alter") Backend.SaveNames(_pg, t.Where(Translator.IsNameToken).Select(k => k.T).Distinct());
+            var tr = RunTranslated(t, false);
+            if (first == "create" || first == "alter")
+            {
+                foreach (var (table, column) in tr.TableColumns) Names.RecordColumn(table, column);
+                Backend.SaveNames(_pg, t.Where(Translator.IsNameToken).Select(k => (k.T.ToLowerInvariant(), k.T))
+                    .Concat(tr.TableColumns.Select(x => ((x.Item1 + "." + x.Item2).ToLowerInvariant(), x.Item2))).Distinct());
+            }
         }
 
         private static int IndexTop(List<Tok> t, Func<Tok, bool> f)
@@ -546,7 +576,9 @@ namespace SqlServerStandIn
             {
                 // EXEC ('dynamic sql' + ...)
                 var sql = Convert.ToString(Scalar(t.Skip(at).ToList()));
-                RunNested(sql, null);
+                var saveDb = _db;
+                try { RunNested(sql, null); }
+                finally { if (!string.Equals(_db, saveDb, StringComparison.OrdinalIgnoreCase) && !_inTx) Use(saveDb, null); }
                 return;
             }
             Var rc = null;
@@ -594,11 +626,128 @@ namespace SqlServerStandIn
             finally { if (ps != null) _vars = saveVars; }
         }
 
+        // CREATE [OR ALTER] PROCEDURE name [(] @p type [= default] [OUTPUT], ... [)] AS body: kept in public.tds_procs.
+        private void DefineProcedure(List<Tok> t)
+        {
+            var i = t.FindIndex(k => k.Is("procedure") || k.Is("proc")) + 1;
+            var nameEnd = i + 1;
+            while (nameEnd + 1 < t.Count && t[nameEnd].IsOp(".")) nameEnd += 2;
+            var name = t[nameEnd - 1].L;
+            var asAt = IndexTop(t, k => k.Is("as"));
+            var ps = t.Skip(nameEnd).Take(asAt - nameEnd).ToList();
+            if (ps.Count > 0 && ps[0].IsOp("(") && ps[ps.Count - 1].IsOp(")")) ps = ps.Skip(1).Take(ps.Count - 2).ToList();
+            var insert = t[0].Is("create") && !t[1].Is("or")
+                ? "INSERT INTO public.tds_procs (name, params, body) VALUES (@n, @p, @b)"
+                : "INSERT INTO public.tds_procs (name, params, body) VALUES (@n, @p, @b) ON CONFLICT (name) DO UPDATE SET params = excluded.params, body = excluded.body";
+            using var cmd = new NpgsqlCommand(insert, _pg);
+            cmd.Parameters.AddWithValue("n", name);
+            cmd.Parameters.AddWithValue("p", Lexer.Text(ps));
+            cmd.Parameters.AddWithValue("b", Lexer.Text(t.Skip(asAt + 1)));
+            try { cmd.ExecuteNonQuery(); }
+            catch (PostgresException e) when (e.SqlState == "23505")
+            {
+                throw new SqlError(2714, "There is already an object named '" + t[nameEnd - 1].T + "' in the database.");
+            }
+            _w.Done(_doneToken, 0x01, 0, 0);
+        }
+
+        private void DropProcedure(List<Tok> t)
+        {
+            var ifExists = t.Count > 2 && t[2].Is("if");
+            using var cmd = new NpgsqlCommand("DELETE FROM public.tds_procs WHERE name = @n", _pg);
+            cmd.Parameters.AddWithValue("n", t[t.Count - 1].L);
+            if (cmd.ExecuteNonQuery() == 0 && !ifExists)
+                throw new SqlError(3701, "Cannot drop the procedure '" + t[t.Count - 1].T + "', because it does not exist or you do not have permission.", 11);
+            _w.Done(_doneToken, 0x01, 0, 0);
+        }
+
+        // Runs a procedure kept in public.tds_procs: arguments by position or name, defaults, OUTPUT parameters.
+        private bool StoredProcedure(string name, List<(string, Var)> args)
+        {
+            string ps, body;
+            using (var cmd = new NpgsqlCommand("SELECT params, body FROM public.tds_procs WHERE name = @n", _pg))
+            {
+                cmd.Parameters.AddWithValue("n", name);
+                using var r = cmd.ExecuteReader();
+                if (!r.Read()) return false;
+                ps = r.GetString(0);
+                body = r.GetString(1);
+            }
+            var decl = Lexer.Tokenize(ps);
+            var scope = new Dictionary<string, Var>();
+            var outputs = new List<(Var, Var)>();
+            var position = 0;
+            foreach (var item in SplitTop(decl, 0, decl.Count))
+            {
+                var pname = item[0].L.TrimStart('@');
+                var typeAt = item.Count > 1 && item[1].Is("as") ? 2 : 1;
+                var typeArgs = new List<string>();
+                if (typeAt + 1 < item.Count && item[typeAt + 1].IsOp("("))
+                    typeArgs.AddRange(item.Skip(typeAt + 2).TakeWhile(k => !k.IsOp(")")).Where(k => k.K == TK.Num || k.Is("max")).Select(k => k.L));
+                var pgType = Translator.MapType(item[typeAt].T, typeArgs) ?? "text";
+                var v = new Var { Value = DBNull.Value, PgType = pgType, Type = NpgsqlType(pgType) };
+                var eq = item.FindIndex(k => k.IsOp("="));
+                var isOut = item.Any(k => k.Is("output") || k.Is("out"));
+                var given = args.FirstOrDefault(a => a.Item1 == pname).Item2 ?? (position < args.Count && args[position].Item1 == null ? args[position].Item2 : null);
+                position++;
+                if (given != null)
+                {
+                    Assign(v, given.Value);
+                    if (isOut) outputs.Add((v, given));
+                }
+                else if (eq > 0)
+                {
+                    var def = item.Skip(eq + 1).Where(k => !k.Is("output") && !k.Is("out") && !k.Is("readonly")).ToList();
+                    Assign(v, Scalar(Cast(def, pgType)));
+                }
+                else throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '@" + item[0].T.TrimStart('@') + "', which was not supplied.");
+                scope[pname] = v;
+            }
+            var saveVars = _vars;
+            var saveDb = _db;
+            _vars = scope;
+            try { ExecList(Lexer.Parse(Lexer.Tokenize(body))); }
+            catch (ReturnException) { }
+            finally
+            {
+                _vars = saveVars;
+                if (!string.Equals(_db, saveDb, StringComparison.OrdinalIgnoreCase) && !_inTx) Use(saveDb, null);
+            }
+            foreach (var (inner, outer) in outputs) Assign(outer, inner.Value);
+            return true;
+        }
+
         private void Procedure(string name, List<(string, Var)> args)
         {
             object Arg(int i) => i < args.Count ? args[i].Item2.Value : DBNull.Value;
+            if (StoredProcedure(name, args)) return;
             switch (name)
             {
+                case "sp_msforeachtable":
+                {
+                    var tables = new List<string>();
+                    using (var cmd = new NpgsqlCommand("SELECT '[' || table_schema || '].[' || table_name || ']' FROM tds_is.tables WHERE table_type = 'BASE TABLE'", _pg))
+                    using (var r = cmd.ExecuteReader())
+                        while (r.Read()) tables.Add(r.GetString(0));
+                    foreach (var table in tables) RunNested(Convert.ToString(Arg(0)).Replace("?", table), null);
+                    return;
+                }
+                case "sp_updatestats":
+                    Pg("ANALYZE");
+                    _w.Message(false, 0, 0, "Statistics for all tables have been updated.");
+                    return;
+                case "xp_delete_file":
+                {
+                    // xp_delete_file 0, folder, extension, cutoff date[, subfolders]: backup files older than the date are deleted.
+                    var folder = Backend.LocalPath(Convert.ToString(Arg(1)));
+                    var ext = "." + Convert.ToString(Arg(2)).TrimStart('.');
+                    var cutoff = Arg(3) is DateTime d ? d : DateTime.Parse(Convert.ToString(Arg(3)), CultureInfo.InvariantCulture);
+                    var deep = args.Count > 4 && Convert.ToString(Arg(4)) == "1";
+                    if (Directory.Exists(folder))
+                        foreach (var f in Directory.GetFiles(folder, "*" + ext, deep ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+                            if (File.GetLastWriteTime(f) < cutoff) File.Delete(f);
+                    return;
+                }
                 case "sp_spaceused":
                 {
                     using var cmd = new NpgsqlCommand("SELECT pg_database_size(current_database())", _pg);
@@ -629,7 +778,7 @@ namespace SqlServerStandIn
                         Pg("ALTER INDEX " + schema + Q(parts[parts.Count - 2] + "$" + parts[parts.Count - 1]) + " RENAME TO " + Q(parts[parts.Count - 2] + "$" + newName));
                     else
                         Pg("ALTER TABLE " + schema + Q(parts[parts.Count - 1]) + " RENAME TO " + Q(newName));
-                    Backend.SaveNames(_pg, new[] { newName });
+                    Backend.SaveNames(_pg, new[] { (newName.ToLowerInvariant(), newName) });
                     Names.Record(newName);
                     return;
                 }
@@ -913,7 +1062,7 @@ namespace SqlServerStandIn
             }
         }
 
-        private void RunTranslated(List<Tok> t, bool capture)
+        private Translator RunTranslated(List<Tok> t, bool capture)
         {
             var tr = new Translator
             {
@@ -921,6 +1070,7 @@ namespace SqlServerStandIn
                 IsTableVar = n => _tableVars.Contains(n),
                 SysVar = SysVar
             };
+            _lastTr = tr;
             var sql = tr.Translate(t);
             LastSql = sql;
             Backend.TraceSql("[" + _spid + "] PG: " + sql);
@@ -955,7 +1105,11 @@ namespace SqlServerStandIn
                             for (var i = 0; i < r.FieldCount; i++)
                             {
                                 var n = r.GetName(i);
-                                rs.Names.Add(tr.SelectStar || tr.ColumnNames.Contains(n) ? Names.Restore(n) : "");
+                                // An alias keeps its spelling, a column the spelling of its CREATE TABLE; an unnamed expression has no name.
+                                string col = null;
+                                foreach (var table in tr.Mentioned.Keys)
+                                    if (Names.TryGet(table.ToLowerInvariant() + "." + n, out col)) break;
+                                rs.Names.Add(tr.Aliases.TryGetValue(n, out var a) ? a : col ?? (Names.TryGet(n, out var c) ? c : tr.Mentioned.TryGetValue(n, out var m) ? m : tr.SelectStar ? n : ""));
                                 rs.Types.Add(r.GetDataTypeName(i));
                             }
                             while (r.Read())
@@ -987,6 +1141,7 @@ namespace SqlServerStandIn
             {
                 if (conn != _pg) conn.Dispose();
             }
+            return tr;
         }
 
         private void Emit(ResultSet rs, int curCmd)

@@ -139,6 +139,9 @@ namespace SqlServerStandIn
         public static int StatementEnd(List<Tok> t, int start)
         {
             var first = t[start].L;
+            if ((first == "create" || first == "alter") && start + 1 < t.Count &&
+                (t[start + 1].Is("procedure") || t[start + 1].Is("proc") || (t[start + 1].Is("or") && start + 3 < t.Count && (t[start + 3].Is("procedure") || t[start + 3].Is("proc")))))
+                return t.Count; // CREATE PROCEDURE is the whole batch
             var depth = 0;
             var caseDepth = 0;
             var seenBody = false; // INSERT's SELECT/EXEC/VALUES, WITH's main statement, UPDATE's SET
@@ -156,7 +159,7 @@ namespace SqlServerStandIn
                 if (first == "insert" && w == "values") seenBody = true;
                 if (caseDepth > 0 || !Starters.Contains(w)) continue;
                 var prev = t[i - 1];
-                if (prev.Is("on") || prev.Is("union") || prev.Is("all") || prev.Is("except") || prev.Is("intersect")) continue;
+                if ((prev.Is("on") && (w == "delete" || w == "update")) || prev.Is("union") || prev.Is("all") || prev.Is("except") || prev.Is("intersect")) continue;
                 if (w == "with" && !IsCte(t, i)) continue;
                 if (first == "begin" || first == "commit" || first == "rollback" || first == "save")
                 {
@@ -171,6 +174,25 @@ namespace SqlServerStandIn
                 return i;
             }
             return t.Count;
+        }
+
+        // T-SQL text of tokens (to store a procedure body and parse it again when the procedure runs).
+        public static string Text(IEnumerable<Tok> toks)
+        {
+            var sb = new StringBuilder();
+            foreach (var k in toks)
+            {
+                if (sb.Length > 0 && (k.Sp || ((k.K == TK.Word || k.K == TK.Var || k.K == TK.Num) && (char.IsLetterOrDigit(sb[sb.Length - 1]) || sb[sb.Length - 1] == '_'))))
+                    sb.Append(' ');
+                sb.Append(k.K switch
+                {
+                    TK.Quoted => "[" + k.T.Replace("]", "]]") + "]",
+                    TK.Str => "N'" + k.T.Replace("'", "''") + "'",
+                    TK.Bin => "0x" + k.T,
+                    _ => k.T
+                });
+            }
+            return sb.ToString();
         }
 
         public static List<Stmt> Parse(List<Tok> t)

@@ -34,8 +34,11 @@ namespace SqlServerStandIn
         public Func<string, bool> IsTableVar = _ => false;
         public Func<string, string> SysVar = _ => "null";
         public string CurrentDatabase;
-        public readonly HashSet<string> ColumnNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string> Aliases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string> Mentioned = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public bool SelectStar;
+        public readonly List<(string, string)> TableColumns = new List<(string, string)>();
+        private string _table;
         private List<Tok> _t;
 
         public string Translate(List<Tok> toks)
@@ -44,8 +47,9 @@ namespace SqlServerStandIn
             for (var i = 0; i < _t.Count; i++)
             {
                 var k = _t[i];
-                if (IsNameToken(k)) Names.Record(k.T);
-                if ((k.IsName || k.K == TK.Str) && !(i + 1 < _t.Count && _t[i + 1].IsOp("("))) ColumnNames.Add(k.T);
+                if (IsNameToken(k) && (_t[0].Is("create") || _t[0].Is("alter"))) Names.Record(k.T);
+                if (i > 0 && _t[i - 1].Is("as") && (k.IsName || k.K == TK.Str)) Aliases[k.T] = k.T;
+                else if (IsNameToken(k) && !(i + 1 < _t.Count && _t[i + 1].IsOp("(")) && !Mentioned.ContainsKey(k.T)) Mentioned[k.T] = k.T;
                 if (k.IsOp("*") && i > 0 && (_t[i - 1].Is("select") || _t[i - 1].IsOp(",") || _t[i - 1].IsOp(".") || _t[i - 1].Is("distinct"))) SelectStar = true;
             }
             var first = _t[0].L;
@@ -65,7 +69,7 @@ namespace SqlServerStandIn
         }
 
         public static bool IsNameToken(Tok k) =>
-            k.K == TK.Quoted || (k.K == TK.Word && !Keywords.Contains(k.T) && !SoftKeywords.Contains(k.T) && MapType(k.T, new List<string>()) == null);
+            k.K == TK.Quoted || (k.K == TK.Word && !Keywords.Contains(k.T) && !SoftKeywords.Contains(k.T));
 
         // ---- structural rewrites -------------------------------------------------------------------------------
 
@@ -165,6 +169,7 @@ namespace SqlServerStandIn
             if (_t[i + 1].T.StartsWith("#")) _t.Insert(i, Tok.Raw("temp"));
             var open = _t.FindIndex(i, k => k.IsOp("("));
             if (open < 0) return;
+            _table = _t[open - 1].T;
             var end = Match(open);
             _t.RemoveRange(end + 1, _t.Count - end - 1); // ON [PRIMARY], TEXTIMAGE_ON ...
             ColumnDefinitions(open, end);
@@ -183,6 +188,7 @@ namespace SqlServerStandIn
                 }
                 else
                 {
+                    if (_table != null) TableColumns.Add((_table, _t[i].T));
                     i = ReplaceType(i + 1);
                     i = ColumnTail(i);
                 }
@@ -263,6 +269,7 @@ namespace SqlServerStandIn
                 var i = add + 1;
                 while (i < _t.Count)
                 {
+                    TableColumns.Add((_t[add - 1].T, _t[i].T));
                     i = ReplaceType(i + 1);
                     i = ColumnTail(i);
                     if (i < _t.Count && _t[i].IsOp(",")) { _t.Insert(i + 1, Tok.Raw("add")); i += 2; }
@@ -682,7 +689,7 @@ namespace SqlServerStandIn
             var fmt = style switch
             {
                 "20" or "120" => "YYYY-MM-DD HH24:MI:SS", "21" or "121" => "YYYY-MM-DD HH24:MI:SS.MS", "23" => "YYYY-MM-DD",
-                "104" => "DD.MM.YYYY", "108" => "HH24:MI:SS", "112" => "YYYYMMDD", "103" => "DD/MM/YYYY", "126" => "YYYY-MM-DD\"T\"HH24:MI:SS.MS",
+                "102" => "YYYY.MM.DD", "104" => "DD.MM.YYYY", "108" => "HH24:MI:SS", "112" => "YYYYMMDD", "103" => "DD/MM/YYYY", "126" => "YYYY-MM-DD\"T\"HH24:MI:SS.MS",
                 _ => null
             };
             var expr = _t.GetRange(commas[0] + 1, exprEnd - commas[0] - 1);
@@ -711,6 +718,11 @@ namespace SqlServerStandIn
             var l = name.ToLowerInvariant();
             if (l == name) Map.TryAdd(l, name); else Map[l] = name;
         }
+
+        public static bool TryGet(string pgName, out string name) => Map.TryGetValue(pgName, out name);
+
+        // The spelling of a column in the CREATE TABLE of its table (key "table.column").
+        public static void RecordColumn(string table, string column) => Map[(table + "." + column).ToLowerInvariant()] = column;
 
         public static string Restore(string pgName) =>
             pgName == "?column?" ? "" : Map.TryGetValue(pgName, out var n) ? n : pgName;

@@ -62,6 +62,9 @@ namespace Communication.Tests
 
         private static void RemoveSetting(string key)
         {
+            // Only when present: Mono saves an emptied file after removing a key that is not there.
+            if (StaticConfig.Configuration.AppSettings.Settings[key] == null)
+                return;
             StaticConfig.Configuration.AppSettings.Settings.Remove(key);
             StaticConfig.Configuration.Save(ConfigurationSaveMode.Modified);
         }
@@ -185,6 +188,12 @@ namespace Communication.Tests
             var validator = new CustomClientCertificateValidator();
             Assert.Equal("Zugriff verweigert!", Assert.Throws<SecurityTokenValidationException>(() => validator.Validate(certificate)).Message);
             Assert.Throws<ArgumentNullException>(() => validator.Validate(null));
+        }
+
+        [Fact]
+        public void CertificateWatcherWithoutAWindowsEventLogOnlyWarns()
+        {
+            CertificateDeletedEventLogWatcher.CreateWatcher();
         }
     }
 }

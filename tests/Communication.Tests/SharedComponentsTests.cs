@@ -105,6 +105,29 @@ namespace Communication.Tests
             Assert.Equal(version, chart.Single().LabelText);
         }
 
+        private static SyratoHashcode Hashcode(string[] products, string[] neuanlageAuftrag = null, string[] updateFahrzeug = null, string[] updateAdresse = null)
+        {
+            List<string> List(string[] x) => (x ?? new string[0]).ToList();
+            return new SyratoHashcode
+            {
+                Products = List(products), NeuanlageAuftrag = List(neuanlageAuftrag), NeuanlageFahrzeug = List(null), NeuanlageAdresse = List(null),
+                UpdateAuftrag = List(null), UpdateFahrzeug = List(updateFahrzeug), UpdateAdresse = List(updateAdresse)
+            };
+        }
+
+        [Fact]
+        public void HashcodesAskingForVcsOrForProductsOutsideTheirListAreChecked()
+        {
+            var vcs = Hashcode(new[] { "VCS" }, neuanlageAuftrag: new[] { "vcs" });
+            var covered = Hashcode(new[] { "JPS", "TCS" }, updateAdresse: new[] { "jps" });
+            var missing = Hashcode(new[] { "JPS" }, updateFahrzeug: new[] { "TCS" });
+
+            var toCheck = new SyratoHashcodeManager().SyratoHashcodesToCheck(new[] { vcs, covered, missing });
+
+            Assert.Equal(new[] { vcs, missing }, toCheck);
+            Assert.Equal("JPS", covered.UpdateAdresse.Single());
+        }
+
         [Fact]
         public void ServiceInfoCollectorPublishesTheServerEndpointsUnderTheServerIp()
         {

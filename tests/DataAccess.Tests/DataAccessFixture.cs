@@ -47,7 +47,7 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             pcs.Setup(x => x.GetPermissions()).Returns(new[] { new Permission { Id = PermissionId, ApplicationId = 9000, Name = "Kasse", Path = "VCS/Kasse" } });
             pcs.Setup(x => x.GetProducts()).Returns(new[] { new Product { ApplicationId = 9000, ApplicationName = "Vehicle Calculation System" } });
             var products = new Mock<IProductInfoManager>();
-            products.Setup(x => x.GetSyratoProducts()).Returns(new[] { new SyratoProductInfo { ApplicationId = 9000, ApplicationName = "Vehicle Calculation System" } });
+            products.Setup(x => x.GetSyratoProducts()).Returns(new[] { new SYRATO.SELLEZO.SharedContracts_.DataContracts.SyratoProductInfo { ApplicationId = 9000, ApplicationName = "Vehicle Calculation System" } });
 
             var container = new Container();
             container.RegisterInstance(connections.Object);

@@ -71,7 +71,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             _webApp.Dispose();
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -20,6 +20,7 @@ namespace SYRATO.ConnectionInfoServiceShared.DataContracts
     {
         [EnumMember] None,
         [EnumMember] Database,
-        [EnumMember] Service
+        [EnumMember] Service,
+        [EnumMember] SellezoConnectionType
     }
 }

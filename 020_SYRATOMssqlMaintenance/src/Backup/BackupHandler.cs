@@ -19,6 +19,7 @@ using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Microsoft.SqlServer.Management.Common;
 using Microsoft.SqlServer.Management.Smo;
+using Server = Microsoft.SqlServer.Management.Smo.Server;
 #pragma warning disable 618
 
 namespace SYRATO.MssqlMaintenance.Backup

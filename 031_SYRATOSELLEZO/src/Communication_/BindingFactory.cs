@@ -84,19 +84,21 @@ namespace SYRATO.SELLEZO.Communication_
             if (!PipeOverLoopbackTcp)
                 return pipeBinding;
 
-            var tcpBinding = new NetTcpBinding(SecurityMode.None)
+            var elements = new NetTcpBinding(SecurityMode.None)
+            {
+                MaxReceivedMessageSize = pipeBinding.MaxReceivedMessageSize,
+                TransferMode = pipeBinding.TransferMode,
+                ReaderQuotas = XmlDictionaryReaderQuotas.Max
+            }.CreateBindingElements();
+            var transport = elements.Find<TcpTransportBindingElement>();
+            elements[elements.IndexOf(transport)] = new LoopbackPipeTransportBindingElement(transport);
+            return new CustomBinding(elements)
             {
                 OpenTimeout = pipeBinding.OpenTimeout,
                 CloseTimeout = pipeBinding.CloseTimeout,
                 SendTimeout = pipeBinding.SendTimeout,
-                ReceiveTimeout = pipeBinding.ReceiveTimeout,
-                MaxReceivedMessageSize = pipeBinding.MaxReceivedMessageSize,
-                TransferMode = pipeBinding.TransferMode,
-                ReaderQuotas = XmlDictionaryReaderQuotas.Max
+                ReceiveTimeout = pipeBinding.ReceiveTimeout
             };
-            var binding = new CustomBinding(tcpBinding);
-            binding.Elements.Add(new LoopbackPipeTransportBindingElement(binding.Elements.Remove<TcpTransportBindingElement>()));
-            return binding;
         }
 
         private class LoopbackPipeTransportBindingElement : TcpTransportBindingElement

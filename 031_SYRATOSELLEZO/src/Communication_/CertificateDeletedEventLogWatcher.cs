@@ -13,6 +13,20 @@ namespace SYRATO.SELLEZO.Communication_
         {
             try
             {
+                CreateEventLogWatcher();
+            }
+            catch (Exception e)
+            {
+                // Mono's System.Core has no EventLogWatcher, so CreateEventLogWatcher (and the lambdas of this
+                // class) cannot even be loaded there.
+                Log.Warn("EventWatcher konnte nicht erfolgreich erzeugt werden.", e);
+            }
+        }
+
+        private static void CreateEventLogWatcher()
+        {
+            try
+            {
                 string eventQuery = "*[System[Provider[@Name='Microsoft-Windows-CAPI2'] and (EventID=4108)]]";
                 var watcher = new EventLogWatcher(new System.Diagnostics.Eventing.Reader.EventLogQuery("Application", PathType.LogName, eventQuery)) { Enabled = true };
                 watcher.EventRecordWritten += (sender, e) =>

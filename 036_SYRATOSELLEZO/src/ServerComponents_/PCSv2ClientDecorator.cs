@@ -67,7 +67,7 @@ namespace SYRATO.SELLEZO.ServerComponents_
 
             // The key depends on the id and version together. For example, AppId "A" with Version
             // "2" gives the suffix "A2".
-            return _memoryCache.GetOrAdd("PCSv2ClientDecoratorGetCommonConfiguration" + appIdAndVersion.AppId + appIdAndVersion.Version, () =>
+            return _memoryCache.GetOrAdd("PCSv2ClientDecoratorGetAppConfiguration" + appIdAndVersion.AppId + appIdAndVersion.Version, () =>
             {
                 try
                 {

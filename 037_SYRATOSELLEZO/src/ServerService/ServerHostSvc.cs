@@ -31,7 +31,6 @@ using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 using SYRATO.SELLEZO.OperationContracts_.Shared;
 using SYRATO.SELLEZO.ServerComponents_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
-using SYRATO.SELLEZO.SharedContracts_.IdentificationItems;
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
 using Microsoft.Owin.Hosting;

@@ -12,10 +12,7 @@ using SYRATO.MssqlMaintenance;
 using SYRATO.MssqlMaintenance.Backup;
 using SYRATO.MssqlMaintenance.Common;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands;
-using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands.Client;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
-using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.Client;
-using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.RemoteDesktopConnection;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.VCS;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.OperationContracts_;
@@ -25,13 +22,11 @@ using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.OperationContracts_.SignalR;
 using SYRATO.SELLEZO.SharedContracts_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
-using SYRATO.SELLEZO.SharedContracts_.RemoteDesktopConnection;
 using SYRATO.SELLEZO.ServerService_.SignalRHubs;
 using SYRATO.TCS.StampService.SharedContracts.DataContracts.DataExport;
 
 using MoreLinq;
 
-using ClientInfo = SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientInfo;
 using SqlMaintenanceSettingsDto = SYRATO.SELLEZO.SharedContracts_.DataContracts.SqlMaintenanceSettingsDto;
 
 namespace SYRATO.SELLEZO.ServerService_

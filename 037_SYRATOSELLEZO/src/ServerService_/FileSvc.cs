@@ -6,7 +6,6 @@ using System.ServiceProcess;
 using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
-using SYRATO.SELLEZO.SharedContracts_.OperationContracts;
 
 
 namespace SYRATO.SELLEZO.ServerService_

@@ -200,7 +200,7 @@ namespace SYRATO.SELLEZO.ServerService_
                 // in the report. The same publisher test is repeated for each product list below,
                 // so the sections agree.
                 var clients = _serverSvcSignalR.GetClients()
-                    .Where(v => v.Software.Any(s => s.Publisher == "Example Software GmbH" ||
+                    .Where(v => v.Software.Any(s => s.Publisher == "SYRATO EDV Ing. Büro GmbH" ||
                                                     s.Publisher == "EurotaxGlass's Österreich GmbH" ||
                                                     s.Publisher == "GCS Garage + Carrosserie System GmbH")).ToArray();
                 // Each software entry becomes one row per machine, and rows are grouped by name
@@ -219,7 +219,7 @@ namespace SYRATO.SELLEZO.ServerService_
                                 MacAddress = client.Network?.MacAddress ?? string.Empty,
                                 Software = soft
                             })
-                    .Where(x => x.Software.Publisher == "Example Software GmbH" || x.Software.Publisher == "EurotaxGlass's Österreich GmbH" ||
+                    .Where(x => x.Software.Publisher == "SYRATO EDV Ing. Büro GmbH" || x.Software.Publisher == "EurotaxGlass's Österreich GmbH" ||
                                 x.Software.Publisher == "GCS Garage + Carrosserie System GmbH")
                     .GroupBy(x => new { x.Software.Name, x.Software.Version }, (k, v) => new { Product = k, Clients = v })
                     .OrderBy(x => x.Product.Name)
@@ -254,7 +254,7 @@ namespace SYRATO.SELLEZO.ServerService_
                     summary.AppendLine("Prozessor: " + c.Hardware.CpuName);
                     summary.AppendLine("Arbeitsspeicher: " + c.Hardware.TotalMemory);
                     summary.AppendLine();
-                    foreach (var s in c.Software.Where(s => s.Publisher == "Example Software GmbH" || s.Publisher == "EurotaxGlass's Österreich GmbH" ||
+                    foreach (var s in c.Software.Where(s => s.Publisher == "SYRATO EDV Ing. Büro GmbH" || s.Publisher == "EurotaxGlass's Österreich GmbH" ||
                                                             s.Publisher == "GCS Garage + Carrosserie System GmbH"))
                         summary.AppendLine("  " + s.Name + " " + s.Version);
 

@@ -20,7 +20,6 @@ using IServerSvcToServerApp = SYRATO.SELLEZO.OperationContracts_.Server.IServerS
 using IServerSvcToClientSvc = SYRATO.SELLEZO.OperationContracts_.Server.IServerSvcToClientSvc;
 using System.Linq;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.DatabaseTools;
-using SYRATO.SELLEZO.OperationContracts_.Utility;
 using SYRATO.SELLEZO.ServerService_.SignalRHubs;
 using System.Net;
 namespace SYRATO.SELLEZO.ServerService_

@@ -549,9 +549,7 @@ namespace SYRATO.SELLEZO.ServerService_
         public void AddClientUpdatesToDatabase(string machineName, DateTime? scheduledUpDateTime,
             IEnumerable<Guid> updateFileIds)
         {
-            // The scheduled time is not passed to the command. It is kept only in the cache entry
-            // "…scheduledTime" below.
-            _commandProcessor.Process(new AddClientScheduledUpdatesCommand(machineName, default, updateFileIds));
+            _commandProcessor.Process(new AddClientScheduledUpdatesCommand(machineName, scheduledUpDateTime, updateFileIds));
             var updatesList = updateFileIds.ToList();
             // All four entries share the lower-cased machine name, expire after 7 days, and start
             // with remainingCount equal to count. For three file IDs, "count" and "remainingCount"

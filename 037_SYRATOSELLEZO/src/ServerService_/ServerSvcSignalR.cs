@@ -134,6 +134,8 @@ namespace SYRATO.SELLEZO.ServerService_
             var file = GetFileInformation(fileId);
             if (file.CompanyName.Equals("DF Deutsche Fiskal GmbH"))
             {
+                // The parameters belong to this machine only, so they go on a copy of the shared file information.
+                file = Newtonsoft.Json.JsonConvert.DeserializeObject<FileInformationDto>(Newtonsoft.Json.JsonConvert.SerializeObject(file));
                 file.Parameters = GetFccParameters(machineName);
             }
             Install(machineName, file);
@@ -144,6 +146,8 @@ namespace SYRATO.SELLEZO.ServerService_
             var file = GetFileInformation(fileId);
             if (file.CompanyName.Equals("DF Deutsche Fiskal GmbH"))
             {
+                // The parameters belong to this machine only, so they go on a copy of the shared file information.
+                file = Newtonsoft.Json.JsonConvert.DeserializeObject<FileInformationDto>(Newtonsoft.Json.JsonConvert.SerializeObject(file));
                 file.Parameters = GetFccParameters(machineName);
             }
             InstallWithLogOff(machineName, file);
@@ -329,7 +333,7 @@ namespace SYRATO.SELLEZO.ServerService_
             _log.Trace(m => m("Task wird abgebrochen. Parameter: {0}", machineName));
 
             //Remote invocation
-            _serverSvcToClientServiceProxy.Invoke("cancelTask", machineName);
+            _serverSvcToClientServiceProxy.Invoke("cancelTasks", machineName);
         }
 
         public void BroadcastMessageToClient(string user, string message)

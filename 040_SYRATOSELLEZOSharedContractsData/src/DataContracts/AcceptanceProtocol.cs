@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
@@ -7,12 +8,16 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class AcceptanceProtocol
     {
         [DataMember(Order = 1)]
-        public OsaSellezoDto osaSellezoIds { get; set; }
+        public Guid Id { get; set; }
         [DataMember(Order = 2)]
-        public string Description { get; set; }
+        public OsaSellezoDto osaSellezoIds { get; set; }
         [DataMember(Order = 3)]
-        public List<FailedAcceptanceProtocol> FailedAcceptanceProtocols { get; set; }
+        public string Description { get; set; }
         [DataMember(Order = 4)]
-        public List<SuccessfulAcceptanceProtocol> SuccessfulAcceptanceProtocols { get; set; }
+        public DateTime Created { get; set; }
+        [DataMember(Order = 5)]
+        public IEnumerable<FailedAcceptanceProtocol> FailedAcceptanceProtocols { get; set; }
+        [DataMember(Order = 6)]
+        public IEnumerable<SuccessfulAcceptanceProtocol> SuccessfulAcceptanceProtocols { get; set; }
     }
 }

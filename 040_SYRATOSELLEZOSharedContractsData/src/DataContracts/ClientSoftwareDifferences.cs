@@ -7,8 +7,10 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class ClientSoftwareDifferences
     {
         [DataMember(Order = 1)]
-        public List<SoftwareDto> Added { get; set; }
+        public IEnumerable<SoftwareDto> DifferentVersionOnClient { get; set; }
         [DataMember(Order = 2)]
-        public List<SoftwareDto> Removed { get; set; }
+        public IEnumerable<SoftwareDto> InstalledUnknownToSellezo { get; set; }
+        [DataMember(Order = 3)]
+        public IEnumerable<SoftwareDto> UninstalledOnClient { get; set; }
     }
 }

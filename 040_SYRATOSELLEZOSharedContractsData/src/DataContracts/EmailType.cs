@@ -10,6 +10,10 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         [EnumMember]
         Technical,
         [EnumMember]
-        Updates
+        Updates,
+        [EnumMember]
+        Invoice,
+        [EnumMember]
+        SupportInformation
     }
 }

@@ -37,7 +37,7 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         [DataMember(Order = 13)]
         public bool IsUploadManually { get; set; }
         [DataMember(Order = 14)]
-        public IReadOnlyList<string> SyratoProducts { get; set; }
+        public IEnumerable<string> SyratoProducts { get; set; }
         [DataMember(Order = 15)]
         public Uri DownloadLink { get; set; }
         [DataMember(Order = 16)]

@@ -7,7 +7,7 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class LogEntrySqlMaintenance
     {
         [DataMember(Order = 1)]
-        public string Type { get; set; }
+        public LogTypeSqlMaintenance Type { get; set; }
         [DataMember(Order = 2)]
         public string Message { get; set; }
         [DataMember(Order = 3)]

@@ -9,7 +9,7 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         [DataMember(Order = 1)]
         public Guid SetupId { get; set; }
         [DataMember(Order = 2)]
-        public int ProductId { get; set; }
+        public Guid ProductId { get; set; }
         [DataMember(Order = 3)]
         public string Name { get; set; }
         [DataMember(Order = 4)]

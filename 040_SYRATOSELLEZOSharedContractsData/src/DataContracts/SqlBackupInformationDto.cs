@@ -13,5 +13,10 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         public string DatabaseName { get; set; }
         [DataMember(Order = 4)]
         public bool MakeFullBackup { get; set; }
+
+        /// <summary>
+        /// "host/instance", or only the host when the instance is blank.
+        /// </summary>
+        public string HostAndInstance => Hostname + (string.IsNullOrWhiteSpace(Instance) ? string.Empty : "/" + Instance);
     }
 }

@@ -13,7 +13,10 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         public string DatabaseName { get; set; }
         [DataMember(Order = 4)]
         public int RecoveryModel { get; set; }
-        [DataMember(Order = 5)]
-        public string HostAndInstance { get; set; }
+
+        /// <summary>
+        /// "host/instance", or only the host when the instance is blank.
+        /// </summary>
+        public string HostAndInstance => Hostname + (string.IsNullOrWhiteSpace(Instance) ? string.Empty : "/" + Instance);
     }
 }

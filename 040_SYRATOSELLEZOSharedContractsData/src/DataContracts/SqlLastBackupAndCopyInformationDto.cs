@@ -7,6 +7,10 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class SqlLastBackupAndCopyInformationDto
     {
         [DataMember(Order = 1)]
-        public DateTime? LastBackup { get; set; }
+        public string Type { get; set; }
+        [DataMember(Order = 2)]
+        public bool? CopyOnly { get; set; }
+        [DataMember(Order = 3)]
+        public DateTime? Date { get; set; }
     }
 }

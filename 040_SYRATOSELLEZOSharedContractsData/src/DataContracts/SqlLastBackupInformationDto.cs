@@ -7,6 +7,8 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class SqlLastBackupInformationDto
     {
         [DataMember(Order = 1)]
-        public DateTime? LastBackup { get; set; }
+        public string Type { get; set; }
+        [DataMember(Order = 2)]
+        public DateTime? Date { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 
 namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
@@ -6,6 +7,8 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class SuccessfulAcceptanceProtocol
     {
         [DataMember(Order = 1)]
+        public Guid Id { get; set; }
+        [DataMember(Order = 2)]
         public string TestDescription { get; set; }
     }
 }

@@ -11,6 +11,6 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         [DataMember(Order = 2)]
         public string Name { get; set; }
         [DataMember(Order = 3)]
-        public Version Version { get; set; }
+        public string Version { get; set; }
     }
 }

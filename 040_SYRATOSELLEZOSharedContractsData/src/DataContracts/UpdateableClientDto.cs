@@ -13,6 +13,6 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         [DataMember(Order = 3)]
         public ClientStatus Status { get; set; }
         [DataMember(Order = 4)]
-        public Version Version { get; set; }
+        public string Version { get; set; }
     }
 }

@@ -14,10 +14,12 @@ namespace SYRATO.LicensingContracts_
         [DataMember(Order = 3)]
         public IEnumerable<string> Clients { get; set; }
         [DataMember(Order = 4)]
-        public IEnumerable<SqlServerVersionInfos> SqlServerInfos { get; set; }
+        public string ClientsHash { get; set; }
         [DataMember(Order = 5)]
-        public VxsInfos VxsInfos { get; set; }
+        public IEnumerable<SqlServerVersionInfos> SqlServerInfos { get; set; }
         [DataMember(Order = 6)]
-        public List<CustomerConfiguredConnection> CustomerConfiguredConnections { get; set; }
+        public VxsInfos VxsInfos { get; set; }
+        [DataMember(Order = 7)]
+        public IReadOnlyList<CustomerConfiguredConnection> CustomerConfiguredConnections { get; set; }
     }
 }

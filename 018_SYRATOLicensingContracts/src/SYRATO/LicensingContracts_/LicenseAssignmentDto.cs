@@ -10,5 +10,15 @@ namespace SYRATO.LicensingContracts_
         public int ProductId { get; set; }
         [DataMember(Order = 2)]
         public Guid UserId { get; set; }
+
+        public LicenseAssignmentDto()
+        {
+        }
+
+        public LicenseAssignmentDto(int productId, Guid userId)
+        {
+            ProductId = productId;
+            UserId = userId;
+        }
     }
 }

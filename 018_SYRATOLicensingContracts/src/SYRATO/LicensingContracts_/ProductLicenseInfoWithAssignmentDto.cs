@@ -3,9 +3,11 @@ using System.Runtime.Serialization;
 namespace SYRATO.LicensingContracts_
 {
     [DataContract]
-    public class ProductLicenseInfoWithAssignmentDto : ProductLicenseInfoDto
+    public class ProductLicenseInfoWithAssignmentDto
     {
         [DataMember(Order = 1)]
-        public bool ProductLicenseAssignment { get; set; }
+        public ProductLicenseInfoDto ProductLicenseInfo { get; set; }
+        [DataMember(Order = 2)]
+        public LicenseAssignmentDto[] ProductLicenseAssignment { get; set; }
     }
 }

@@ -6,8 +6,16 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts.TSE
     public class TseConfigurationWithCashTerminalSerialNumber
     {
         [DataMember(Order = 1)]
-        public TseConfiguration TseConfiguration { get; set; }
+        public int CompanyId { get; set; }
         [DataMember(Order = 2)]
-        public string CashTerminalSerialNumber { get; set; }
+        public string SerialNumber { get; set; }
+        [DataMember(Order = 3)]
+        public string TseConfiguration { get; set; }
+        [DataMember(Order = 4)]
+        public string TseFccInformation { get; set; }
+        [DataMember(Order = 5)]
+        public string TseInformation { get; set; }
+        [DataMember(Order = 6)]
+        public string TseSerialNo { get; set; }
     }
 }

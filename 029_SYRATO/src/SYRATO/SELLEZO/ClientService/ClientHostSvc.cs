@@ -2,6 +2,7 @@ using Common.Logging;
 using SYRATO.ModuleLoader_;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.OperationContracts_.Client;
+using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.OperationContracts_.Shared;
 using SimpleInjector;
 using System;
@@ -93,8 +94,10 @@ namespace SYRATO.SELLEZO.ClientService
                             }
 
                             // The host is built only after the proxy is initialised, because it is
-                            // given the connected IClientSvcSignalR instance.
-                            _serviceHost = BaseServiceHostFactory.CreateBaseServiceHost(_clientSvcSignalR);
+                            // given the connected IClientSvcSignalR instance. The server calls the
+                            // client on its TCP endpoint (IServerSvcToClientSvc) when it uses WCF.
+                            _serviceHost = BaseServiceHostFactory.CreateBaseServiceHost(_clientSvcSignalR, ServiceAddresses.ClientSvcTcpBase);
+                            _serviceHost.AddSecureTcpEndpoint<IServerSvcToClientSvc>(ServiceAddresses.ClientSvcTcpUri);
 
                             _log.Debug(m => m("ServiceHost wird geöffnet."));
 

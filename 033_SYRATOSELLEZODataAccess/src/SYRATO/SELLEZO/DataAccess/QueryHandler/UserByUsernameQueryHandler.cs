@@ -35,7 +35,7 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
                 var user = dbContext.Users
                                     .Include(u => u.Roles.Select(r => r.RolePermissions))
                                     .Include(x => x.JpsResourceKey)
-                                    .FirstOrDefault(u => u.Username.ToLower() == query.Username.ToLower());
+                                    .FirstOrDefault(u => u.Username.Equals(query.Username, StringComparison.InvariantCultureIgnoreCase));
                 if (user == null)
                 {
                     return null;

@@ -1,0 +1,25 @@
+// Stand-in (part of Interop.NetFwTypeLib, see NetFwTypeLib.cs): the Windows Firewall manager interfaces the SELLEZO
+// ClientService's SecurityBuilder reads (HNetCfg.FwMgr, LocalPolicy.CurrentProfile.FirewallEnabled). Without the
+// COM class on this machine, Type.GetTypeFromCLSID gives a type that cannot be created and the caller's own error path runs.
+using System.Runtime.InteropServices;
+
+namespace NetFwTypeLib
+{
+    [ComImport, Guid("F7898AF5-CAC4-4632-A2EC-DA06E5111AF2"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+    public interface INetFwMgr
+    {
+        [DispId(1)] INetFwPolicy LocalPolicy { get; }
+    }
+
+    [ComImport, Guid("D46D2478-9AC9-4008-9DC7-5563CE5536CC"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+    public interface INetFwPolicy
+    {
+        [DispId(1)] INetFwProfile CurrentProfile { get; }
+    }
+
+    [ComImport, Guid("174A0DDA-E9F9-449D-993B-21AB667CA456"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+    public interface INetFwProfile
+    {
+        [DispId(3)] bool FirewallEnabled { get; set; }
+    }
+}
