@@ -87,17 +87,23 @@ namespace Communication.Tests
         }
 
         [Fact]
-        public void StreamingPipeCarriesAFile()
+        public void StreamingPipeAndStreamingTcpCarryAFile()
         {
-            using (var host = BaseServiceHostFactory.CreateBaseServiceHost(new EchoService(), ServiceAddresses.ClientSvcPipeBase))
+            // As the file service host: a streamed secure TCP endpoint and a streamed pipe endpoint.
+            var tcpUri = new Uri(TestTcpBase + "/file");
+            using (var host = BaseServiceHostFactory.CreateBaseServiceHost(new EchoService(), TestTcpBase, ServiceAddresses.ClientSvcPipeBase))
             {
+                host.AddSecureTcpStreamingEndpoint<IEchoService>(tcpUri);
                 host.AddServiceEndpoint(typeof(IEchoService), BindingFactory.CreateNetNamedPipeStreamingBinding(), "pipe");
                 host.Open();
 
-                var copy = new MemoryStream();
-                ChannelFactoryBuilder.GetPipeStreamingFactory<IEchoService>(ClientSvcPipeUri).CreateChannel().Execute(x => x.Download(3_000_000).CopyTo(copy));
-                Assert.Equal(3_000_000, copy.Length);
-                Assert.Equal((byte)(2_999_999 % 256), copy.ToArray().Last());
+                foreach (var factory in new[] { ChannelFactoryBuilder.GetPipeStreamingFactory<IEchoService>(ClientSvcPipeUri), ChannelFactoryBuilder.GetTcpStreamingFactory<IEchoService>(tcpUri) })
+                {
+                    var copy = new MemoryStream();
+                    factory.CreateChannel().Execute(x => x.Download(3_000_000).CopyTo(copy));
+                    Assert.Equal(3_000_000, copy.Length);
+                    Assert.Equal((byte)(2_999_999 % 256), copy.ToArray().Last());
+                }
             }
         }
 

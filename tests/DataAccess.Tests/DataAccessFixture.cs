@@ -86,6 +86,10 @@ CREATE TABLE Ansprechpartner (AnspAddrId int, AnspContactID int, AnspDied int, A
 CREATE TABLE CashTerminals (CaTeTerminalID int, CaTeCompanyID int, CaTeSerialNumber nvarchar(50), CaTeDisabled int);
 CREATE TABLE CashDocuments (CaDoTerminalID int, CaDoResetID int, CaDoDocType int);
 CREATE TABLE Staff (StafStaffID int, StafSignature nvarchar(50), StafShortName nvarchar(50), StafStaffNr nvarchar(20), StafCompId int, StafActive int);
+CREATE TABLE TseConfiguration (CompanyId int, TseSerialNo nvarchar(50), TseConfiguration nvarchar(max), TseInformation nvarchar(max), TseFccInformation nvarchar(max), Deactivated int);
+CREATE TABLE ApplicationParaComp (APaCCompanyId int, APaCApplicationID int, APaCParameterID int, APaCDateValue datetime);
+CREATE TABLE WPTRessources (WResCompanyID int, WResRessourceID int, WResDescription nvarchar(100), WResDisabled int, WResRessorceGroup int);
+CREATE TABLE WPTRessGroups (WRGrCompanyID int, WRGrGroupID int, WRGrType int);
 CREATE TABLE AppLog (ApLComputerName nvarchar(100), ApLAppName nvarchar(100), ApLComputerIP nvarchar(50), ChangeDate datetime, ApLAppID nvarchar(10), ApLVersion nvarchar(50));
 INSERT INTO Company VALUES (1, 10, 'Max Mustermann GmbH', 'Max Mustermann GmbH * Hauptstr. 1 * 1010 Wien');
 INSERT INTO Adress VALUES (10, 'Hauptstr. 1', '1010', 'Wien', 'Mustermann');
@@ -93,6 +97,10 @@ INSERT INTO Ansprechpartner VALUES (10, -10, 0, 'Max Mustermann');
 INSERT INTO CashTerminals VALUES (1, 1, 'KT-1', 0), (2, 1, 'KT-2', 1);
 INSERT INTO CashDocuments VALUES (1, 0, 10);
 INSERT INTO Staff VALUES (1, ' ', 'MM', '007', 1, 1), (2, 'Eva', 'EV', '008', 1, 0);
+INSERT INTO TseConfiguration VALUES (1, 'TSE-1', '{}', 'aktiv', 'FCC', 0), (1, 'TSE-0', '{}', 'alt', 'FCC', 1);
+INSERT INTO ApplicationParaComp VALUES (1, 110000, 110039, '2026-01-01');
+INSERT INTO WPTRessources VALUES (1, 3, 'Werkstatt Max', 0, 1), (1, 4, 'Alt', 1, 1);
+INSERT INTO WPTRessGroups VALUES (1, 1, -225);
 INSERT INTO AppLog VALUES ('PC-1', 'VCS', '10.0.0.1', GETDATE(), '9000', '9.2.0.1'), ('PC-2', 'VCS', '10.0.0.2', GETDATE(), '9000', '10.1.0.1');");
         }
     }

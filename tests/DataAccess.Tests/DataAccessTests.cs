@@ -295,12 +295,24 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             Assert.Equal(Guid.Empty, _queries.Process(new GetOsaIdQuery()));
             Assert.Equal("Max Mustermann GmbH", _queries.Process(new GetDescriptionQuery()));
             var osa = Guid.NewGuid();
-            _commands.Process(new UpdateVcsCompanyDescriptionCommand(vcs, new VcsCompanyDescription { CompanyDescription = "Autohaus Berger", Street = "Ring 2", PostalCode = "8010", City = "Graz", OsaId = osa }));
+            _commands.Process(new CreateVcsGuidCommand(osa));
+            Assert.Equal(osa, _queries.Process(new GetOsaIdQuery()));
+            // A stored OSA id is kept; the default (Mustermann) names are replaced.
+            _commands.Process(new UpdateVcsCompanyDescriptionCommand(vcs, new VcsCompanyDescription { CompanyDescription = "Autohaus Berger", Street = "Ring 2", PostalCode = "8010", City = "Graz", OsaId = Guid.NewGuid() }));
             var description = _queries.Process(new GetVcsCompanyDescriptionQuery(vcs));
             Assert.Equal("Autohaus Berger", description.CompanyDescription);
             Assert.Equal("Graz", description.City);
             Assert.Equal(osa, description.OsaId);
-            Assert.Equal(osa, _queries.Process(new GetOsaIdQuery()));
+            var jps = _queries.Process(new GetJpsUsersQuery()).Single();
+            Assert.Equal("Werkstatt Max", jps.Name);
+            Assert.Equal("Autohaus Berger", jps.CompanyDescription);
+            Assert.Equal("Werkstatt Max", _queries.Process(new UserNamesByResourceKeysQuery(new[] { new SYRATO.AuthenticationClientShared_.DataContracts.JpsResourceKey { CompanyId = 1, ResourceId = 3 } })).Single().FullName);
+            Assert.Equal("TSE-1", _queries.Process(new GetTseConfigurationsQuery()).Single().TseSerialNo);
+            Assert.Equal(new DateTime(2026, 1, 1), _queries.Process(new GetTseStartInfosQuery()).Single().StartDate);
+            // The highest version by its numeric parts, not by text.
+            var vxs = _queries.Process(new GetVxsInformationsQuery(osa));
+            Assert.Equal("10.1.0.1", vxs.VxsVersion);
+            Assert.Equal(1, vxs.CompanyCont);
             var users = _queries.Process(new GetVcsUsersQuery());
             // An empty signature falls back to the short name; inactive staff is left out.
             Assert.Equal("MM", users.Single().Name);

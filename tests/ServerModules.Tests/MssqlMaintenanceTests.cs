@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -38,6 +39,7 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
         private readonly Mock<IOnlineLicenseServiceSellezo> _ols = new Mock<IOnlineLicenseServiceSellezo>();
         private readonly Container _container = new Container();
         private string _storedSettings;
+        private List<SqlInstanceInformation> _instances;
 
         public MssqlMaintenanceTests()
         {
@@ -50,11 +52,12 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
             evsaNex.Setup(x => x.OsaId).Returns(Guid.NewGuid());
             evsaNex.Setup(x => x.SellezoId).Returns("0000-1111");
             var collector = new Mock<IServerAndDatabaseCollector>();
-            collector.Setup(x => x.GetAllDefinedDatabaseConnectionsWithoutExceptions()).Returns(new[]
+            _instances = new List<SqlInstanceInformation>
             {
                 new SqlInstanceInformation("SQLHOST", "SELLEZO", AdminConnection, null, new List<string> { "VCS", "SELLEZO" }, new List<string>(), 9000),
                 new SqlInstanceInformation("OHNEADMIN", "", null, null, new List<string> { "TCS" }, new List<string>(), 156000)
-            });
+            };
+            collector.Setup(x => x.GetAllDefinedDatabaseConnectionsWithoutExceptions()).Returns(() => _instances);
             collector.Setup(x => x.GetConnectionsWithAdditionalInfos()).Returns(new List<DbConnectionsWithAdditionalInfo>());
 
             _container.Options.AllowOverridingRegistrations = true;
@@ -133,6 +136,57 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
                 worker.Stop();
             }
             Assert.True(scheduler.IsShutdown);
+        }
+
+        [Fact]
+        public void PrepareDatabases_switches_to_full_recovery_backs_up_at_once_and_reports_on_the_SQL_Server()
+        {
+            Common.Logging.LogManager.Adapter = new Common.Logging.Simple.ConsoleOutLoggerFactoryAdapter(); // DEBUG
+            // The SQL Server stand-in of the test run (scripts/services.sh).
+            var server = "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSTANDIN_PORT") ?? "1433") + ";User ID=sa;Password=Sellezo-Test-1;Connect Timeout=15;";
+            void Execute(string sql)
+            {
+                using (var connection = new SqlConnection(server + "Initial Catalog=master"))
+                using (var command = new SqlCommand(sql, connection))
+                {
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
+            }
+            Execute("IF DB_ID('WartungTest') IS NOT NULL DROP DATABASE [WartungTest]");
+            Execute("CREATE DATABASE [WartungTest]");
+            Execute("ALTER DATABASE [WartungTest] SET RECOVERY SIMPLE");
+            _instances = new List<SqlInstanceInformation> { new SqlInstanceInformation("SQLHOST", "", server + "Initial Catalog=master", null, new List<string> { "WartungTest" }, new List<string>(), 9000) };
+            _storedSettings = JsonConvert.SerializeObject(Settings(true, JobRecurrencePattern.CreatePeriodicalEveryDayPattern(new TimeSpan(6, 0, 0), new TimeSpan(20, 0, 0), 30)));
+            var functions = _container.GetInstance<ISqlMaintenanceFunctions>();
+            var database = SqlDatabaseInformation.Create("SQLHOST", "", "WartungTest", 3);
+
+            // A database in the simple recovery model cannot be switched to it again.
+            Assert.Throws<ArgumentException>(() => functions.SwitchRecoveryModelToSimple(database));
+
+            _container.GetInstance<IMaintenanceWorker>().PrepareDatabases();
+
+            var log = _container.GetInstance<ILoggingHandler>().GetAllLogEntries().Where(e => e.DatabaseName.EndsWith(" WartungTest")).Select(e => e.Message).ToList();
+            Assert.Equal("", string.Join("|", _container.GetInstance<ILoggingHandler>().GetAllLogEntries().Select(e => e.DatabaseName + ":" + e.Message)));
+            Assert.Contains("Start database integrity check", log);
+            Assert.Contains("Ende 'Full' backup", log);
+            Assert.DoesNotContain(log, m => m.Contains("fehlgeschlagen"));
+            _ols.Verify(x => x.TransmitDatabaseBackupMessage(It.IsAny<DatabaseBackupInfo>()), Times.Never);
+
+            SqlDatabaseBackupInformationDto Sent()
+            {
+                SqlMaintenanceInformationsDto sent = null;
+                _ols.Setup(x => x.TransmitDatabaseBackupInformations(It.IsAny<SqlMaintenanceInformationsDto>())).Callback((SqlMaintenanceInformationsDto i) => sent = i);
+                functions.SendSqlDatabaseBackupInformationsToOls();
+                return sent.DatabaseBackupInformations.Single();
+            }
+            var info = Sent();
+            Assert.Equal("WartungTest", info.DatabaseName);
+            Assert.Equal("Voll", info.RecoveryModel);
+            Assert.Equal(DateTime.Today, info.LastBackupInformations.Single(b => b.Type == "Voll").Date.Value.Date);
+
+            functions.SwitchRecoveryModelToSimple(database);
+            Assert.Equal("Einfach", Sent().RecoveryModel);
         }
     }
 }

@@ -26,7 +26,7 @@ public class AddClientScheduledUpdatesCommandHandler : ICommandHandler<AddClient
 			// Machine name match ignores case, so entries stored under other casings are also
 			// removed.
 			var existingEntries = sellezoContext.ClientScheduledUpdates
-					.Where(x => x.MachineName.ToLower() == command.MachineName.ToLower());
+					.Where(x => x.MachineName.Equals(command.MachineName, StringComparison.OrdinalIgnoreCase));
 
 			sellezoContext.ClientScheduledUpdates.RemoveRange(existingEntries);
 			// The delete is saved before the inserts; if the second save fails, the machine is

@@ -37,9 +37,11 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler
                     throw new ObjectNotFoundException($"Es konnte kein Client mit dem Namen '{command.MachineName}' gefunden werden.");
                 }
 
-                // Dependent rows are removed before the client itself.
-                dataContext.Software.RemoveRange(client.Software);
-                dataContext.Hardware.Remove(client.Hardware);
+                // Dependent rows are removed before the client itself. Software rows are shared
+                // with other clients, so only this client's links to them are removed.
+                client.Software.Clear();
+                if (client.Hardware != null)
+                    dataContext.Hardware.Remove(client.Hardware);
                 dataContext.TaskEventRecords.RemoveRange(client.TaskEventRecords);
                 
                 // Network and Security are optional. Their lists are removed before their owner.

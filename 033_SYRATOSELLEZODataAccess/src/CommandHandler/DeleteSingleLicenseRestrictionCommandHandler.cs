@@ -33,7 +33,7 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler
                 
                 // The comparison ignores case, so "ABC" and "abc" both match. Every matching entry
                 // is removed, not just one.
-                var entriesToRemove = dataContext.License2User.Where(x => x.LicenseRestrictionReferenceId == restriction.Id && x.Condition.ToLower() == command.Condition.ToLower());
+                var entriesToRemove = dataContext.License2User.Where(x => x.LicenseRestrictionReferenceId == restriction.Id && x.Condition.Equals(command.Condition, StringComparison.CurrentCultureIgnoreCase));
                 dataContext.License2User.RemoveRange(entriesToRemove);
 
                 dataContext.SaveChanges();

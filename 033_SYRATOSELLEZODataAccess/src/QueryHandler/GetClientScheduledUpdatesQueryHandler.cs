@@ -17,24 +17,20 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
         }
 
         /// <summary>
-        /// Returns null when the machine has no scheduled update, and an empty list when it has
-        /// one, so callers must handle both cases.
+        /// Returns null when the machine has no scheduled update, else the ids of its scheduled
+        /// update files.
         /// </summary>
         public IEnumerable<Guid> Handle(GetClientScheduledUpdatesQuery query)
         {
             using (var db = _contextFactory.CreateNonTrackingContext<Context.SellezoContext>())
             {
-                // Only the first matching row for the machine name is looked at, even if there are
-                // more.
-                var scheduled = db.ClientScheduledUpdates.FirstOrDefault(x => x.MachineName == query.MachineName);
-                if (scheduled == null)
+                var scheduled = db.ClientScheduledUpdates.Where(x => x.MachineName == query.MachineName).Select(x => x.UpdateFileId).ToList();
+                if (!scheduled.Any())
                 {
                     return null;
                 }
 
-                db.ClientScheduledUpdates.Remove(scheduled);
-
-                return new List<Guid>();
+                return scheduled;
             }
         }
     }

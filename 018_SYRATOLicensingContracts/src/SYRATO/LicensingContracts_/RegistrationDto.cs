@@ -9,6 +9,8 @@ namespace SYRATO.LicensingContracts_
         [DataMember(Order = 1)]
         public Guid OsaId { get; set; }
         [DataMember(Order = 2)]
+        public string SellezoId { get; set; }
+        [DataMember(Order = 3)]
         public string Description { get; set; }
     }
 }

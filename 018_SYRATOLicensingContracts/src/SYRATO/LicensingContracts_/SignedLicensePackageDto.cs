@@ -6,8 +6,8 @@ namespace SYRATO.LicensingContracts_
     public class SignedLicensePackageDto
     {
         [DataMember(Order = 1)]
-        public string Package { get; set; }
+        public LicensePackageDto LicensePackageDto { get; set; }
         [DataMember(Order = 2)]
-        public string Signature { get; set; }
+        public byte[] Signature { get; set; }
     }
 }
