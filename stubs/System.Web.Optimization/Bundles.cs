@@ -42,8 +42,6 @@ namespace System.Web.Optimization
 
         public IList<IBundleTransform> Transforms { get; } = new List<IBundleTransform>();
 
-        internal virtual string TagFormat => "<script src=\"{0}\"></script>";
-
         public virtual Bundle Include(params string[] virtualPaths)
         {
             _includes.AddRange(virtualPaths);
@@ -88,8 +86,6 @@ namespace System.Web.Optimization
         public StyleBundle(string virtualPath) : base(virtualPath)
         {
         }
-
-        internal override string TagFormat => "<link href=\"{0}\" rel=\"stylesheet\"/>";
     }
 
     public class BundleCollection : IEnumerable<Bundle>

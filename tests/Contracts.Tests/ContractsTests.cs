@@ -96,7 +96,7 @@ namespace SYRATO.SELLEZO.Contracts.Tests
         }
 
         [Fact]
-        public void SoftwareEntriesAreEqualOnlyWhenAllValuesAreEqual()
+        public void SoftwareAndLicenseCacheEntriesAreEqualByTheirKeys()
         {
             var date = new DateTime(2026, 3, 1);
             var current = new[]
@@ -114,6 +114,15 @@ namespace SYRATO.SELLEZO.Contracts.Tests
 
             Assert.Equal(3, software.Count);
             Assert.Equal(2, software.Count(x => x.Name == "SYRATO VCS"));
+
+            var userId = Guid.NewGuid();
+            var licenseCache = new System.Collections.Generic.HashSet<LicenseCache>(new LicenseCacheEqualityComparer())
+            {
+                new LicenseCache { UserId = userId, LicenseId = 9000, Username = "Meier", IpAddress = "10.0.0.1" },
+                new LicenseCache { UserId = userId, LicenseId = 9000, Username = "MEIER", IpAddress = "10.0.0.2" },
+                new LicenseCache { UserId = userId, LicenseId = 156000, Username = "Meier" }
+            };
+            Assert.Equal(2, licenseCache.Count);
         }
 
         [Fact]

@@ -41,6 +41,7 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
 
             var connections = new Mock<IConnectionInfoService>();
             connections.Setup(x => x.GetDefaultConnectionString(9000)).Returns(VcsConnectionString);
+            connections.Setup(x => x.GetConnectionTypes()).Returns(new[] { new SYRATO.ConnectionInfoServiceShared.DataContracts.ConnectionType { ApplicationId = 9000, Name = "VCS", Kind = SYRATO.ConnectionInfoServiceShared.DataContracts.Kind.Database } });
             connections.As<IConnectionInfoServiceClient>().Setup(x => x.GetDefaultConnectionString(9000)).Returns(VcsConnectionString);
             var pcs = new Mock<IPCSv2Client>();
             pcs.Setup(x => x.GetCommonConfiguration("Licenses")).Returns(new CommonConfiguration { Name = "Licenses", Config = "[]" });

@@ -45,6 +45,7 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             Assert.Equal("127.0.0.1,1433", info.Hostname);
             Assert.Equal(string.Empty, info.Instance);
             Assert.False(string.IsNullOrEmpty(_queries.Process(new GetSellezoSqlServerNameQuery())));
+            Assert.Equal("Microsoft SQL Server", _queries.Process(new GetSqlServerVersionInformationsQuery()).Single().ProductName);
         }
 
         [Fact]
@@ -116,6 +117,8 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             Assert.Equal("Defender", a.Security.AntivirusSoftware.Single());
             Assert.Equal(@"C:\VCS", a.Software.Single().InstallLocation);
             Assert.Contains("PC-B", _queries.Process(new GetClientNamesQuery()));
+            // No handler writes install reports, so none is waiting to be sent.
+            Assert.Empty(_queries.Process(new GetUnsendInstallReportsQuery()));
             Assert.Contains("Vehicle Calculation System", _queries.Process(new GetUsedSyratoProductsQuery()));
             Assert.Equal("9.2.0.1", _queries.Process(new GetUsedSyratoProductsByActiveClientsQuery()).Single(x => x.Name == "Vehicle Calculation System").Version);
             Assert.Equal(new Version(9, 2, 0, 1), _queries.Process(new GetProductVersionsByApplicationIdQuery(9000)).Single());
@@ -126,6 +129,9 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             Assert.Equal("Vehicle Calculation System", _queries.Process(new ClientsQuery()).Single(x => x.MachineName == "PC-B").Software.First().Name);
             Assert.DoesNotContain("PC-A", _queries.Process(new GetClientNamesQuery()));
             Assert.Throws<ObjectNotFoundException>(() => _commands.Process(new DeleteClientCommand("PC-A")));
+            // Software that no other client uses goes with the last client.
+            _commands.Process(new DeleteClientCommand("PC-B"));
+            Assert.DoesNotContain("KSA", _queries.Process(new GetUsedSyratoProductsQuery()));
         }
 
         [Fact]
@@ -321,6 +327,13 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             Assert.Equal("PC-2", _queries.Process(new GetPcsAffectedBySyratoQuery()).Single().Name);
             Assert.Equal("KT-1", _queries.Process(new GetActiveCashTerminalDetailsQuery()).Single().SerialNumber);
             Assert.False(_queries.Process(new CheckIfVcsIsInGermanyQuery()));
+            _commands.Process(new WriteSellezoRequiredFlagCommand(true));
+            using (var connection = new System.Data.SqlClient.SqlConnection(vcs))
+            using (var command = new System.Data.SqlClient.SqlCommand("SELECT ApPaNumericValue FROM ApplicationParameters WHERE ApPaApplicationID = 1 AND ApPaParameterID = 205", connection))
+            {
+                connection.Open();
+                Assert.Equal(1.0, Convert.ToDouble(command.ExecuteScalar()));
+            }
         }
 
         [Fact]

@@ -75,7 +75,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             _fixture.Pcs.Setup(x => x.GetConnectionTypes()).Returns(new[]
             {
                 new SYRATO.PCSv2Clients.SharedContracts.ConnectionType { ApplicationId = 120000, Name = "Business Services", Kind = SYRATO.PCSv2Clients.SharedContracts.Kind.Service },
-                new SYRATO.PCSv2Clients.SharedContracts.ConnectionType { ApplicationId = 9000, Name = "VCS", Kind = SYRATO.PCSv2Clients.SharedContracts.Kind.Storage }
+                new SYRATO.PCSv2Clients.SharedContracts.ConnectionType { ApplicationId = 9000, Name = "VCS", Kind = SYRATO.PCSv2Clients.SharedContracts.Kind.Database }
             });
             _service.AddOrUpdateConnection(new ConnectionBase("BSH", 120000, "https://bsh.local:8443/bsh"));
             try
@@ -86,7 +86,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
                 Assert.Equal(string.Empty, _service.GetDefaultConnectionString(140000));
                 Assert.Equal(string.Empty, _service.GetDefaultConnectionString(196000));
 
-                Assert.Equal(new[] { (120000, Kind.Service), (9000, Kind.Storage) },
+                Assert.Equal(new[] { (120000, Kind.Service), (9000, Kind.Database) },
                     _service.GetConnectionTypes().Select(x => (x.ApplicationId, x.Kind)));
             }
             finally

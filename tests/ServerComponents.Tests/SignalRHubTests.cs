@@ -8,9 +8,11 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Client;
+using Microsoft.AspNet.SignalR.Client.Transports;
 using Microsoft.AspNet.SignalR.Hubs;
 using Microsoft.Owin.Hosting;
 using Moq;
+using Newtonsoft.Json.Linq;
 using Owin;
 using SimpleInjector;
 using SYRATO.LicensingContracts_;
@@ -84,10 +86,9 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
         private sealed class Peer
         {
             public IHubProxy ToClient, ToServer;
-            public readonly BlockingCollection<(string Name, Newtonsoft.Json.Linq.JToken[] Args)> Received =
-                new BlockingCollection<(string, Newtonsoft.Json.Linq.JToken[])>();
+            public readonly BlockingCollection<(string Name, JToken[] Args)> Received = new BlockingCollection<(string, JToken[])>();
 
-            public (string Name, Newtonsoft.Json.Linq.JToken[] Args) Next(string name)
+            public (string Name, JToken[] Args) Next(string name)
             {
                 while (Received.TryTake(out var message, TimeSpan.FromSeconds(10)))
                     if (message.Name == name)
@@ -96,24 +97,20 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             }
         }
 
+        private static readonly string[] Methods = { "Restart", "GetStatus", "SendClientStatus", "GetConnectedClients", "GetUserSessions", "NotifyUserSessions",
+            "notifyLogOffUsers", "NotifyRestartService", "RestartService", "SendClientHeartbeat", "BroadcastMessageToClient", "CancelTasks" };
+
         private async Task<Peer> Connect(string register, string machineName)
         {
             var connection = new HubConnection(_url);
             _connections.Add(connection);
-            var peer = new Peer
+            var peer = new Peer { ToClient = connection.CreateHubProxy("ServerSvcToClientSvcHub"), ToServer = connection.CreateHubProxy("ClientSvcToServerSvcHub") };
+            foreach (var method in Methods)
             {
-                ToClient = connection.CreateHubProxy("ServerSvcToClientSvcHub"),
-                ToServer = connection.CreateHubProxy("ClientSvcToServerSvcHub")
-            };
-            foreach (var proxy in new[] { peer.ToClient, peer.ToServer })
-            {
-                var hub = proxy == peer.ToClient ? "toClient." : "toServer.";
-                // Subscriptions on the proxy's names; every method name the hubs send to is listed here.
-                foreach (var method in new[] { "Restart", "GetStatus", "SendClientStatus", "GetConnectedClients", "GetUserSessions", "NotifyUserSessions",
-                             "notifyLogOffUsers", "NotifyRestartService", "RestartService", "SendClientHeartbeat", "BroadcastMessageToClient", "CancelTasks" })
-                    proxy.Subscribe(method).Received += args => peer.Received.Add((hub + method, args.ToArray()));
+                peer.ToClient.Subscribe(method).Received += args => peer.Received.Add(("toClient." + method, args.ToArray()));
+                peer.ToServer.Subscribe(method).Received += args => peer.Received.Add(("toServer." + method, args.ToArray()));
             }
-            await connection.Start(new Microsoft.AspNet.SignalR.Client.Transports.LongPollingTransport());
+            await connection.Start(new LongPollingTransport());
             if (register != null)
                 await peer.ToClient.Invoke(register, machineName);
             return peer;
@@ -203,7 +200,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             var connection = new HubConnection(_url);
             _connections.Add(connection);
             var hub = connection.CreateHubProxy("LicenseServerSvcHub");
-            await connection.Start(new Microsoft.AspNet.SignalR.Client.Transports.LongPollingTransport());
+            await connection.Start(new LongPollingTransport());
 
             var state = await hub.Invoke<LicenseGetState>("GetLicense", 17, "anna", "127.0.0.1", "VCS");
             Assert.Equal(LicenseGetState.LicenseInformationNotFound, state);

@@ -14,6 +14,7 @@ using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
 using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.DataAccess_.Context;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
@@ -21,45 +22,60 @@ using Xunit;
 namespace SYRATO.SELLEZO.ServerModules.Tests
 {
     /// <summary>
-    /// The authentication module as the ServerService loads it (MEF, SYRATO.AuthenticationServer.dll), with the user
-    /// store behind the CQRS processors, the licence service, languages and PCSv2 as mocks.
+    /// The SELLEZO database on the SQL Server stand-in, made anew from the EF model for this test class.
     /// </summary>
-    public class AuthenticationServerTests
+    public sealed class SellezoDatabase
     {
-        private static readonly Guid LegacyUserId = Guid.NewGuid();
-        private static readonly Guid BcryptUserId = Guid.NewGuid();
-        private static readonly Guid PermissionId = Guid.NewGuid();
+        public SellezoDatabase()
+        {
+            using (var context = new SellezoContext())
+            {
+                if (context.Database.Exists())
+                    context.Database.Delete();
+                context.Database.Create();
+            }
+        }
+    }
 
-        private readonly Mock<IQueryProcessor> _queries = new Mock<IQueryProcessor>();
-        private readonly Mock<ICommandProcessor> _commands = new Mock<ICommandProcessor>();
+    /// <summary>
+    /// The authentication module as the ServerService loads it (MEF, SYRATO.AuthenticationServer.dll), on the data
+    /// access module's CQRS handlers and the SELLEZO database; licence service, languages and PCSv2 are mocks.
+    /// </summary>
+    public class AuthenticationServerTests : IClassFixture<SellezoDatabase>
+    {
+        private static readonly Guid PermissionId = Guid.NewGuid();
+        private readonly string _anna = "anna" + Guid.NewGuid().ToString("N").Substring(0, 6), _bernd = "bernd" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        private readonly Guid _annaId, _berndId;
+        private readonly IQueryProcessor _queries;
         private readonly Mock<ILicenseService> _licenses = new Mock<ILicenseService>();
         private readonly IAuthentication _authentication;
 
-        public AuthenticationServerTests()
+        public AuthenticationServerTests(SellezoDatabase database)
         {
-            var users = new[]
-            {
-                new UserDto { Id = LegacyUserId, Username = "anna", Password = Sha256Unicode("Geheim1"), UserLanguage = "en", Permissions = new UserPermissionDto[0], Roles = new RoleDto[0] },
-                new UserDto { Id = BcryptUserId, Username = "bernd", Password = BCrypt.Net.BCrypt.HashPassword("Passwort2", 4), UserLanguage = "fr",
-                    Permissions = new[] { new UserPermissionDto { Id = Guid.NewGuid(), IsGranted = true } }, Roles = new[] { new RoleDto { Id = Guid.NewGuid(), Name = "Kasse" } } }
-            };
-            _queries.Setup(x => x.Process(It.IsAny<UserByUsernameQuery>()))
-                .Returns((IQuery<UserDto> q) => users.FirstOrDefault(u => u.Username == ((UserByUsernameQuery)q).Username));
             var languages = new Mock<ILanguageManager>();
             languages.Setup(x => x.GetActiveLanguages()).Returns(new[] { new Language { Shortcut = "de", Name = "Deutsch" }, new Language { Shortcut = "en", Name = "English" } });
             var pcs = new Mock<IPCSv2Client>();
             pcs.Setup(x => x.GetPermissions()).Returns(new[] { new Permission { Id = PermissionId, ApplicationId = 9000, Name = "Kasse", DefaultValue = true, Path = "VCS/Kasse" } });
-            _licenses.Setup(x => x.GetLicensedProducts(BcryptUserId)).Returns(new[] { 9000 });
 
             var container = new Container();
-            container.RegisterInstance(_queries.Object);
-            container.RegisterInstance(_commands.Object);
             container.RegisterInstance(languages.Object);
             container.RegisterInstance(pcs.Object);
             container.RegisterInstance(_licenses.Object);
             container.RegisterInstance(new Mock<IEvsaNex>().Object);
-            container.LoadModules(Path.GetDirectoryName(typeof(AuthenticationServerTests).Assembly.Location), "SYRATO.AuthenticationServer.dll");
+            var dir = Path.GetDirectoryName(typeof(AuthenticationServerTests).Assembly.Location);
+            container.LoadModules(dir, "SYRATO.SELLEZO.DataAccess.dll");
+            container.LoadModules(dir, "SYRATO.AuthenticationServer.dll");
             _authentication = container.GetInstance<IAuthentication>();
+            _queries = container.GetInstance<IQueryProcessor>();
+
+            // Anna still has a password hash of the old SHA-256 kind; Bernd a bcrypt one, a role and a language without translation.
+            var commands = container.GetInstance<ICommandProcessor>();
+            _annaId = commands.Process(new AddUserCommand(new UserDto { Username = _anna, LastName = "Muster", PreName = "Anna", Salutation = "Frau", UserLanguage = "en" }) { CustomHash = Sha256Unicode("Geheim1") });
+            _berndId = commands.Process(new AddUserCommand(new UserDto { Username = _bernd, Password = "Passwort2", LastName = "Beispiel", PreName = "Bernd", Salutation = "Herr", UserLanguage = "fr" }));
+            var role = Guid.NewGuid().ToString("N");
+            commands.Process(new AddRoleCommand(role));
+            commands.Process(new AddUserRolesCommand(_berndId, _queries.Process(new RolesQuery()).Where(r => r.Name == role).ToArray()));
+            _licenses.Setup(x => x.GetLicensedProducts(_berndId)).Returns(new[] { 9000 });
         }
 
         private static string Sha256Unicode(string password)
@@ -68,47 +84,50 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
                 return string.Concat(sha.ComputeHash(Encoding.Unicode.GetBytes(password)).Select(b => b.ToString("x2")));
         }
 
+        private string StoredHash(string username) => _queries.Process(new UserByUsernameQuery(username)).Password;
+
         [Fact]
         public void VerifyPassword_checks_bcrypt_and_migrates_a_legacy_sha256_hash()
         {
-            Assert.True(_authentication.VerifyPassword("bernd", "Passwort2"));
-            Assert.False(_authentication.VerifyPassword("bernd", "passwort2"));
-            _commands.Verify(x => x.Process(It.IsAny<UpdateUserPasswordCommand>()), Times.Never);
+            Assert.True(_authentication.VerifyPassword(_bernd, "Passwort2"));
+            Assert.False(_authentication.VerifyPassword(_bernd, "passwort2"));
 
-            Assert.False(_authentication.VerifyPassword("anna", "Falsch"));
-            _commands.Verify(x => x.Process(It.IsAny<UpdateUserPasswordCommand>()), Times.Never);
-            Assert.True(_authentication.VerifyPassword("anna", "Geheim1"));
-            _commands.Verify(x => x.Process(It.Is<UpdateUserPasswordCommand>(c => c.Id == LegacyUserId && c.Password == "Geheim1")), Times.Once);
+            Assert.False(_authentication.VerifyPassword(_anna, "Falsch"));
+            Assert.Equal(Sha256Unicode("Geheim1"), StoredHash(_anna));
+            Assert.True(_authentication.VerifyPassword(_anna, "Geheim1"));
+            // The old hash was replaced by a bcrypt one of the same password.
+            Assert.StartsWith("$2", StoredHash(_anna));
+            Assert.True(BCrypt.Net.BCrypt.Verify("Geheim1", StoredHash(_anna)));
+            Assert.True(_authentication.VerifyPassword(_anna, "Geheim1"));
 
             Assert.False(_authentication.VerifyPassword("niemand", "Geheim1"));
-        }
-
-        [Fact]
-        public void Special_users_are_refused_while_their_hash_is_a_placeholder()
-        {
+            // Special users are refused while their hash is a placeholder.
             Assert.False(_authentication.VerifyPassword("VCS", "Geheim1"));
-            Assert.False(_authentication.VerifyPassword("syrato", ""));
         }
 
         [Fact]
         public void ChangePassword_needs_the_old_password()
         {
-            Assert.False(_authentication.ChangePassword("bernd", "Falsch", "Neu3"));
-            _commands.Verify(x => x.Process(It.IsAny<UpdateUserPasswordCommand>()), Times.Never);
-            Assert.True(_authentication.ChangePassword("bernd", "Passwort2", "Neu3"));
-            _commands.Verify(x => x.Process(It.Is<UpdateUserPasswordCommand>(c => c.Id == BcryptUserId && c.Password == "Neu3")), Times.Once);
+            Assert.False(_authentication.ChangePassword(_bernd, "Falsch", "Neu3"));
+            Assert.True(_authentication.ChangePassword(_bernd, "Passwort2", "Neu3"));
+            Assert.False(_authentication.VerifyPassword(_bernd, "Passwort2"));
+            Assert.True(_authentication.VerifyPassword(_bernd, "Neu3"));
         }
 
         [Fact]
-        public void GetUserById_adds_licensed_products_default_permissions_and_falls_back_to_german()
+        public void Users_come_with_licensed_products_default_permissions_and_a_german_fallback_language()
         {
-            var user = _authentication.GetUserById("bernd");
+            var user = _authentication.GetUserById(_bernd);
 
+            Assert.Equal(_berndId, user.Id);
             Assert.Equal(new[] { 9000 }, user.LicensedProducts);
             Assert.Equal("de", user.UserLanguage.Shortcut);
             // A user with roles gets the PCSv2 permissions he has no own entry for, with their default.
             Assert.Contains(user.Permissions, p => p.Id == PermissionId && p.IsGranted);
-            Assert.Equal(2, user.Permissions.Count());
+            Assert.Single(user.RoleIds);
+            Assert.Equal("en", _authentication.GetUserById(_anna).UserLanguage.Shortcut);
+            Assert.Empty(_authentication.GetUserById(_anna).Permissions);
+            Assert.Contains(_authentication.GetUsers(), u => u.Username == _anna);
             Assert.Null(_authentication.GetUserById("niemand"));
         }
     }

@@ -141,7 +141,6 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
         [Fact]
         public void PrepareDatabases_switches_to_full_recovery_backs_up_at_once_and_reports_on_the_SQL_Server()
         {
-            Common.Logging.LogManager.Adapter = new Common.Logging.Simple.ConsoleOutLoggerFactoryAdapter(); // DEBUG
             // The SQL Server stand-in of the test run (scripts/services.sh).
             var server = "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLSTANDIN_PORT") ?? "1433") + ";User ID=sa;Password=Sellezo-Test-1;Connect Timeout=15;";
             void Execute(string sql)
@@ -167,7 +166,6 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
             _container.GetInstance<IMaintenanceWorker>().PrepareDatabases();
 
             var log = _container.GetInstance<ILoggingHandler>().GetAllLogEntries().Where(e => e.DatabaseName.EndsWith(" WartungTest")).Select(e => e.Message).ToList();
-            Assert.Equal("", string.Join("|", _container.GetInstance<ILoggingHandler>().GetAllLogEntries().Select(e => e.DatabaseName + ":" + e.Message)));
             Assert.Contains("Start database integrity check", log);
             Assert.Contains("Ende 'Full' backup", log);
             Assert.DoesNotContain(log, m => m.Contains("fehlgeschlagen"));

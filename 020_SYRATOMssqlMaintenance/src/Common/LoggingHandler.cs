@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using System.Web.Management;
 using Common.Logging;
 using Dapper;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
@@ -38,7 +37,8 @@ namespace SYRATO.MssqlMaintenance.Common
 
             if (connection.State != ConnectionState.Open)
             {
-                throw new SqlExecutionException("Connection is not opened");
+                // InvalidOperationException: Mono's System.Web has no System.Web.Management.SqlExecutionException.
+                throw new InvalidOperationException("Connection is not opened");
             }
 
             var queryParams = new DynamicParameters();

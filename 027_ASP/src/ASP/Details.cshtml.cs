@@ -11,18 +11,11 @@ namespace ASP {
     using System.Web.UI;
     using System.Web.WebPages;
     using System.Web.WebPages.Html;
-    using SYRATO.SELLEZO.ASPNet;
-    using SYRATO.SELLEZO.ASPNet.Controllers;
-    using SYRATO.SELLEZO.ASPNet.Models;
     
     #line 1 "..\..\Views\Files\Details.cshtml"
-    using SYRATO.SELLEZO.ClassLibrary.Model;
 
     #line default
     #line hidden
-    using SYRATO.SELLEZO.Configuration;
-    using SYRATO.SELLEZO.Data;
-    using SYRATO.SELLEZO.Model;
     
     #line 5 "..\..\Views\Files\Details.cshtml"
     using SYRATO.SELLEZO.ServerApp_.ViewModels;
@@ -37,13 +30,11 @@ namespace ASP {
     #line hidden
     
     #line 3 "..\..\Views\Files\Details.cshtml"
-    using SYRATO.SELLEZO.SharedContracts_.Model;
 
     #line default
     #line hidden
     
     #line 4 "..\..\Views\Files\Details.cshtml"
-    using SYRATO.SELLEZO.SharedContracts_.PacketData;
 
     #line default
     #line hidden

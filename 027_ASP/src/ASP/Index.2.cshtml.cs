@@ -12,14 +12,7 @@ namespace ASP {
     using SYRATO.SELLEZO.ServerApp_;
     using SYRATO.SELLEZO.ServerApp_.Controllers;
     using SYRATO.SELLEZO.ServerApp_.Extensions;
-    using SYRATO.SELLEZO.ServerApp_.Filters;
-    using SYRATO.SELLEZO.ServerApp_.Helpers;
-    using SYRATO.SELLEZO.ServerApp_.Logic;
     using SYRATO.SELLEZO.ServerApp_.Models;
-    using SYRATO.SELLEZO.ServerApp_.Provider;
-    using SYRATO.SELLEZO.ServerApp_.Models.Manage;
-    using SYRATO.SELLEZO.ServerApp_.Models.Login;
-    using SYRATO.SELLEZO.ServerApp_.Models.Reservation;
     using SYRATO.SELLEZO.SharedContracts_;
     
     #line 1 "..\..\..\Views\ApplicationInfo\Index.cshtml"
@@ -30,7 +23,6 @@ namespace ASP {
     using System.ComponentModel.DataAnnotations;
     using System.Linq.Expressions;
     using System.Web.Mvc;
-    using Microsoft.Ajax.Utilities;
 
     /// <summary>
     /// Renders the application info page for an ApplicationInfoViewModel: the version, the OSA and

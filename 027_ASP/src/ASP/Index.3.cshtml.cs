@@ -48,13 +48,11 @@ namespace ASP
     #line hidden
     
     #line 8 "../../Views/Error/Index.cshtml"
-    using BaseContracts.Sys;
     
     #line default
     #line hidden
     
     #line 9 "../../Views/Error/Index.cshtml"
-    using ServerApp;
     
     #line default
     #line hidden
@@ -66,43 +64,36 @@ namespace ASP
     #line hidden
     
     #line 11 "../../Views/Error/Index.cshtml"
-    using System.Web.Http.OData;
     
     #line default
     #line hidden
     
     #line 12 "../../Views/Error/Index.cshtml"
-    using System.Web.Http.OData.Extensions;
     
     #line default
     #line hidden
     
     #line 13 "../../Views/Error/Index.cshtml"
-    using System.Web.Http.OData.Routing;
     
     #line default
     #line hidden
     
     #line 14 "../../Views/Error/Index.cshtml"
-    using System.Web.Http.OData.Routing.Conventions;
     
     #line default
     #line hidden
     
     #line 15 "../../Views/Error/Index.cshtml"
-    using ServerApp.Models;
     
     #line default
     #line hidden
     
     #line 16 "../../Views/Error/Index.cshtml"
-    using ServerApp.Models.Administration;
     
     #line default
     #line hidden
     
     #line 17 "../../Views/Error/Index.cshtml"
-    using ServerApp.Models.OrgModel;
     
     #line default
     #line hidden
@@ -113,7 +104,6 @@ namespace ASP
     #line hidden
     
 #line 2 "../../Views/Error/Index.cshtml"
-using global_asax = ServerApp.MvcApplication;
 
 #line default
 #line hidden

@@ -10,10 +10,6 @@ namespace ASP
     using System.Web.Mvc.Html;
     using System.Web.Optimization;
     using System.Web.Routing;
-    using SYRATO.SELLEZO.SharedContracts_.Models.FileManagement;
-    using SYRATO.SELLEZO.ASPNet.Views;
-    using SYRATO.SELLEZO.CleanArchitecture.Application.Services;
-    using SYRATO.SELLEZO.SharedContracts_.Globals;
     using Microsoft.AspNet.Identity;
     
     #line 1 "..\..\Views\UpdateAssistent\Index.cshtml"
@@ -23,13 +19,11 @@ namespace ASP
     #line hidden
     
     #line 2 "..\..\Views\UpdateAssistent\Index.cshtml"
-    using SYRATO.SELLEZO.SharedContracts_.Globals.Extensions;
     
     #line default
     #line hidden
     
     #line 3 "..\..\Views\UpdateAssistent\Index.cshtml"
-    using SYRATO.SELLEZO.SharedContracts_.Models.Client;
     
     #line default
     #line hidden

@@ -13,19 +13,16 @@ namespace ASP
     using System.Web.WebPages;
     
     #line 1 "..\..\Views\Connections\Index.cshtml"
-    using SYRATO.SELLEZO.ServerApp_.Contracts.SharedContracts.Connections;
     
     #line default
     #line hidden
     
     #line 2 "..\..\Views\Connections\Index.cshtml"
-    using SYRATO.SELLEZO.SharedContracts_.Connections;
     
     #line default
     #line hidden
     
     #line 3 "..\..\Views\Connections\Index.cshtml"
-    using SYRATO.SELLEZO.SharedContracts_.Serialization.Checksum;
     
     #line default
     #line hidden

@@ -10,7 +10,6 @@ namespace ASP {
     using System.Web.Security;
     using System.Web.UI;
     using System.Web.WebPages;
-    using SYRATO.SELLEZO.AspNet;
     
     #line 1 "..\..\Views\Syrato\Tools.cshtml"
     using SYRATO.SELLEZO.SharedContracts_;
@@ -19,11 +18,9 @@ namespace ASP {
     #line hidden
     
     #line 2 "..\..\Views\Syrato\Tools.cshtml"
-    using SYRATO.SELLEZO.SharedContracts_.SYRATO;
     
     #line default
     #line hidden
-    using SYRATO.SELLEZO.ViewModels.SYRATO;
 
     /// <summary>
     /// Razor page for the tools view. It is untyped (dynamic model) and all data comes from AJAX

@@ -98,6 +98,10 @@ public class AddOrUpdateClientCommandHandler : ICommandHandler<AddOrUpdateClient
 			}
 
 			sellezoContext.SaveChanges();
+
+			// Software rows that no client uses any more are removed.
+			sellezoContext.Software.RemoveRange(sellezoContext.Software.Where(x => !x.Clients.Any()));
+			sellezoContext.SaveChanges();
 		}
 	}
 }

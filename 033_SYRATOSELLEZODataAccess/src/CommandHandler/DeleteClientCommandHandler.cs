@@ -38,8 +38,8 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler
                 }
 
                 // Dependent rows are removed before the client itself. Software rows are shared
-                // with other clients, so only this client's links to them are removed.
-                client.Software.Clear();
+                // with other clients, so only the rows no other client uses are removed.
+                dataContext.Software.RemoveRange(client.Software.Where(x => x.Clients.Count == 1).ToList());
                 if (client.Hardware != null)
                     dataContext.Hardware.Remove(client.Hardware);
                 dataContext.TaskEventRecords.RemoveRange(client.TaskEventRecords);

@@ -15,10 +15,6 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
     using SYRATO.SELLEZO.ServerApp_.Hubs;
     using SYRATO.SELLEZO.ServerApp_.Models;
     using SYRATO.SELLEZO.ServerApp_.ViewModels;
-    using SYRATO.SELLEZO.ServerApp_.ViewModels.Connection;
-    using SYRATO.SELLEZO.ServerApp_.ViewModels.ConnectionInfo;
-    using SYRATO.SELLEZO.ServerApp_.ViewModels.Core;
-    using SYRATO.SELLEZO.ServerApp_.ViewModels.Error;
     using Microsoft.AspNet.SignalR;
     using Kind = SYRATO.ConnectionInfoServiceShared.DataContracts.Kind;
     using SYRATO.SELLEZO.OperationContracts_.Server;

@@ -11,7 +11,6 @@ using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.ConfigReader_;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.ServerApp_.Attributes;
-using SYRATO.SELLEZO.ServerApp_.DataTransferObjects;
 using SYRATO.SELLEZO.ServerApp_.Extensions;
 using SYRATO.SELLEZO.ServerApp_.Helper;
 using SYRATO.SELLEZO.ServerApp_.Models;

@@ -35,6 +35,7 @@ using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
 using Microsoft.Owin.Hosting;
 using Owin;
+using LazyCache;
 using SimpleInjector;
 using SimpleInjector.Lifestyles;
 using SYRATO.SELLEZO.ClientService;
@@ -230,7 +231,7 @@ namespace SYRATO.SELLEZO.ServerService_
                                 // them builds the singletons, and nothing observes a failure to
                                 // resolve them.
                                 Task.Run(() => _container.GetInstance<ISystemInformationTransmitter>());
-                                Task.Run(() => _container.GetInstance<ApplogInfoTransmitter>());
+                                Task.Run(() => _container.GetInstance<IApplogInfoTransmitter>());
                             });
                            
                         Task.Run(OpenAuthenticationServiceHost)
@@ -353,7 +354,7 @@ namespace SYRATO.SELLEZO.ServerService_
                 _container.GetInstance<SignalRHubs.IServerSvcSignalR>().BroadcastServerShutdown();
                 
                 _log.Trace(m => m("Der SignalR Server wird geschlossen"));
-                _signalRServer.Dispose();
+                _signalRServer?.Dispose();
                 _log.Trace(m => m("ServiceHost wird geschlossen."));
                 _serviceHost?.Close();
                 _log.Trace(m => m("SQL Maintenance wird geschlossen."));
@@ -377,6 +378,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             _log.Trace(m => m("Call Resume Service"));
             Task.Delay(TimeSpan.FromMinutes(1)).Wait();
+            _signalRServer?.Dispose();
             StartSignalRServer();
             _container.GetInstance<IApplogInfoTransmitter>().CyclicTransmission();
             _container.GetInstance<ISystemInfoCollector>().CyclicSaveSystemInfo();

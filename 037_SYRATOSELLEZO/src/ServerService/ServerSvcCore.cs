@@ -438,7 +438,7 @@ namespace SYRATO.SELLEZO.ServerService_
                 // compare them with current installs.
                 if (clientDto.Software.Any(x => x.Name == "BusinessServicesHost" || x.Name == "KMG" || x.Name == "Picture Service" || x.Name == "KSA"))
                 {
-                    clientDto.Software.Add(new SharedContracts.DataContracts.SoftwareDtoWithInstallPath
+                    clientDto.Software.Add(new SharedContracts_.DataContracts.SoftwareDtoWithInstallPath
                     {
                         Name = "API-Setup",
                         Version = "1.0.0.0",
@@ -452,7 +452,7 @@ namespace SYRATO.SELLEZO.ServerService_
                 // handled once. Every software list is rebuilt from these groups, so the order of
                 // entries can change.
                 var group = clientDto.Software.GroupBy(x => x.Name).ToList();
-                var newSoftware = new List<SharedContracts.DataContracts.SoftwareDtoWithInstallPath>();
+                var newSoftware = new List<SharedContracts_.DataContracts.SoftwareDtoWithInstallPath>();
                 foreach (var entryGroup in group)
                 {
                     // new Version throws on null or badly formed version strings. The exception is

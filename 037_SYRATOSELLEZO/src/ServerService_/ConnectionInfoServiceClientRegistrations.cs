@@ -17,7 +17,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             // One client instance is shared for the container's lifetime, so its dependencies must
             // be singletons too.
-            container.Register<IConnectionInfoServiceClient, ConnectionInfoServiceClient>(Lifestyle.Singleton);
+            container.Register<IConnectionInfoServiceClient, ConnectionInfoServiceClient.ConnectionInfoServiceClient>(Lifestyle.Singleton);
             // The channel factory builder and config access are registered as singletons alongside
             // the client.
             container.RegisterSingleton<ChannelFactoryBuilder>();

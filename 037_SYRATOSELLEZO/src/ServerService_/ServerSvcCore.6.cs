@@ -15,6 +15,7 @@ using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.OperationContracts_.SignalR;
 using SYRATO.SELLEZO.SharedContracts_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using LazyCache;
 using MoreLinq;
 using IServerSvcToServerApp = SYRATO.SELLEZO.OperationContracts_.Server.IServerSvcToServerApp;
 using IServerSvcToClientSvc = SYRATO.SELLEZO.OperationContracts_.Server.IServerSvcToClientSvc;
@@ -109,11 +110,7 @@ namespace SYRATO.SELLEZO.ServerService_
             // under its name.
             var tuple = _connectionIdToClientStore.TryGetConnectionIdByName(client.MachineName);
 
-            if (tuple.Item1)
-            {
-                _serverSvcSignalR.UpdateClient(client);
-            }
-            else
+            if (!tuple.Item1)
             {
                 var channelFactory = GetClientChannelFactory();
                 client.Status = UpdateClientChannelFactoryAndGetStatus(client.MachineName, channelFactory);
@@ -195,7 +192,7 @@ namespace SYRATO.SELLEZO.ServerService_
 
                 clientDto.TaskEventLog.Add(taskEventRecord);
 
-                _memoryCache.Add(clientDto.MachineName, clientDto, DateTimeOffset.MaxValue);
+                _memoryCache.Add(clientDto.MachineName.ToLower(), clientDto, DateTimeOffset.MaxValue);
                 try
                 {
                     ChannelHelper.Execute(ServerAppChannelFactory.CreateChannel(), x => x.TaskEventRecordWritten(taskEventRecord.MachineName));

@@ -92,7 +92,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
-                _hubConnection.Stop();
+                _hubConnection?.Stop();
             }
             catch (Exception e)
             {
@@ -376,6 +376,15 @@ namespace SYRATO.SELLEZO.ServerService_
 
         public void SendClientHeartbeat(string machineName)
         {
+            // The watchdog (SharedComponents WatchdogInfoProvider) reads the connected clients from this entry.
+            lock (_clientsLock)
+            {
+                var connectedClients = _memoryCache.Get<List<SharedComponents_.ConnectedClients>>("ConnectedClientsHeartbeatCacheKey") ?? new List<SharedComponents_.ConnectedClients>();
+                connectedClients.RemoveAll(x => x.MachineName.Equals(machineName, StringComparison.OrdinalIgnoreCase));
+                connectedClients.Add(new SharedComponents_.ConnectedClients { MachineName = machineName, LastHeartbeat = DateTime.Now });
+                _memoryCache.Add("ConnectedClientsHeartbeatCacheKey", connectedClients, DateTimeOffset.MaxValue);
+            }
+
             _serverSvcToClientServiceProxy.Invoke("SendClientHeartbeat", machineName);
         }
 
@@ -619,7 +628,9 @@ namespace SYRATO.SELLEZO.ServerService_
             _clientSvcToServerSvcProxy = _hubConnection.CreateHubProxy("ClientSvcToServerSvcHub");
             InitClientProxyEvents();
 
-            // Adds a process-wide callback that accepts only certificates with no policy errors.
+            // Adds a process-wide callback that accepts only certificates with no policy errors
+            // (once, also when the proxy is built again after a lost connection).
+            ServicePointManager.ServerCertificateValidationCallback -= ServerCertificateValidationCallback;
             ServicePointManager.ServerCertificateValidationCallback += ServerCertificateValidationCallback;
 
             _log.Info(m => m("Baue Verbindung zum SignalR-Server auf ..."));
@@ -636,7 +647,7 @@ namespace SYRATO.SELLEZO.ServerService_
 
         public void RemoveClient(string machineName)
         {
-            _memoryCache.Remove(machineName);
+            _memoryCache.Remove(machineName.ToLower());
         }
 
         private bool ServerCertificateValidationCallback(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate,
@@ -747,7 +758,7 @@ namespace SYRATO.SELLEZO.ServerService_
             var accCtr = _memoryCache.GetOrAdd("transmitCounter" + client.MachineName.ToLower(), () => new CacheAccessCounter()
             {
                 DateTimeOffset = cacheTimeout
-            });
+            }, cacheTimeout);
             accCtr.CountUp();
 
             // Only reports one to three within the counter's lifetime are sent on, so a client
@@ -836,7 +847,7 @@ namespace SYRATO.SELLEZO.ServerService_
 
             if (newestSellezoClientFromStore != null)
             {
-                if (client != null && (newestSellezoClientFromStore.FileVersionComputed > client.ClientVersion))
+                if (client?.ClientVersion != null && (newestSellezoClientFromStore.FileVersionComputed > client.ClientVersion))
                 {
                     _log.Debug(m => m("Call Install from {0}, Store Version {1}, Client Version {2}", "UpdateSellezoClient", newestSellezoClientFromStore.FileVersionComputed, client.ClientVersion));
                     Install(client.MachineName, newestSellezoClientFromStore.Id);
@@ -974,7 +985,7 @@ namespace SYRATO.SELLEZO.ServerService_
         private void StartBatchUpdatesForClient(ClientWithStatus clientWithStatus, Guid updateFileId)
         {
             // Marks that this machine should get a completion mail once the batch list runs empty.
-            _memoryCache.Add(clientWithStatus.MachineName + "NeedsUpdatesFinishedMail", true);
+            _memoryCache.Add(clientWithStatus.MachineName + "NeedsUpdatesFinishedMail", true, TimeSpan.FromDays(7));
 
             var emailTo = _queryProcessor.Process(new GetUpdatesEmailQuery());
 
@@ -1142,7 +1153,7 @@ namespace SYRATO.SELLEZO.ServerService_
 
         private void ConnectionOnReconnecting()
         {
-            _log.Info(m => m("ServerSvc connected to SignalR-Server"));
+            _log.Info(m => m("ServerSvc reconnecting to SignalR-Server"));
         }
 
         private void ConnectionOnError(Exception obj)
@@ -1165,7 +1176,7 @@ namespace SYRATO.SELLEZO.ServerService_
             if (lastError != null)
             {
                 _log.Warn(m => m("Lost connection to SignalR-Server of ServerSvc"), lastError);
-                _log.Info(m => m("Trying to reconnect in 30 seconds."));
+                _log.Info(m => m("Trying to reconnect."));
 
                 _hubConnection.Dispose();
                 InitSignalRProxy();

@@ -2,16 +2,21 @@ using System.Runtime.Serialization;
 
 namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
 {
+    /// <summary>
+    /// The client reports NotDefined/Authenticated, the web app shows Unknown/Domain: the same two values under two names.
+    /// </summary>
     [DataContract]
     public enum NetworkCategory
     {
         [EnumMember]
-        Public,
+        Unknown = 0,
         [EnumMember]
-        Private,
+        Public = 1,
         [EnumMember]
-        Authenticated,
+        Private = 2,
         [EnumMember]
-        NotDefined
+        Domain = 3,
+        NotDefined = Unknown,
+        Authenticated = Domain
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
@@ -7,7 +8,7 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class RmaResource
     {
         [DataMember(Order = 1)]
-        public string Key { get; set; }
+        public Guid Key { get; set; }
         [DataMember(Order = 2)]
         public string Name { get; set; }
         [DataMember(Order = 3)]

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 
 namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
@@ -6,8 +7,8 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class RmaResourceKeyData
     {
         [DataMember(Order = 1)]
-        public int Id { get; set; }
+        public int? Id { get; set; }
         [DataMember(Order = 2)]
-        public string Key { get; set; }
+        public Guid? Key { get; set; }
     }
 }

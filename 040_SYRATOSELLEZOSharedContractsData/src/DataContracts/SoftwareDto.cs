@@ -12,5 +12,7 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         public string Version { get; set; }
         [DataMember(Order = 3)]
         public string Publisher { get; set; }
+        [DataMember(Order = 4)]
+        public DateTime? InstallationDate { get; set; }
     }
 }

@@ -9,8 +9,6 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     [DataContract]
     public class SoftwareDtoWithInstallPath : SoftwareDto
     {
-        [DataMember(Order = 4)]
-        public DateTime? InstallationDate { get; set; }
         [DataMember(Order = 5)]
         public string InstallLocation { get; set; }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -9,6 +10,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using CommandLine;
+using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Newtonsoft.Json;
 using UdpClient = System.Net.Sockets.UdpClient;
@@ -21,13 +23,24 @@ namespace WcfDiscoveryHelperCli
         private const string EndpointsServicePipePath = "Endpoints/pipe";
         private const int FiveSeconds = 5000;
         private const int UdpBroadcastDiscoveryPort = 31347;
+        // Under Mono the pipe runs over TCP on 127.0.0.1 (BindingFactory), on the port SYRATO.SELLEZO.Communication gives it.
+        private const string LoopbackHostName = "127.0.0.1";
+        private const int EndpointsServicePipePort = 31367;
 
         /// <summary>
         /// Captures the text after the last colon, e.g. "urn:x:IFoo" gives "IFoo"; a name without a
         /// colon is returned whole.
         /// </summary>
+        /// <summary>
+        /// Where the UDP discovery request goes: the limited broadcast, unless the setting
+        /// UdpBroadcastDiscoveryAddress of the exe.config names another address (e.g. the loopback
+        /// broadcast 127.255.255.255).
+        /// </summary>
+        private static readonly IPAddress UdpBroadcastDiscoveryAddress = IPAddress.Parse(ConfigurationManager.AppSettings["UdpBroadcastDiscoveryAddress"] ?? IPAddress.Broadcast.ToString());
         private static readonly Regex LastPartAfterColonRegex = new Regex(@"([^:]+)$");
-        public static readonly Uri EndpointsServicePipeUri = new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, EndpointsServicePipePath).Uri;
+        public static readonly Uri EndpointsServicePipeUri = BindingFactory.PipeOverLoopbackTcp
+            ? new UriBuilder(BindingFactory.LoopbackPipeScheme, LoopbackHostName, EndpointsServicePipePort, EndpointsServicePipePath).Uri
+            : new UriBuilder(Uri.UriSchemeNetPipe, PipeHostName, -1, EndpointsServicePipePath).Uri;
         /// <summary>
         /// Lazy so the pipe factory is built only when the local directory service is first
         /// queried.
@@ -262,9 +275,9 @@ namespace WcfDiscoveryHelperCli
                        try
                        {
                            var byteBuffer = Encoding.UTF8.GetBytes(x);
-                           var udpClient = new UdpClient();
+                           var udpClient = new UdpClient { EnableBroadcast = true };
                            await udpClient.SendAsync(byteBuffer, byteBuffer.Length,
-                               new IPEndPoint(IPAddress.Broadcast, UdpBroadcastDiscoveryPort));
+                               new IPEndPoint(UdpBroadcastDiscoveryAddress, UdpBroadcastDiscoveryPort));
                            // Only the first reply datagram is read; the wait is bounded by the
                            // enclosing five-second timeout.
                            var udpReceiveResult = await udpClient.ReceiveAsync();

@@ -387,8 +387,8 @@ namespace SYRATO.SELLEZO.ServerComponents_.ConnectionManager
         {
             switch (kind)
             {
-                case PCSv2Clients.SharedContracts.Kind.Storage:
-                    return Kind.Storage;
+                case PCSv2Clients.SharedContracts.Kind.Database:
+                    return Kind.Database;
                 case PCSv2Clients.SharedContracts.Kind.Client:
                     return Kind.Client;
                 case PCSv2Clients.SharedContracts.Kind.Service:

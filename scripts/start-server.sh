@@ -1,0 +1,51 @@
+#!/usr/bin/env bash
+# Starts the SELLEZO ServerService (037) under mono in the console. Builds nothing: build first with
+#   dotnet build SELLEZO.sln -c Release
+# Run it inside a network namespace that has only the loopback (the server sends UDP broadcasts), e.g.
+#   unshare -n bash -c 'ip link set lo up; scripts/start-server.sh'
+#   ip netns exec sellezo scripts/start-server.sh
+# What it does:
+#  - starts PostgreSQL and the SQL Server stand-in (scripts/services.sh) unless something answers on 127.0.0.1:1433;
+#  - makes the HTTPS certificate of the server's ports 31345, 31346, 31348, 31350 (Mono's HttpListener reads it
+#    through httpcfg) and lets Mono trust it, so the server's own SignalR client accepts it; all of it lives in
+#    $SELLEZO_STATE (default /tmp/sellezo-server), used as XDG_CONFIG_HOME of the server;
+#  - starts the Online License Service stand-in (stubs/OnlineLicenseService, refuses every request) on 127.0.0.1:31400;
+#  - runs SYRATO.SELLEZO.ServerService.exe from its output folder; a key press (or the end of its input) ends it.
+# The settings are in SYRATO.config and SYRATO.SELLEZO.ServerService.exe.config next to the exe.
+set -eo pipefail
+cd "$(dirname "$0")/.."
+SELLEZO_ROOT=$(pwd)
+export MONO_IOMAP=all
+SERVER_DIR=${SERVER_DIR:-$(ls -d 037_SYRATOSELLEZO/bin/Release 037_SYRATOSELLEZO/bin/Debug 2>/dev/null | head -1)}
+[ -f "$SERVER_DIR/SYRATO.SELLEZO.ServerService.exe" ] || { echo "ServerService not built (dotnet build SELLEZO.sln -c Release)"; exit 1; }
+export SELLEZO_STATE=${SELLEZO_STATE:-/tmp/sellezo-server}
+export XDG_CONFIG_HOME=$SELLEZO_STATE/config
+mkdir -p "$XDG_CONFIG_HOME"
+
+if ! (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null; then
+  . scripts/services.sh
+fi
+
+tls=$SELLEZO_STATE/tls
+if [ ! -f "$tls/cert.pem" ]; then
+  mkdir -p "$tls"
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -keyout "$tls/key.pem" -out "$tls/cert.pem" -subj /CN=127.0.0.1 \
+    -addext "subjectAltName=DNS:127.0.0.1,DNS:localhost,IP:127.0.0.1" 2>/dev/null
+  openssl rsa -in "$tls/key.pem" -outform PVK -pvk-none -out "$tls/key.pvk" 2>/dev/null
+  openssl x509 -in "$tls/cert.pem" -outform DER -out "$tls/cert.cer"
+  for port in 31345 31346 31348 31350; do
+    httpcfg -add -port $port -pvk "$tls/key.pvk" -cert "$tls/cert.cer" >/dev/null
+  done
+  mkdir -p "$XDG_CONFIG_HOME/.mono/new-certs/Trust"
+  cp "$tls/cert.pem" "$XDG_CONFIG_HOME/.mono/new-certs/Trust/$(openssl x509 -in "$tls/cert.pem" -hash -noout).0"
+fi
+
+OLS=$(ls stubs/OnlineLicenseService/bin/{Release,Debug}/OnlineLicenseService.exe 2>/dev/null | head -1 || true)
+if [ -n "$OLS" ]; then
+  mono "$OLS" http://127.0.0.1:31400/ >"$SELLEZO_STATE/ols.log" 2>&1 &
+  OLS_PID=$!
+  trap "kill $OLS_PID 2>/dev/null; $(trap -p EXIT | sed -E "s/^trap -- '(.*)' EXIT$/\1/")" EXIT
+fi
+
+cd "$SERVER_DIR"
+mono --debug SYRATO.SELLEZO.ServerService.exe

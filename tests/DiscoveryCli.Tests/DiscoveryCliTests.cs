@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.ServiceModel;
+using System.ServiceModel.Discovery;
+using Moq;
+using Newtonsoft.Json;
+using SYRATO.SELLEZO.ClientComponents_;
+using SYRATO.SELLEZO.ClientService;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_.Client;
+using SYRATO.SELLEZO.SharedComponents_;
+using ServiceInfo = SYRATO.SELLEZO.SharedContracts_.DataContracts.ServiceInfo;
+using Xunit;
+
+namespace DiscoveryCli.Tests
+{
+    [ServiceContract]
+    public interface IDiscoveryTestSvc
+    {
+        [OperationContract]
+        string Ping();
+    }
+
+    [ServiceContract]
+    public interface IFilialeTestSvc
+    {
+        [OperationContract]
+        string Ping();
+    }
+
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    public class TestSvc : IDiscoveryTestSvc, IFilialeTestSvc
+    {
+        public string Ping() => "pong";
+    }
+
+    /// <summary>
+    /// Two WCF hosts that answer WS-Discovery probes: a SELLEZO one made as the services make theirs (031's
+    /// host factory, secure net.tcp endpoint, scope from SYRATO.config) and an http one with its own scope.
+    /// </summary>
+    public sealed class DiscoverableHosts : IDisposable
+    {
+        public const string SellezoAddress = "net.tcp://127.0.0.1:31371/DiscoveryCliTest/tcp";
+        public const string FilialeAddress = "http://localhost:31372/Filiale";
+        private readonly ServiceHost _sellezo;
+        private readonly ServiceHost _filiale;
+
+        public DiscoverableHosts()
+        {
+            _sellezo = BaseServiceHostFactory.CreateBaseServiceHost(new TestSvc(), new Uri("net.tcp://127.0.0.1:31371/DiscoveryCliTest"));
+            _sellezo.AddSecureTcpEndpoint<IDiscoveryTestSvc>(new Uri(SellezoAddress));
+            _sellezo.Open();
+
+            _filiale = new ServiceHost(new TestSvc(), new Uri(FilialeAddress));
+            _filiale.AddServiceEndpoint(typeof(IFilialeTestSvc), new BasicHttpBinding(), string.Empty)
+                .Behaviors.Add(new EndpointDiscoveryBehavior { Scopes = { new Uri("http://filiale/") } });
+            _filiale.AddServiceDiscovery();
+            _filiale.Open();
+        }
+
+        public void Dispose()
+        {
+            _sellezo.Close();
+            _filiale.Close();
+        }
+    }
+
+    public class DiscoveryCliTests : IClassFixture<DiscoverableHosts>
+    {
+        private const string Standard = "http://standard/";
+
+        /// <summary>The CLI's own output folder (051/bin/&lt;configuration&gt;), next to this test's.</summary>
+        private static readonly string CliFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            "../../../../051_WcfDiscoveryHelperCli/bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Name));
+
+        private static (int ExitCode, List<ServiceInfo> Found, string Error) RunCli(params string[] args)
+        {
+            var startInfo = new ProcessStartInfo("mono", string.Join(" ", new[] { Path.Combine(CliFolder, "WcfDiscoveryHelperCli.exe") }.Concat(args).Select(x => "\"" + x + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            using (var process = Process.Start(startInfo))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var output = process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(60000));
+                return (process.ExitCode, process.ExitCode == 0 ? JsonConvert.DeserializeObject<List<ServiceInfo>>(output) : null, error.Result + output);
+            }
+        }
+
+        /// <summary>
+        /// The client service's endpoints directory as the ClientService opens it (029 over 028 and 039); the
+        /// server address comes from SELLEZO_ServerAddress in SYRATO.config.
+        /// </summary>
+        private static ClientSvcSignalR OpenEndpointsDirectory()
+        {
+            var clientSvc = new ClientSvcSignalR(Mock.Of<IClientInformationBuilder>(), Mock.Of<ISoftwareBuilder>(), Mock.Of<ITaskScheduler>(), Mock.Of<IWindowsAccount>());
+            clientSvc.OpenEndpointsClientService(new EndpointsClientService(clientSvc, new ServiceInfoCollector()));
+            return clientSvc;
+        }
+
+        private static bool Has(IEnumerable<ServiceInfo> found, string contract, string address, string scope) =>
+            found.Any(x => x.ContractTypeName == contract && x.EndpointAddress == address && x.Scope == scope);
+
+        [Fact]
+        public void WithoutFilters_FindsTheDiscoverableHostsAndTheEndpointsDirectory()
+        {
+            var directory = OpenEndpointsDirectory();
+            try
+            {
+                var result = RunCli("Filters");
+
+                Assert.Equal(0, result.ExitCode);
+                Assert.True(Has(result.Found, "IDiscoveryTestSvc", DiscoverableHosts.SellezoAddress, Standard));
+                Assert.True(Has(result.Found, "IFilialeTestSvc", DiscoverableHosts.FilialeAddress, "http://filiale/"));
+                // The directory lists the server's services with the host of SELLEZO_ServerAddress.
+                Assert.True(Has(result.Found, "IAuthentication", "https://127.0.0.1:31346/AuthenticationServer", Standard));
+                Assert.True(Has(result.Found, "IFileSvc", "net.tcp://127.0.0.1:31342/FileServer/tcp", Standard));
+                Assert.Equal(7, result.Found.Count(x => x.EndpointAddress.Contains(":3134")));
+            }
+            finally
+            {
+                directory.DisconnectSignalR();
+            }
+        }
+
+        [Fact]
+        public void EachFilter_KeepsOnlyMatchingServices()
+        {
+            var directory = OpenEndpointsDirectory();
+            try
+            {
+                // Interface: exact name without case, list separated by space, comma or semicolon.
+                var byInterface = RunCli("--interfaceFilter", "ifilesvc IDiscoveryTestSvc");
+                Assert.Equal(new[] { "IDiscoveryTestSvc", "IFileSvc" }, byInterface.Found.Select(x => x.ContractTypeName).Distinct().OrderBy(x => x));
+
+                // Scope: exact and case-sensitive, so "http://Filiale/" finds nothing.
+                var byScope = RunCli("-s", "http://filiale/;http://Filiale/");
+                Assert.Equal(new[] { DiscoverableHosts.FilialeAddress }, byScope.Found.Select(x => x.EndpointAddress).Distinct());
+
+                // Address: part of the endpoint address, without case.
+                var byAddress = RunCli("--ipAdressFilter", "LOCALHOST,:31342/");
+                Assert.Equal(new[] { "IFileSvc", "IFilialeTestSvc" }, byAddress.Found.Select(x => x.ContractTypeName).OrderBy(x => x));
+
+                // Scheme: the scheme of the address; "http" does not take "https".
+                var byScheme = RunCli("-t", "https");
+                Assert.Equal(3, byScheme.Found.Count);
+                Assert.All(byScheme.Found, x => Assert.StartsWith("https://127.0.0.1:313", x.EndpointAddress));
+            }
+            finally
+            {
+                directory.DisconnectSignalR();
+            }
+        }
+
+        [Fact]
+        public void WithoutDirectory_AScopeIsAskedForByUdpBroadcast()
+        {
+            // No endpoints directory is open: the CLI broadcasts each scope of the filter on port 31347 and
+            // takes the first answer (a JSON list of ServiceInfo) as a ServerService's listener sends it.
+            var answer = JsonConvert.SerializeObject(new ServiceInfoCollector().Collect(Standard, "127.0.0.1"));
+            using (var listener = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Any, 31347)))
+            {
+                var answered = listener.ReceiveAsync().ContinueWith(request =>
+                {
+                    Assert.Equal(Standard, System.Text.Encoding.UTF8.GetString(request.Result.Buffer));
+                    var bytes = System.Text.Encoding.UTF8.GetBytes(answer);
+                    listener.Send(bytes, bytes.Length, request.Result.RemoteEndPoint);
+                });
+
+                var result = RunCli("-s", Standard);
+
+                Assert.Equal(0, result.ExitCode);
+                answered.Wait();
+                Assert.True(Has(result.Found, "IConnectionInfoServiceAdminClient", "https://127.0.0.1:31345/ConnectionInfoService/admin", Standard));
+                Assert.True(Has(result.Found, "IDiscoveryTestSvc", DiscoverableHosts.SellezoAddress, Standard));
+                Assert.DoesNotContain(result.Found, x => x.Scope != Standard);
+            }
+        }
+
+        [Fact]
+        public void UnknownOption_GivesTheParseErrorExitCode()
+        {
+            var result = RunCli("Filters", "--bogus", "x");
+
+            Assert.Equal(1, result.ExitCode);
+            Assert.Contains("Option 'bogus' is unknown.", result.Error);
+        }
+
+        [Fact]
+        public void Caller_RunsTheCliWithItsFiltersAndReadsItsJson()
+        {
+            var found = new SYRATO.WcfDiscoveryHelper.WcfDiscoveryHelperCaller().CallHelper(CliFolder, new[] { "IDiscoveryTestSvc", "IFilialeTestSvc" }, null, new[] { "127.0.0.1" }, new[] { "net.tcp" }).ToList();
+
+            var service = Assert.Single(found);
+            Assert.Equal(DiscoverableHosts.SellezoAddress, service.EndpointAddress);
+            Assert.Equal("IDiscoveryTestSvc", service.ContractTypeName);
+            Assert.Equal(Standard, service.Scope);
+        }
+    }
+}
