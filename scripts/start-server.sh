@@ -9,8 +9,9 @@
 #  - makes the HTTPS certificate of the server's ports 31345, 31346, 31348, 31350 (Mono's HttpListener reads it
 #    through httpcfg) and lets Mono trust it, so the server's own SignalR client accepts it; all of it lives in
 #    $SELLEZO_STATE (default /tmp/sellezo-server), used as XDG_CONFIG_HOME of the server;
-#  - starts the Online License Service stand-in (stubs/OnlineLicenseService, refuses every request) on 127.0.0.1:31400;
-#  - runs SYRATO.SELLEZO.ServerService.exe from its output folder; a key press (or the end of its input) ends it.
+#  - starts the stand-ins of the outside services: the Online License Service (stubs/OnlineLicenseService, refuses
+#    every request) on 127.0.0.1:31400 and the PCSv2 API (stubs/PCSv2Api, its own data file) on 127.0.0.1:31401;
+#  - runs SYRATO.SELLEZO.ServerService.exe from its output folder; a key press ends it.
 # The settings are in SYRATO.config and SYRATO.SELLEZO.ServerService.exe.config next to the exe.
 set -eo pipefail
 cd "$(dirname "$0")/.."
@@ -40,12 +41,23 @@ if [ ! -f "$tls/cert.pem" ]; then
   cp "$tls/cert.pem" "$XDG_CONFIG_HOME/.mono/new-certs/Trust/$(openssl x509 -in "$tls/cert.pem" -hash -noout).0"
 fi
 
-OLS=$(ls stubs/OnlineLicenseService/bin/{Release,Debug}/OnlineLicenseService.exe 2>/dev/null | head -1 || true)
-if [ -n "$OLS" ]; then
-  mono "$OLS" http://127.0.0.1:31400/ >"$SELLEZO_STATE/ols.log" 2>&1 &
-  OLS_PID=$!
-  trap "kill $OLS_PID 2>/dev/null; $(trap -p EXIT | sed -E "s/^trap -- '(.*)' EXIT$/\1/")" EXIT
-fi
+# The outside services the server calls, as stand-ins on the addresses SYRATO.config gives.
+STANDIN_PIDS=
+for standin in "OnlineLicenseService http://127.0.0.1:31400/" "PCSv2Api http://127.0.0.1:31401/"; do
+  set -- $standin
+  exe=$(ls stubs/$1/bin/{Release,Debug}/$1.exe 2>/dev/null | head -1 || true)
+  [ -n "$exe" ] || { echo "stand-in $1 not built"; continue; }
+  mono "$exe" $2 >"$SELLEZO_STATE/$1.log" 2>&1 &
+  STANDIN_PIDS="$STANDIN_PIDS $!"
+done
+trap "kill $STANDIN_PIDS 2>/dev/null; $(trap -p EXIT | sed -E "s/^trap -- '(.*)' EXIT$/\1/")" EXIT
 
 cd "$SERVER_DIR"
-mono --debug SYRATO.SELLEZO.ServerService.exe
+# The console host waits for a key (Console.ReadKey), which Mono answers at once when the input is no terminal:
+# without one (tests, background runs) the server gets a pseudo-terminal from script(1) that never sends a key;
+# stop it then with SIGTERM.
+if [ -t 0 ]; then
+  mono --debug SYRATO.SELLEZO.ServerService.exe
+else
+  tail -f /dev/null | script -qfec "mono --debug SYRATO.SELLEZO.ServerService.exe" /dev/null
+fi

@@ -16,7 +16,11 @@ dotnet build SELLEZO.sln -c Release -v q -nologo
 dotnet build stubs/SqlServer/SqlServer.csproj -c Release -v q -nologo
 rm -rf TestResults
 set +e
-unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh; dotnet test SELLEZO.sln -c Release --no-build --logger trx --results-directory TestResults'
+# The test projects run one after the other: several of them open the programs' fixed ports.
+unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh; rc=0
+  for p in $(dotnet sln SELLEZO.sln list | grep "^tests/.*\.csproj$"); do
+    dotnet test "$p" -c Release --no-build --logger trx --results-directory TestResults || rc=1
+  done; exit $rc'
 rc=$?
 set -e
 passed=0; failed=0

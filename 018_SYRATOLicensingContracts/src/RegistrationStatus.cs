@@ -25,6 +25,16 @@ namespace SYRATO.LicensingContracts_
         /// Accepted is 4, after Error, so the numbers do not follow the order of the workflow.
         /// </summary>
         [EnumMember]
-        Accepted = 4
+        Accepted = 4,
+
+        // Results of an OSA registration as the admin web app reads them (LicensingController.RegisterNewOsa).
+        [EnumMember]
+        Registred = 5,
+
+        [EnumMember]
+        Updated = 6,
+
+        [EnumMember]
+        AlreadyExisting = 7
     }
 }

@@ -18,7 +18,9 @@ namespace SYRATO.PCSv2Clients.SharedContracts
         [EnumMember]
         Database,
         [EnumMember]
-        Service
+        Service,
+        [EnumMember]
+        Client
     };
 
     /// <summary>

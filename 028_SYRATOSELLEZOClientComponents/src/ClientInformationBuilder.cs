@@ -78,7 +78,8 @@ public class ClientInformationBuilder : IClientInformationBuilder
         {
             _log.Trace(m => m("Fehler bei der Betriebssystem Bestimmung"), ex);
         }
-        var systemDrive = new DriveInfo(Path.GetPathRoot(Environment.SystemDirectory)!);
+        // Mono has no system directory (empty); the drive of the program stands in for it there.
+        var systemDrive = new DriveInfo(Path.GetPathRoot(Environment.SystemDirectory is { Length: > 0 } systemDirectory ? systemDirectory : AppDomain.CurrentDomain.BaseDirectory)!);
         // Threshold is 1024*1024*1000 = 1,048,576,000 bytes, a little under 1 GiB, on the drive
         // that holds the system directory.
         var driveHasEnoughFreeSpace = systemDrive.AvailableFreeSpace > 1024L*1024L*1000L;
@@ -189,7 +190,9 @@ public class ClientInformationBuilder : IClientInformationBuilder
         catch (Exception ex)
         {
             _log.Warn(m => m("{0} konnte nicht erfolgreich ausgeführt werden.", "GetClientVersion"), ex);
-            return new Version(0, 0);
+            // All four parts: a version without build and revision (-1) cannot be read back from
+            // the JSON the client sends to the server.
+            return new Version(0, 0, 0, 0);
         }
     }
 

@@ -10,8 +10,9 @@ namespace SYRATO.SELLEZO.ClientComponents_;
 public class ModuleInit : IModuleInit
 {
     /// <summary>
-    /// Called through the MEF export when the module loads; all services are singletons (the
-    /// singleton FileStoreClient depends on the endpoint service).
+    /// Called through the MEF export when the module loads; the endpoint service and the file store
+    /// client (per call, as its ServiceBehavior says) use the container's default lifestyle, and the
+    /// others are singletons.
     /// </summary>
     public void Initialize(Container container)
     {
@@ -22,8 +23,8 @@ public class ModuleInit : IModuleInit
         container.Register<IClientInformationBuilder, ClientInformationBuilder>(Lifestyle.Singleton);
         container.Register<IWindowsAccount, WindowsAccount>(Lifestyle.Singleton);
         container.Register<ITaskScheduler, TaskScheduler>(Lifestyle.Singleton);
-        container.Register<IEndpointsClientService, EndpointsClientService>(Lifestyle.Singleton);
-        container.Register<IFileStoreClient, FileStoreClient>(Lifestyle.Singleton);
+        container.Register<IEndpointsClientService, EndpointsClientService>();
+        container.Register<IFileStoreClient, FileStoreClient>();
         container.RegisterSingleton<IAppCache>(() => new CachingService());
     }
 }

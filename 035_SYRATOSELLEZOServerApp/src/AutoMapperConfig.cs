@@ -11,7 +11,7 @@ namespace SYRATO.SELLEZO.ServerApp_
     /// </summary>
     public class AutoMapperConfig : Profile
     {
-        protected override void Configure()
+        public AutoMapperConfig()
         {
             CreateMap<HardwareDto, HardwareViewModel>();
             CreateMap<SoftwareDto, SoftwareViewModel>();
@@ -22,11 +22,11 @@ namespace SYRATO.SELLEZO.ServerApp_
             // Any NetworkCategory value outside the four listed cases throws
             // ArgumentOutOfRangeException, so a new enum member needs a case here before it can be
             // mapped.
-            CreateMap<NetworkCategory, string>().ConvertUsing(resolutionContext => resolutionContext.SourceValue switch
+            CreateMap<NetworkCategory, string>().ConvertUsing((sourceValue, destination) => sourceValue switch
             {
                 NetworkCategory.Unknown => "Unbekanntes Netzwerk",
-                NetworkCategory.Private => "Öffentliches Netzwerk",
-                NetworkCategory.Public => "Privates Netzwerk",
+                NetworkCategory.Private => "Privates Netzwerk",
+                NetworkCategory.Public => "Öffentliches Netzwerk",
                 NetworkCategory.Domain => "Domänennetzwerk",
                 _ => throw new ArgumentOutOfRangeException()
             });

@@ -15,7 +15,7 @@ namespace SYRATO.SELLEZO.ServerApp_
         public static void RegisterComponents(Container container)
         {
             container.Register<IConnectionInfoServiceAdminClient, ConnectionInfoServiceAdminClient>(Lifestyle.Singleton);
-            container.Register<IConnectionInfoServiceClient, ConnectionInfoServiceClient>(Lifestyle.Singleton);
+            container.Register<IConnectionInfoServiceClient, ConnectionInfoServiceClient.ConnectionInfoServiceClient>(Lifestyle.Singleton);
             container.RegisterSingleton<ChannelFactoryBuilder>();
             container.RegisterSingleton<ConfigAccess>();
         }

@@ -1,4 +1,3 @@
-using SYRATO.SELLEZO.DataContracts_;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using System.Collections.Generic;

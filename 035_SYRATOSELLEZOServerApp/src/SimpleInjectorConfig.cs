@@ -14,8 +14,6 @@ using SYRATO.SELLEZO.ConfigReader_;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.ServerApp_.Models;
 using SYRATO.SELLEZO.ServerApp_.Services;
-using SYRATO.SELLEZO.ServerComponents_.Infrastructure;
-using SYRATO.SELLEZO.ServerComponents_.Managers;
 using LazyCache;
 using Microsoft.AspNet.Identity;
 using Microsoft.Owin;

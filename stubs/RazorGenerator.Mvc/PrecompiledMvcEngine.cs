@@ -24,7 +24,7 @@ namespace RazorGenerator.Mvc
         public PrecompiledMvcEngine(params Assembly[] assemblies)
         {
             _views = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
-            foreach (var type in assemblies.SelectMany(TypesOf).Where(t => typeof(WebPageRenderingBase).IsAssignableFrom(t) && !t.IsAbstract))
+            foreach (var type in assemblies.SelectMany(TypesOf).Where(IsView))
             {
                 var path = type.GetCustomAttribute<PageVirtualPathAttribute>()?.VirtualPath ?? PathFromClassName(type.Name);
                 if (path != null && !_views.ContainsKey(path))
@@ -53,6 +53,19 @@ namespace RazorGenerator.Mvc
             catch (ReflectionTypeLoadException e)
             {
                 return e.Types.Where(t => t != null);
+            }
+        }
+
+        private static bool IsView(Type type)
+        {
+            try
+            {
+                return typeof(WebPageRenderingBase).IsAssignableFrom(type) && !type.IsAbstract;
+            }
+            catch (TypeLoadException)
+            {
+                // A type whose fields need an assembly that is not there (System.Web.Helpers' Chart) is no view.
+                return false;
             }
         }
 

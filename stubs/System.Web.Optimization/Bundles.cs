@@ -1,7 +1,9 @@
 // Stand-in for Microsoft.AspNet.Web.Optimization (package not served): bundles that render their files.
 // Scripts.Render / Styles.Render write one <script>/<link> tag per file a bundle includes (as the package does
 // with optimizations off), in the order included; "{version}" and "*" match files in the web root.
-// Source maps (.map) are not stylesheets and are left out of the tags.
+// As the package's default orderer does, well-known base libraries (jQuery, jQuery UI, validation, Modernizr, ...)
+// come first, in that order; the other files keep the order they were included in. Source maps (.map) are not
+// stylesheets and are left out of the tags.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,8 +50,28 @@ namespace System.Web.Optimization
             return this;
         }
 
-        /// <summary>Virtual paths of the files the includes match, in order, each once.</summary>
+        private static readonly string[] KnownFirst =
+        {
+            "reset.css", "normalize.css", "jquery.js", "jquery-min.js", "jquery-*", "jquery-ui*", "jquery.ui*",
+            "jquery.unobtrusive*", "jquery.validate*", "modernizr-*", "dojo.*", "mootools-core*", "mootools-*",
+            "prototype.js", "prototype-*", "scriptaculous-*", "ext.js", "ext-*"
+        };
+
+        /// <summary>Virtual paths of the files the includes match, base libraries first, each once.</summary>
         public IEnumerable<string> EnumerateFiles()
+        {
+            var files = EnumerateIncludedFiles().ToList();
+            var ordered = new List<string>();
+            foreach (var pattern in KnownFirst)
+            {
+                var regex = new Regex("^" + Regex.Escape(pattern).Replace(@"\*", ".*") + "$", RegexOptions.IgnoreCase);
+                ordered.AddRange(files.Where(f => !ordered.Contains(f) && regex.IsMatch(f.Substring(f.LastIndexOf('/') + 1))));
+            }
+
+            return ordered.Concat(files.Where(f => !ordered.Contains(f)));
+        }
+
+        private IEnumerable<string> EnumerateIncludedFiles()
         {
             var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var include in _includes)

@@ -65,10 +65,24 @@ namespace SYRATO.SELLEZO.Contracts.Tests
             var osaSellezo = RoundTrip(new OsaSellezoDto(new Guid("0b4d6a0e-4c1f-4b1a-9d61-3f1f0f6f2a11"), "S-4711"));
             Assert.Equal(new Guid("0b4d6a0e-4c1f-4b1a-9d61-3f1f0f6f2a11"), osaSellezo.OsaId);
             Assert.Equal("S-4711", osaSellezo.SellezoId);
+
+            // The client sends what its builders return (read-only lists, arrays) through SendClient.
+            var client = RoundTrip(new ClientDto
+            {
+                MachineName = "WS-07",
+                Security = new SecurityDto { AntivirusSoftware = new[] { "Defender" }.ToList().AsReadOnly(), ThirdPartyFirewalls = new[] { new FirewallDto { Name = "FW", Enabled = true } } },
+                Network = new NetworkDto { NetworkList = new System.Collections.Generic.List<NetworkInfoDto> { new NetworkInfoDto { Name = "LAN", Category = NetworkCategory.Authenticated } } },
+                Software = new System.Collections.Generic.List<SoftwareDtoWithInstallPath> { new SoftwareDtoWithInstallPath { Name = "SYRATO VCS", InstallLocation = @"C:\VCS" } }
+            });
+            Assert.Equal("Defender", client.Security.AntivirusSoftware.Single());
+            Assert.Equal("FW", client.Security.ThirdPartyFirewalls.Single().Name);
+            Assert.Equal(NetworkCategory.Domain, client.Network.NetworkList.Single().Category);
+            Assert.Equal(@"C:\VCS", client.Software.Single().InstallLocation);
+            Assert.Equal(new[] { "SELLEZO Client" }, RoundTrip(new FileInformationDto { SyratoProducts = new[] { "SELLEZO Client" } }).SyratoProducts);
         }
 
         [Fact]
-        public void EverySellezoMessageHasADataAccessHandlerWithTheSameResultType()
+        public void EverySellezoMessageHasADataAccessHandler()
         {
             var handlerInterfaces = DataAccess.GetTypes()
                 .Where(t => t.IsClass && !t.IsAbstract)

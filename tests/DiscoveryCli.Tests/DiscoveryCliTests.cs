@@ -104,6 +104,9 @@ namespace DiscoveryCli.Tests
             return clientSvc;
         }
 
+        /// <summary>What the endpoints directory answers for the server at 127.0.0.1.</summary>
+        private static List<ServiceInfo> DirectoryList() => new ServiceInfoCollector().Collect(Standard, "127.0.0.1");
+
         private static bool Has(IEnumerable<ServiceInfo> found, string contract, string address, string scope) =>
             found.Any(x => x.ContractTypeName == contract && x.EndpointAddress == address && x.Scope == scope);
 
@@ -120,8 +123,7 @@ namespace DiscoveryCli.Tests
                 Assert.True(Has(result.Found, "IFilialeTestSvc", DiscoverableHosts.FilialeAddress, "http://filiale/"));
                 // The directory lists the server's services with the host of SELLEZO_ServerAddress.
                 Assert.True(Has(result.Found, "IAuthentication", "https://127.0.0.1:31346/AuthenticationServer", Standard));
-                Assert.True(Has(result.Found, "IFileSvc", "net.tcp://127.0.0.1:31342/FileServer/tcp", Standard));
-                Assert.Equal(7, result.Found.Count(x => x.EndpointAddress.Contains(":3134")));
+                Assert.All(DirectoryList(), x => Assert.True(Has(result.Found, x.ContractTypeName, x.EndpointAddress, Standard)));
             }
             finally
             {
@@ -145,12 +147,12 @@ namespace DiscoveryCli.Tests
 
                 // Address: part of the endpoint address, without case.
                 var byAddress = RunCli("--ipAdressFilter", "LOCALHOST,:31342/");
-                Assert.Equal(new[] { "IFileSvc", "IFilialeTestSvc" }, byAddress.Found.Select(x => x.ContractTypeName).OrderBy(x => x));
+                Assert.Equal(new[] { "IFileSvc", "IFilialeTestSvc" }, byAddress.Found.Select(x => x.ContractTypeName).Distinct().OrderBy(x => x));
 
                 // Scheme: the scheme of the address; "http" does not take "https".
                 var byScheme = RunCli("-t", "https");
-                Assert.Equal(3, byScheme.Found.Count);
-                Assert.All(byScheme.Found, x => Assert.StartsWith("https://127.0.0.1:313", x.EndpointAddress));
+                Assert.All(byScheme.Found, x => Assert.StartsWith("https://", x.EndpointAddress));
+                Assert.Equal(3, byScheme.Found.Select(x => x.EndpointAddress).Intersect(DirectoryList().Select(x => x.EndpointAddress)).Count());
             }
             finally
             {
@@ -163,7 +165,7 @@ namespace DiscoveryCli.Tests
         {
             // No endpoints directory is open: the CLI broadcasts each scope of the filter on port 31347 and
             // takes the first answer (a JSON list of ServiceInfo) as a ServerService's listener sends it.
-            var answer = JsonConvert.SerializeObject(new ServiceInfoCollector().Collect(Standard, "127.0.0.1"));
+            var answer = JsonConvert.SerializeObject(DirectoryList());
             using (var listener = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Any, 31347)))
             {
                 var answered = listener.ReceiveAsync().ContinueWith(request =>

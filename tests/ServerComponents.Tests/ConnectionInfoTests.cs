@@ -1,10 +1,14 @@
+using System;
 using System.Linq;
+using System.Text;
 using System.ServiceModel;
 using LazyCache;
 using SYRATO.ConnectionInfoServiceShared.DataContracts;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
-using SYRATO.PCSv2Clients.SharedContracts;
+using Pcs = SYRATO.PCSv2Clients.SharedContracts;
+using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
+using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 using SYRATO.SELLEZO.ServerComponents_.ConnectionManager;
 using Xunit;
@@ -66,7 +70,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
         [Fact]
         public void WithoutADefaultTheAddressIsEstimatedFromTheConfiguredServices()
         {
-            _fixture.Pcs.Setup(x => x.GetCommonConfiguration("ConnectionTypes")).Returns(new CommonConfiguration
+            _fixture.Pcs.Setup(x => x.GetCommonConfiguration("ConnectionTypes")).Returns(new Pcs.CommonConfiguration
             {
                 Name = "ConnectionTypes",
                 Config = "[{\"ApplicationId\":120000,\"Name\":\"Business Services\",\"Kind\":\"Service\",\"DefaultPath\":\"\"}," +
@@ -74,8 +78,8 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             });
             _fixture.Pcs.Setup(x => x.GetConnectionTypes()).Returns(new[]
             {
-                new SYRATO.PCSv2Clients.SharedContracts.ConnectionType { ApplicationId = 120000, Name = "Business Services", Kind = SYRATO.PCSv2Clients.SharedContracts.Kind.Service },
-                new SYRATO.PCSv2Clients.SharedContracts.ConnectionType { ApplicationId = 9000, Name = "VCS", Kind = SYRATO.PCSv2Clients.SharedContracts.Kind.Database }
+                new Pcs.ConnectionType { ApplicationId = 120000, Name = "Business Services", Kind = Pcs.Kind.Service },
+                new Pcs.ConnectionType { ApplicationId = 9000, Name = "VCS", Kind = Pcs.Kind.Database }
             });
             _service.AddOrUpdateConnection(new ConnectionBase("BSH", 120000, "https://bsh.local:8443/bsh"));
             try
@@ -92,6 +96,40 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             finally
             {
                 _service.DeleteConnection("BSH");
+            }
+        }
+
+        [Fact]
+        public void RmaResourcesAreCollectedFromEveryRmaServiceOverTheAdminPipe()
+        {
+            var resource = Guid.NewGuid();
+            byte[] Rma(string group) => Encoding.UTF8.GetBytes($"{{\"Item\":[{{\"Key\":\"{resource}\",\"Name\":\"Bühne\",\"AssignedPlanningGroupNames\":[\"{group}\"]}}]}}");
+            using (var north = new LoopbackHttp((request, response) => Rma("Pumpen")))
+            using (var south = new LoopbackHttp((request, response) => Rma("Kräne")))
+            using (var broken = new LoopbackHttp((request, response) => { response.StatusCode = 500; return new byte[0]; }))
+            {
+                var host = new ServiceHost(_service);
+                host.AddServiceEndpoint(typeof(IConnectionInfoServiceAdminClient), BindingFactory.CreateNetNamedPipeBinding(), ServiceAddresses.ConnectionInfoServiceAdminPipeClient);
+                host.Open();
+                _service.AddOrUpdateConnection(new ConnectionBase("Nord", 195000, north.Url));
+                _service.AddOrUpdateConnection(new ConnectionBase("Sued", 195000, south.Url));
+                _service.AddOrUpdateConnection(new ConnectionBase("Alt", 195000, broken.Url));
+                try
+                {
+                    var rma = _fixture.Container.GetInstance<IRmaResourceManager>();
+                    var resources = rma.GetAllResources();
+
+                    // The default service's groups stay as they are; the others get the service name in front; a failing one is left out.
+                    Assert.Equal(new[] { "Pumpen", "Sued - Kräne" }, resources.SelectMany(x => x.AssignedPlanningGroupNames).OrderBy(x => x));
+                    Assert.Equal(new (int?, string)[] { (0, "Pumpen"), (1, "Sued - Kräne") }, rma.GetRmaResourcesByPlanningGroups(resources.OrderBy(x => x.AssignedPlanningGroupNames[0]).ToList())
+                        .Select(x => (x.RmaResourceKeyData.Id, x.AssignedPlanningGroupName)));
+                }
+                finally
+                {
+                    host.Close();
+                    foreach (var name in new[] { "Nord", "Sued", "Alt" })
+                        try { _fixture.Container.GetInstance<ICommandProcessor>().Process(new SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands.DeleteConnectionCommand(name)); } catch (Exception e) { throw new Exception(name + ": " + e, e); }
+                }
             }
         }
     }

@@ -2,15 +2,20 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Security.Cryptography;
-using System.Threading;
+using System.Text;
 using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.ServerComponents_;
+using SYRATO.LicensingContracts_;
+using SYRATO.PCSv2Clients.SharedContracts.OperationContracts;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using SYRATO.VvwApiClients.Contracts.DataContracts;
+using SYRATO.VvwApiClients.Contracts.OperationContracts;
 using Xunit;
+using File = System.IO.File;
+using Pcs = SYRATO.PCSv2Clients.SharedContracts;
 using Moq;
 
 namespace SYRATO.SELLEZO.ServerComponents.Tests
@@ -100,56 +105,28 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
                 _store.Remove(id);
         }
 
-        /// <summary>
-        /// Plays the SELLEZO download portal: the newest versions and the client setup, for one enabled OSA.
-        /// </summary>
-        private sealed class DownloadPortal : IDisposable
-        {
-            private readonly HttpListener _listener = new HttpListener();
-            public readonly string Url = $"http://127.0.0.1:{SignalRHubTests.FreePort()}/portal/";
-            public Guid EnabledOsaId;
-            public Version Client;
-            public int Downloads;
-
-            public DownloadPortal()
-            {
-                _listener.Prefixes.Add(Url);
-                _listener.Start();
-                new Thread(() =>
-                {
-                    while (_listener.IsListening)
-                    {
-                        HttpListenerContext context;
-                        try { context = _listener.GetContext(); } catch { return; }
-                        var response = context.Response;
-                        var action = context.Request.Url.Segments.Last();
-                        byte[] body = new byte[0];
-                        if (context.Request.QueryString["osaId"] != EnabledOsaId.ToString())
-                            response.StatusCode = 401;
-                        else if (action == "GetNewestClientAndServerVersion")
-                            body = System.Text.Encoding.UTF8.GetBytes($"{{\"Client\":{{\"Major\":{Client.Major},\"Minor\":{Client.Minor},\"Build\":{Client.Build},\"Revision\":{Client.Revision}}},\"Server\":{{\"Major\":1}}}}");
-                        else if (action == "DownloadClient")
-                        {
-                            Interlocked.Increment(ref Downloads);
-                            response.AddHeader("Content-Disposition", "attachment; filename=SellezoClient_Setup.exe");
-                            body = File.ReadAllBytes(Signed);
-                        }
-                        else
-                            response.StatusCode = 404;
-                        response.OutputStream.Write(body, 0, body.Length);
-                        response.Close();
-                    }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose() => _listener.Close();
-        }
-
         [Fact]
         public void AutoUpdateLoadsANewerClientSetupIntoTheStoreOnlyWhenThePortalEnablesIt()
         {
             var version = FileVersionInfo.GetVersionInfo(Signed);
-            using (var portal = new DownloadPortal { Client = new Version(version.FileMajorPart, version.FileMinorPart, version.FileBuildPart, version.FilePrivatePart) })
+            var client = new Version(version.FileMajorPart, version.FileMinorPart, version.FileBuildPart, version.FilePrivatePart);
+            var enabledOsaId = Guid.Empty;
+            var downloads = 0;
+            // The download portal: newest versions and the client setup, for the one OSA it has enabled.
+            using (var portal = new LoopbackHttp((request, response) =>
+            {
+                if (request.QueryString["osaId"] != enabledOsaId.ToString())
+                    response.StatusCode = 401;
+                else if (request.Url.AbsolutePath == "/GetNewestClientAndServerVersion")
+                    return Encoding.UTF8.GetBytes($"{{\"Client\":{{\"Major\":{client.Major},\"Minor\":{client.Minor},\"Build\":{client.Build},\"Revision\":{client.Revision}}},\"Server\":{{}}}}");
+                else if (request.Url.AbsolutePath == "/DownloadClient")
+                {
+                    downloads++;
+                    response.AddHeader("Content-Disposition", "attachment; filename=SellezoClient_Setup.exe");
+                    return File.ReadAllBytes(Signed);
+                }
+                return new byte[0];
+            }))
             {
                 _fixture.ConfigReader.SetupGet(x => x.SellezoDownloadPortalAddress).Returns(new Uri(portal.Url));
 
@@ -157,20 +134,55 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
                 var disabled = new AutoUpdateManager(_store, _fixture.EvsaNex.Object, _fixture.ConfigReader.Object);
                 Assert.Equal(new Version(0, 0, 0, 0), disabled.NewestVersions.Client.AsSystemDotVersion());
                 disabled.DownloadNewSellezoClientSetupToThisInstanceFileStore();
-                Assert.Equal(0, portal.Downloads);
+                Assert.Equal(0, downloads);
 
-                portal.EnabledOsaId = _fixture.EvsaNex.Object.OsaId;
+                enabledOsaId = _fixture.EvsaNex.Object.OsaId;
                 var manager = new AutoUpdateManager(_store, _fixture.EvsaNex.Object, _fixture.ConfigReader.Object);
-                Assert.Equal(portal.Client, manager.NewestVersions.Client.AsSystemDotVersion());
+                Assert.Equal(client, manager.NewestVersions.Client.AsSystemDotVersion());
                 manager.DownloadNewSellezoClientSetupToThisInstanceFileStore();
                 var stored = _store.GetNewestSellezoClientInStore();
-                Assert.Equal(("SellezoClient_Setup.exe", portal.Client), (stored.FileName, stored.FileVersionComputed));
+                Assert.Equal(("SellezoClient_Setup.exe", client), (stored.FileName, stored.FileVersionComputed));
 
                 // The store already holds that version: no second download.
                 manager.DownloadNewSellezoClientSetupToThisInstanceFileStore();
-                Assert.Equal(1, portal.Downloads);
+                Assert.Equal(1, downloads);
                 _store.Remove(stored.Id);
             }
+        }
+
+        [Fact]
+        public void OffersTheCountrysReleasesOfLicensedProductsThatTheStoreDoesNotHoldYet()
+        {
+            Guid desktop = Guid.NewGuid(), desktopSwiss = Guid.NewGuid(), client = Guid.NewGuid(), newSetup = Guid.NewGuid();
+            var held = Add("Desktop_5.0.exe");
+            string Mapping(Guid id) => $"[{{\"ApplicationId\":110000,\"VvwId\":\"{id}\"}},{{\"ApplicationId\":195100,\"VvwId\":\"{client}\"}}]";
+            _fixture.Pcs.Setup(x => x.GetCommonConfiguration("ProductId2VvwId")).Returns(new Pcs.CommonConfiguration { Config = Mapping(desktop) });
+            _fixture.Pcs.Setup(x => x.GetCommonConfiguration("ProductId2VvwIdSchweiz")).Returns(new Pcs.CommonConfiguration { Config = Mapping(desktopSwiss) });
+            var ols = new Mock<IOnlineLicenseServiceSellezo>();
+            ols.Setup(x => x.GetCustomerCountry(It.Is<OsaSellezoDto>(o => o.SellezoId == "SZ-4711"))).Returns("CH");
+            var vvw = new Mock<IVvwClient>();
+            vvw.Setup(x => x.GetSoftware()).Returns(new[]
+            {
+                new Software { Id = desktop, Name = "Desktop", Type = "Product" }, new Software { Id = desktopSwiss, Name = "Desktop CH", Type = "Product" },
+                new Software { Id = client, Name = "SELLEZO Client", Type = "Tool" }
+            });
+            FindUpdatesParam asked = null;
+            vvw.Setup(x => x.FindUpdates(It.IsAny<FindUpdatesParam>())).Callback<FindUpdatesParam>(p => asked = p).Returns(new[]
+            {
+                new ProductRelease { ProductId = desktopSwiss, ProductName = "Desktop CH", Version = "5.1", File = new SYRATO.VvwApiClients.Contracts.DataContracts.File { FileId = newSetup } },
+                new ProductRelease { ProductId = desktopSwiss, ProductName = "Desktop CH", Version = "5.0", File = new SYRATO.VvwApiClients.Contracts.DataContracts.File { FileId = held.Id } },
+                new ProductRelease { ProductId = desktopSwiss, ProductName = "Desktop CH", Version = "4.9" }
+            });
+            var setups = new SetupProvider(vvw.Object, _store, _fixture.EvsaNex.Object, _fixture.Container.GetInstance<IQueryProcessor>(),
+                _fixture.Container.GetInstance<IProductInfoManager>(), ols.Object, _fixture.Container.GetInstance<IPCSv2Client>());
+
+            var offers = setups.GetOffers(true);
+
+            // Swiss customer: the Swiss Desktop release; tools are not asked for; only a setup the store lacks is offered.
+            Assert.Equal(new[] { (desktopSwiss, "0.0.0.0") }, asked.Products.Select(x => (x.SoftwareId, x.Version)));
+            Assert.Equal(("SZ-4711", _fixture.EvsaNex.Object.OsaId.ToString()), (asked.CustomerId.SellezoId, asked.CustomerId.OsaId));
+            Assert.Equal(new[] { (newSetup, "5.1") }, offers.Select(x => (x.SetupId, x.Version)));
+            _store.Remove(held.Id);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Data.SqlClient;
 using System.IO;
+using System.Net;
+using System.Threading;
 using Moq;
 using SimpleInjector;
 using SYRATO.LicensingContracts_;
@@ -34,12 +36,12 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
 
         public ServerComponentsFixture()
         {
+            CreateVcsDatabase();
             using (var context = new SellezoContext())
             {
                 if (context.Database.Exists())
                     context.Database.Delete();
             }
-            CreateVcsDatabase();
 
             EvsaNex.SetupGet(x => x.OsaId).Returns(new Guid("1c8b6a3e-2f0d-4a51-9d7e-5b2a0c4e8f11"));
             EvsaNex.SetupGet(x => x.SellezoId).Returns("SZ-4711");
@@ -73,10 +75,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             }
         }
 
-        /// <summary>
-        /// The VCS tables the TSE queries read: German version flag, cash terminals, TSE configuration and
-        /// start date per company.
-        /// </summary>
+        /// <summary>The VCS tables the TSE queries read.</summary>
         private static void CreateVcsDatabase()
         {
             Execute(Server + "Initial Catalog=master", "IF DB_ID('SellezoServerComponentsVcs') IS NOT NULL DROP DATABASE [SellezoServerComponentsVcs]");
@@ -89,6 +88,33 @@ CREATE TABLE ApplicationParaComp (APaCCompanyId int, APaCDateValue datetime, APa
 INSERT INTO ApplicationParameters VALUES (112, 1);
 INSERT INTO CashTerminals VALUES (1, 'KASSE-1', 0), (1, 'KASSE-ALT', 1), (2, 'KASSE-2', 0);");
         }
+    }
+
+    /// <summary>Plays a remote HTTP API on the loopback: the handler sets status and headers and returns the body.</summary>
+    public sealed class LoopbackHttp : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        public readonly string Url = $"http://127.0.0.1:{SignalRHubTests.FreePort()}/";
+
+        public LoopbackHttp(Func<HttpListenerRequest, HttpListenerResponse, byte[]> handler)
+        {
+            _listener.Prefixes.Add(Url);
+            _listener.Start();
+            new Thread(() =>
+            {
+                while (_listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = _listener.GetContext(); } catch { return; }
+                    context.Response.ContentType = "application/json";
+                    var body = handler(context.Request, context.Response);
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose() => _listener.Close();
     }
 
     [CollectionDefinition("ServerComponents")]

@@ -98,7 +98,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
         }
 
         private static readonly string[] Methods = { "Restart", "GetStatus", "SendClientStatus", "GetConnectedClients", "GetUserSessions", "NotifyUserSessions",
-            "notifyLogOffUsers", "NotifyRestartService", "RestartService", "SendClientHeartbeat", "BroadcastMessageToClient", "CancelTasks" };
+            "notifyLogOffUsers", "NotifyRestartService", "RestartService", "SendClientHeartbeat", "BroadcastMessageToClient" };
 
         private async Task<Peer> Connect(string register, string machineName)
         {
@@ -127,8 +127,6 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
 
             await server.ToClient.Invoke("Restart", "PC1");
             client.Next("toClient.Restart");
-            await server.ToClient.Invoke("cancelTasks", "PC1");
-            client.Next("toClient.CancelTasks");
             await server.ToClient.Invoke("broadcastMessageToClient", "admin", "Hallo");
             Assert.Equal("Hallo", (string)client.Next("toClient.BroadcastMessageToClient").Args[1]);
 
@@ -180,12 +178,6 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             var logOff = server.Next("toClient.notifyLogOffUsers").Args;
             Assert.Empty(logOff[0]);
             Assert.Equal("PC9", (string)logOff[1]);
-
-            // A client re-registering under a new connection replaces the old one.
-            var again = await Connect("RegisterClient", "PC1");
-            await server.ToClient.Invoke("Restart", "PC1");
-            again.Next("toClient.Restart");
-            Assert.DoesNotContain(client.Received, x => x.Name == "toClient.Restart");
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using SYRATO.LicensingContracts_;
 using SYRATO.ModuleLoader_;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands;
 using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries;
+using SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Queries.VCS;
 using SYRATO.SELLEZO.OperationContracts_;
 using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
@@ -68,6 +69,14 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
             Assert.Contains("/License/GetSignedLicensePackage", _ols.Log.ToString());
             Assert.False(licenses.UseOldLicenseMethod());
             Assert.Throws<Exception>(() => licenses.TestOlsConnection());
+
+            // The legacy licences of the VCS database are offered for conversion; the refusal is only logged.
+            _queries.Setup(x => x.Process(It.IsAny<GetLicensesFromLicenseManagerQuery>())).Returns(new List<LicenseInfoWithUserRestrictionDto>
+            {
+                new LicenseInfoWithUserRestrictionDto { LicenseInfo = new ConcurrentProductLicenseInfo { ProductId = 9000, LicenseCount = 3, TimeRangeEnd = DateTime.Today.AddYears(1) } }
+            });
+            Assert.True(_container.GetInstance<ILicenseConverter>().ConvertLicenses());
+            Assert.Contains("/License/TransmitConvertedLicenses", _ols.Log.ToString());
         }
 
         [Fact]

@@ -183,6 +183,23 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
             Assert.Equal("Voll", info.RecoveryModel);
             Assert.Equal(DateTime.Today, info.LastBackupInformations.Single(b => b.Type == "Voll").Date.Value.Date);
 
+            // The scheduled differential backup, started now by its trigger, runs on the same databases.
+            var worker = _container.GetInstance<IMaintenanceWorker>();
+            worker.Start();
+            try
+            {
+                new StdSchedulerFactory().GetScheduler().Result.TriggerJob(new JobKey("Differential")).Wait();
+                var deadline = DateTime.Now.AddSeconds(60);
+                while (DateTime.Now < deadline && Sent().LastBackupInformations.Single(b => b.Type == "Differenziell").Date.Value.Date != DateTime.Today)
+                    Thread.Sleep(500);
+                Assert.Equal(DateTime.Today, Sent().LastBackupInformations.Single(b => b.Type == "Differenziell").Date.Value.Date);
+                _ols.Verify(x => x.TransmitDatabaseBackupMessage(It.IsAny<DatabaseBackupInfo>()), Times.Never);
+            }
+            finally
+            {
+                worker.Stop();
+            }
+
             functions.SwitchRecoveryModelToSimple(database);
             Assert.Equal("Einfach", Sent().RecoveryModel);
         }

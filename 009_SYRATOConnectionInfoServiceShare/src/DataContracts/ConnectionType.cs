@@ -21,6 +21,7 @@ namespace SYRATO.ConnectionInfoServiceShared.DataContracts
         [EnumMember] None,
         [EnumMember] Database,
         [EnumMember] Service,
-        [EnumMember] SellezoConnectionType
+        [EnumMember] SellezoConnectionType,
+        [EnumMember] Client
     }
 }

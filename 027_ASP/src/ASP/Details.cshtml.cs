@@ -762,7 +762,7 @@ WriteLiteral(">\r\n\t\t$(document).ready(function () {\r\n\t\t\tlet modelObject 
             
             #line default
             #line hidden
-WriteLiteral(";\r\n\r\n\t\t\t$(document).on(\'hubConnectionEstablished\',\r\n\t\t\t\tfunction() {\r\n\t\t\t\t\tfileDetailsInitializer.initFileDetailsViewModel(modelObject);\r\n\t\t\t\t\tclientSelectionInitializer.initClientSelectionViewModel(modelObject);\r\n\t\t\t\t});\r\n\t\t\t$.fn.dataTable.moment(\"DD.MM.YYYY hh:mm:ss\");\r\n\t\t\tvar products = ");
+WriteLiteral(";\r\n\r\n\t\t\t$(document).on(\'hubConnectionEstablished\',\r\n\t\t\t\tfunction() {\r\n\t\t\t\t\tfileDetailsInitializer.initFileDetailsViewModel(modelObject);\r\n\t\t\t\t\tclientSelectionInitializer.initClientSelectionViewModel(modelObject);\r\n\t\t\t\t});\r\n\t\t\t$.fn.dataTable.moment(\"DD.MM.YYYY HH:mm:ss\");\r\n\t\t\tvar products = ");
 
             
             #line 204 "..\..\Views\Files\Details.cshtml"

@@ -137,7 +137,7 @@ WriteLiteral("\", $(\"#editForm\").serialize())\r\n                            .
             
             #line default
             #line hidden
-WriteLiteral("\", $(\"#editForm\").serialize())\r\n                            .done(function(response) {\r\n                                if (response.Success === true && response.Object != null) {\r\n                                    $(\"#lastBackupDate\").text(moment(response.Object).format(\"DD.MM.YYYY hh:mm\"));\r\n                                }\r\n                            });\r\n                        $.post(\"");
+WriteLiteral("\", $(\"#editForm\").serialize())\r\n                            .done(function(response) {\r\n                                if (response.Success === true && response.Object != null) {\r\n                                    $(\"#lastBackupDate\").text(moment(response.Object).format(\"DD.MM.YYYY HH:mm\"));\r\n                                }\r\n                            });\r\n                        $.post(\"");
 
             
             #line 277 "..\..\Views\Connections\Index.cshtml"

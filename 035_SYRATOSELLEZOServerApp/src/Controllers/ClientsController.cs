@@ -5,7 +5,6 @@ using SYRATO.SELLEZO.ServerApp_.Extensions;
 using SYRATO.SELLEZO.ServerApp_.Models;
 using SYRATO.SELLEZO.ServerApp_.ViewModels;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
-using SYRATO.SELLEZO.SharedContracts_.DataContracts.Server;
 using LazyCache;
 using MoreLinq;
 using Newtonsoft.Json;
@@ -23,7 +22,6 @@ using System.Web.Mvc;
 using System.Xml.Linq;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.OperationContracts_.Shared;
-using SYRATO.SELLEZO.ServerComponents_.SellezoInternal;
 using SimpleInjector;
 using static SYRATO.SELLEZO.ServerApp_.Models.SharedControllerMethods;
 namespace SYRATO.SELLEZO.ServerApp_.Controllers
@@ -280,7 +278,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
             {
                 var machines = JsonConvert.DeserializeObject<string[]>(machineNames);
                 var str = _serverAppToServerSvc.GetClientUpdatesInProgress(machines);
-                return Json(new { success = true, value = str });
+                return Json(new { success = true, ClientUpadtesInProgress = str });
             });
         }
 
@@ -411,10 +409,10 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                         {
                             x.TaskName,
                             x.TimeStamp,
-                            Description = xml.Descendants()
+                            EventName = xml.Descendants()
                                 .FirstOrDefault(y => y.Name.LocalName == "EventData")?.Attributes()
                                 .FirstOrDefault(y => y.Name == "Name")?.Value,
-                            EventId = xml.Descendants().FirstOrDefault(y => y.Name.LocalName == "EventID")?.Value,
+                            TaskEventId = xml.Descendants().FirstOrDefault(y => y.Name.LocalName == "EventID")?.Value,
                             Xml = x.Xml
                         };
                     });
@@ -491,7 +489,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
             return TryExecute<JsonResult>(() =>
             {
                 var files = _serverAppToServerSvc.GetAvailableSetups(machineName)
-                    .Select(file => new { name = file.Alias, version = file.FileVersionComputed.ToString(), id = file.Id });
+                    .Select(file => new { Alias = file.Alias, FileVersion = file.FileVersionComputed.ToString(), Id = file.Id });
                 return Json(JsonResponseFactory.SuccessResponse(files));
             });
         }

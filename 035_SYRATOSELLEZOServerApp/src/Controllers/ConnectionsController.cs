@@ -21,7 +21,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
     using SYRATO.SELLEZO.Communication_;
 
     [NoCache]
-    [Authorize]
+    [System.Web.Mvc.Authorize]
     public class ConnectionsController : SyratoBaseController
     {
         private readonly IServerAppToServerSvc _serverAppToServerSvc;
@@ -328,8 +328,8 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
                 var info = new
                 {
-                    LastBackup = _serverAppToServerSvc.GetLastBackupDate(connectionString)?.ToString(),
-                    DatabaseSize = _serverAppToServerSvc.GetDatabaseSize(connectionString).ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    lastBackupDate = _serverAppToServerSvc.GetLastBackupDate(connectionString)?.ToString(),
+                    size = _serverAppToServerSvc.GetDatabaseSize(connectionString).ToString(System.Globalization.CultureInfo.InvariantCulture),
                 };
 
                 return Json(JsonResponseFactory.SuccessResponse(info));
@@ -616,8 +616,8 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
                 var resultObject = new
                 {
-                    Database = databaseName,
-                    Size = databaseSize
+                    DatabaseName = databaseName,
+                    DatabaseSize = databaseSize
                 };
 
                 return Json(JsonResponseFactory.SuccessResponse(resultObject));

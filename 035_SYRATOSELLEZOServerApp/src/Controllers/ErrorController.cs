@@ -5,7 +5,7 @@ using System.Web.Mvc;
 namespace SYRATO.SELLEZO.ServerApp_.Controllers
 {
     [NoCache]
-    [Authorize]
+    [AllowAnonymous]
     public class ErrorController : SyratoBaseController
     {
         public ActionResult Index()

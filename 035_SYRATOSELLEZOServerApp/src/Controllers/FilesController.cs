@@ -131,15 +131,15 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
                 return Json(new
                 {
-                    success = true,
-                    infoMessage = res
+                    Success = true,
+                    ServerUpdateReady = res
                 });
             }
             catch (Exception)
             {
                 return Json(new
                 {
-                    success = false
+                    Success = false
                 });
             }
         }
@@ -272,7 +272,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                                                             _serverAppToServerSvc.DownloadSetup(id);
                                                             return Json(new { });
                                                         },
-                                                        () => { PendingDownloads.Remove(id); }
+                                                        () => { lock (DownloadLocker) PendingDownloads.Remove(id); }
                                                         );
         }
 
@@ -292,12 +292,12 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                 {
                     return Json(new { });
                 }
-            }
 
-            newDownloads.ForEach(x =>
-            {
-                PendingDownloads.Add(x.SetupId);
-            });
+                newDownloads.ForEach(x =>
+                {
+                    PendingDownloads.Add(x.SetupId);
+                });
+            }
 
             newDownloads.ForEach(x =>
             {
@@ -307,7 +307,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                 }
                 finally
                 {
-                    PendingDownloads.Remove(x.SetupId);
+                    lock (DownloadLocker) PendingDownloads.Remove(x.SetupId);
                 }
             });
 

@@ -65,10 +65,10 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
                 var res = new
                 {
-                    updatesCount = dto.UpdatesCount,
-                    clientsCount = dto.ClientsCount,
-                    rolesCount = dto.RolesCount,
-                    usersCount = dto.UsersCount,
+                    UpdatesCount = dto.UpdatesCount,
+                    ClientsCount = dto.ClientsCount,
+                    RolesCount = dto.RolesCount,
+                    UsersCount = dto.UsersCount,
                 };
 
                 return Json(JsonResponseFactory.SuccessResponse(res));
@@ -109,8 +109,8 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
                 var res = new
                 {
-                    connectionsCount = connections.Count(),
-                    lastBackupDates = lastBackupDates,
+                    ConnectionsCount = connections.Count(),
+                    BackupWarnings = lastBackupDates,
                 };
 
                 return Json(JsonResponseFactory.SuccessResponse(res));

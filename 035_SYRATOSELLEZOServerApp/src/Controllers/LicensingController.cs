@@ -253,7 +253,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 					                                                      la.a.Select(a => new {la.l, Assignment = a}))
 					                                          .Select(la => new
 					                                                        {
-						                                                        License = la.l.ProductName,
+						                                                        ProductName = la.l.ProductName,
 						                                                        ProductId = la.l.ProductId,
 						                                                        UserId = la.Assignment?.UserId,
 						                                                        LicenseCount = la.l.LicenseCount,

@@ -147,11 +147,13 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
             var sb = new StringBuilder();
 
+            // The date heading is written once, before the workstation blocks. With no matching
+            // entries the result is empty text.
+            if (protocolEntries.Any())
+                sb.AppendLine(string.Format("Tätigkeiten am {0:d}:", DateTime.Now.Date));
+
             foreach (var p in protocolEntries)
             {
-                // The date heading is written once per machine, so the export repeats it before
-                // every workstation block. With no matching entries the result is empty text.
-                sb.AppendLine(string.Format("Tätigkeiten am {0:d}:", DateTime.Now.Date));
                     sb.AppendLine("	- Arbeitsplatz \"" + p.MachineName + "\":");
 
                 foreach (var installation in p.CompletedInstallations)

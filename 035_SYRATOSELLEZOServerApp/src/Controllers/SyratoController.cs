@@ -261,7 +261,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                 // receives an array.
                 var etiConnections = pcsMobileEtiConnections?.ToList() ?? new List<SYRATO.ConnectionInfoServiceShared.DataContracts.ConnectionInfo>(0);
 
-                return Json(etiConnections);
+                return Json(etiConnections, JsonRequestBehavior.AllowGet);
             });
         }
 

@@ -44,7 +44,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
             _pcsV2 = pcsV2;
             _lazyCache = lazyCache;
             _productInfoManager = productInfoManager;
-            _log = LogManager.GetLogger<ConnectionsController>();
+            _log = LogManager.GetLogger<UpdateAssistentController>();
         }
         
         [AllowAnonymous]

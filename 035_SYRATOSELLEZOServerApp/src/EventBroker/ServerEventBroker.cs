@@ -64,7 +64,7 @@ namespace SYRATO.SELLEZO.ServerApp_.EventBroker
             svc.OnMessageReceived += (s, e) => Clients.All.messageReceived(e.User, e.Message);
         }
 
-        private static IHubConnectionContext<dynamic> Clients =>
+        private static dynamic Clients =>
             GlobalHost.ConnectionManager.GetHubContext<ManagementServiceHub>().Clients;
     }
 }

@@ -13,16 +13,13 @@ namespace SYRATO.SELLEZO.ServerApp_.Services
 {
     /// <summary>
     /// Client of the ServerService's local endpoint (ServiceAddresses.ServerSvcPipeUri). Every call
-    /// opens its own channel of the one factory and closes it again, so a restarted ServerService
-    /// is reached again by the next call. Made once at application start (singleton), it also
-    /// starts the endpoint on which the ServerService reports back (ServerEventBroker).
+    /// opens its own channel factory and channel and closes them again (Mono's net.tcp stand-in for
+    /// the pipe does not survive a reused factory after a fault), so a restarted ServerService is
+    /// reached again by the next call. Made once at application start (singleton), it also starts
+    /// the endpoint on which the ServerService reports back (ServerEventBroker).
     /// </summary>
     public class ServerAppToServerSvcClient : IServerAppToServerSvc
     {
-        private readonly Lazy<ChannelFactory<IServerAppToServerSvc>> _channelFactory =
-            new Lazy<ChannelFactory<IServerAppToServerSvc>>(() =>
-                ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri));
-
         public ServerAppToServerSvcClient()
         {
             ServerEventBroker.Start();
@@ -30,16 +27,16 @@ namespace SYRATO.SELLEZO.ServerApp_.Services
 
         private T Call<T>(Func<IServerAppToServerSvc, T> call)
         {
-            var channel = _channelFactory.Value.CreateChannel();
+            var factory = ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri);
             try
             {
-                var result = call(channel);
-                ((IClientChannel)channel).Close();
+                var result = call(factory.CreateChannel());
+                factory.Close();
                 return result;
             }
             catch
             {
-                ((IClientChannel)channel).Abort();
+                factory.Abort();
                 throw;
             }
         }
@@ -53,6 +50,8 @@ namespace SYRATO.SELLEZO.ServerApp_.Services
             });
         }
 
+        public IEnumerable<ClientExtendedDto> GetClientsWithDetails(IEnumerable<string> machineNames) => Call(c => c.GetClientsWithDetails(machineNames));
+        public IEnumerable<UserAccountWithConnectionState> InstallAllWithLogOff(Guid fileId) => Call(c => c.InstallAllWithLogOff(fileId));
         public void Install(string machineName, Guid fileId) => Call(c => c.Install(machineName, fileId));
         public void InstallMultiple(string machineName,bool withLogOff) => Call(c => c.InstallMultiple(machineName, withLogOff));
         public void CancelInstallMultiple(string machineName) => Call(c => c.CancelInstallMultiple(machineName));

@@ -547,7 +547,8 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             // Transport mode requires HTTPS with no client or proxy credentials, so any caller
             // that completes TLS is accepted at this binding level.
-            return new WebHttpBinding
+            // The mode is also given to the constructor: Mono picks the http or https transport there.
+            return new WebHttpBinding(WebHttpSecurityMode.Transport)
             {
                 Security =
                 {

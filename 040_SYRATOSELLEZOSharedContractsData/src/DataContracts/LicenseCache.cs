@@ -18,7 +18,5 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         public string LicenseName { get; set; }
         [DataMember(Order = 6)]
         public string Application { get; set; }
-        [DataMember(Order = 7)]
-        public DateTime TimeStamp { get; set; }
     }
 }

@@ -7,9 +7,9 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
     public class SecurityDto
     {
         [DataMember(Order = 1)]
-        public IReadOnlyList<string> AntivirusSoftware { get; set; }
+        public IEnumerable<string> AntivirusSoftware { get; set; }
         [DataMember(Order = 2)]
-        public IReadOnlyList<FirewallDto> ThirdPartyFirewalls { get; set; }
+        public IEnumerable<FirewallDto> ThirdPartyFirewalls { get; set; }
         [DataMember(Order = 3)]
         public bool WindowsFirewallEnabled { get; set; }
     }

@@ -18,7 +18,5 @@ namespace SYRATO.SELLEZO.SharedContracts_.DataContracts
         public string UserName { get; set; }
         [DataMember(Order = 6)]
         public Guid? LinkToTcsEmployee { get; set; }
-        [DataMember(Order = 7)]
-        public string PersonnelNumber { get; set; }
     }
 }

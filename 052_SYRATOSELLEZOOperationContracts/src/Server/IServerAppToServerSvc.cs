@@ -307,5 +307,11 @@ namespace SYRATO.SELLEZO.OperationContracts_.Server
 
         [OperationContract]
         Version GetTcsVersion();
+
+        [OperationContract]
+        IEnumerable<ClientExtendedDto> GetClientsWithDetails(IEnumerable<string> machineNames);
+
+        [OperationContract]
+        IEnumerable<UserAccountWithConnectionState> InstallAllWithLogOff(Guid fileId);
     }
 }

@@ -14,9 +14,6 @@ namespace SYRATO.SELLEZO.OperationContracts_.Server
     public interface IServerSvc : IClientSvcToServerSvc, IServerAppToServerSvc
     {
         [OperationContract]
-        IEnumerable<ClientExtendedDto> GetClientsWithDetails(IEnumerable<string> machineNames);
-
-        [OperationContract]
         IEnumerable<UpdateableClientDto> GetUpdateableClientsDetecting(IEnumerable<string> products);
 
         [OperationContract]
@@ -57,9 +54,6 @@ namespace SYRATO.SELLEZO.OperationContracts_.Server
 
         [OperationContract]
         void BroadcastMessageToClient(string user, string message);
-
-        [OperationContract]
-        IEnumerable<UserAccountWithConnectionState> InstallAllWithLogOff(Guid fileId);
 
         [OperationContract]
         void ChangeAllServerAddresses(string address);

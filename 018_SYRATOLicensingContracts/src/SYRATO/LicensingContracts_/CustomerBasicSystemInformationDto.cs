@@ -20,6 +20,6 @@ namespace SYRATO.LicensingContracts_
         [DataMember(Order = 6)]
         public VxsInfos VxsInfos { get; set; }
         [DataMember(Order = 7)]
-        public IReadOnlyList<CustomerConfiguredConnection> CustomerConfiguredConnections { get; set; }
+        public IEnumerable<CustomerConfiguredConnection> CustomerConfiguredConnections { get; set; }
     }
 }

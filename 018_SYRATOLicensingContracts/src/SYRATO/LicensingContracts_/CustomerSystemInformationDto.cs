@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.Serialization;
 
 namespace SYRATO.LicensingContracts_
@@ -6,9 +5,5 @@ namespace SYRATO.LicensingContracts_
     [DataContract]
     public class CustomerSystemInformationDto
     {
-        [DataMember(Order = 1)]
-        public Guid OsaId { get; set; }
-        [DataMember(Order = 2)]
-        public string SellezoId { get; set; }
     }
 }

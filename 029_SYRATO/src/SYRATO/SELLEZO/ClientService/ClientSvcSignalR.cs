@@ -116,8 +116,10 @@ namespace SYRATO.SELLEZO.ClientService
             ServicePointManager.ServerCertificateValidationCallback += ServerCertificateValidationCallback;
 
             _log.Info(m => m("Baue Verbindung zum SignalR-Server {0} auf ...", serverUri));
-            _disconnecting = false;
+            // Bis der Start gelungen ist, löst ein Closed keinen neuen Versuch aus.
+            _disconnecting = true;
             await _hubConnection.Start();
+            _disconnecting = false;
 
             await _serverSvcToClientSvcProxy.Invoke("RegisterClient", _machineName);
             _log.Info(m => m("Verbindungsaufbau zum SignalR-Server abgeschlossen."));
@@ -275,7 +277,7 @@ namespace SYRATO.SELLEZO.ClientService
                 SendToServer("SendInstalledSyratoSoftwares", x => x.SendInstalledSyratoSoftwares(syratoSoftware, _machineName), syratoSoftware, _machineName);
                 if (adminAccountTasks.Any())
                 {
-                    var info = new AdminUserUsageInfo { MachineName = _machineName, UserName = _windowsAccount.UserName, Date = DateTime.Now };
+                    var info = new AdminUserUsageInfo();
                     SendToServer("SendAdminUserUsageInfo", x => x.SendAdminUserUsageInfo(info), info);
                 }
                 SendStatus(_status);

@@ -6,6 +6,7 @@ using System.Web;
 using System.Web.Mvc;
 using SYRATO.ConnectionInfoServiceShared.OperationContracts;
 using SYRATO.LicensingContracts_;
+using ServiceType = SYRATO.Public.Enums.Miscellaneous.ApplicationId;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.ServerApp_.Attributes;
@@ -184,14 +185,14 @@ public class UserController : SyratoBaseController
     {
         return TryExecute(() =>
         {
-            var tcsUsers = GetActiveTcsUsers().Select(t => (t.Id,
-                                                            DisplayName: $"{t.LastName} {t.PreName}",
+            var tcsUsers = GetActiveTcsUsers().Select(t => new {t.Id,
+                                                            Name = $"{t.LastName} {t.PreName}",
                                                             t.LastName,
                                                             t.PreName,
                                                             t.Salutation,
                                                             t.EmployeeNumber,
-                                                            CurPasswordHex: t.PasswordHash.ToHexString(),
-                                                            t.YoungestIdCardNumber));
+                                                            CurPasswordHex = t.PasswordHash.ToHexString(),
+                                                            t.YoungestIdCardNumber});
 
             return Json(JsonResponseFactory.SuccessResponse(tcsUsers));
         });
@@ -203,10 +204,10 @@ public class UserController : SyratoBaseController
         return TryExecute(() =>
         {
             var jpsUsers = GetActiveJpsUsers().ToArray().Select(t =>
-                                                                     (JsonConvert.SerializeObject(new {t.CompanyId, t.Id}),
-                                                                      t.Name ?? "",
-                                                                      CompanyIdString: $"{t.CompanyId}",
-                                                                      t.CompanyDescription ?? ""));
+                                                                     new {JpsResourceKeyDto = JsonConvert.SerializeObject(new {t.CompanyId, t.Id}),
+                                                                      Name = t.Name ?? "",
+                                                                      CompanyIdString = $"{t.CompanyId}",
+                                                                      CompanyDescription = t.CompanyDescription ?? ""});
 
             return Json(JsonResponseFactory.SuccessResponse(jpsUsers));
         });
@@ -220,15 +221,15 @@ public class UserController : SyratoBaseController
             var rmaResources     = GetAllRmaResources();
             var planningGroupIds = _rmaResourceManager.GetRmaResourcesByPlanningGroups(rmaResources);
 
-            var rmaResourcesMapped = planningGroupIds.Select(t => (
-                                                                      JsonConvert.SerializeObject(new
+            var rmaResourcesMapped = planningGroupIds.Select(t => new {
+                                                                      RmaResourceKeyData = JsonConvert.SerializeObject(new
                                                                       {
                                                                                   t.RmaResourceKeyData.Id,
                                                                                   Key = t.RmaResourceKeyData.Key
                                                                       }),
                                                                       t.Name,
                                                                       AssignedPlanningGroupName = t.AssignedPlanningGroupName
-                                                                 ));
+                                                                 });
 
             return Json(JsonResponseFactory.SuccessResponse(rmaResourcesMapped));
         });
@@ -247,37 +248,37 @@ public class UserController : SyratoBaseController
 
             var restOfTcsUser = tcsUsers.Where(x => !existingTcsUserIds.Contains(x.Id));
 
-            var returnValue = restOfTcsUser.Select(x => (x.Id,
-                                                         DisplayName: $"{x.LastName} {x.PreName}",
+            var returnValue = restOfTcsUser.Select(x => new {x.Id,
+                                                         DisplayName = $"{x.LastName} {x.PreName}",
                                                          x.LastName,
                                                          x.PreName,
                                                          x.Salutation,
                                                          x.EmployeeNumber,
-                                                         CurPasswordHex: x.PasswordHash.ToHexString(),
-                                                         x.YoungestIdCardNumber));
+                                                         CurPasswordHex = x.PasswordHash.ToHexString(),
+                                                         x.YoungestIdCardNumber});
             try
             {
                 var allVcsUsers    = GetAllVcsUsers();
                 var returnValue2 = returnValue.GroupJoin(allVcsUsers,
                                                       t => (Guid?) t.Id,
                                                       v => v.TcsEmployeeId,
-                                                      (t, v) => (t.Id,
+                                                      (t, v) => new {t.Id,
                                                                  t.DisplayName,
                                                                  t.LastName,
                                                                  t.PreName,
                                                                  t.Salutation,
                                                                  t.EmployeeNumber,
-                                                                 VcsEmployeeId: v.FirstOrDefault()?.Id,
-                                                                 VcsCompany: v.FirstOrDefault()?.Company,
+                                                                 VcsEmployeeId = v.FirstOrDefault()?.Id,
+                                                                 VcsCompany = v.FirstOrDefault()?.Company,
                                                                  t.CurPasswordHex,
                                                                  t.YoungestIdCardNumber,
-                                                                 CurPasswordForSave: t.YoungestIdCardNumber?.ToString() ?? $"{t.LastName}{t.PreName}",
-                                                                 CurPasswordTypeInfo: string.IsNullOrWhiteSpace(t.CurPasswordHex) ||
+                                                                 CurPasswordForSave = t.YoungestIdCardNumber?.ToString() ?? $"{t.LastName}{t.PreName}",
+                                                                 CurPasswordTypeInfo = string.IsNullOrWhiteSpace(t.CurPasswordHex) ||
                                                                                       t.CurPasswordHex.Equals(TcsPasswordHashOfEmpty, StringComparison.OrdinalIgnoreCase)
                                                                      ? $"{t.LastName}{t.PreName}".ToLower()
                                                                      : "vorhandenes TCS Passwort",
-                                                                 StampCardErrorString: t.YoungestIdCardNumber == null ? "Keine Stempelkarte" : null
-                                                                ));
+                                                                 StampCardErrorString = t.YoungestIdCardNumber == null ? "Keine Stempelkarte" : null
+                                                                });
 
 
                 return Json(JsonResponseFactory.SuccessResponse(returnValue2));
@@ -309,10 +310,10 @@ public class UserController : SyratoBaseController
         return TryExecute(() =>
         {
             var treeViewUsers = _serverAppToServerSvc.GetUsers().OrderBy(x => x.LastName).ThenBy(x => x.PreName)
-                                                     .Select(x => (Icon: x.Salutation == "Herr" ? "mdi mdi-human-male" : "mdi mdi-human-female",
-                                                                   Title: $"{x.LastName}, {x.PreName}",
-                                                                   Selectable: true,
-                                                                   UserId: x.Id.ToString())).ToArray();
+                                                     .Select(x => new {Icon = x.Salutation == "Herr" ? "mdi mdi-human-male" : "mdi mdi-human-female",
+                                                                   Title = $"{x.LastName}, {x.PreName}",
+                                                                   Selectable = true,
+                                                                   UserId = x.Id.ToString()}).ToArray();
 
             return Json(JsonResponseFactory.SuccessResponse(treeViewUsers));
         });
@@ -520,9 +521,8 @@ public class UserController : SyratoBaseController
                 _serverAppToServerSvc.DeactivateEmployee(Convert.ToInt32(userModel.RefVcsUserId));
             }
 
-            if (userModel.RefTcsUserId != null)
+            if (Guid.TryParse(userModel.RefTcsUserId, out var tcsGuid))
             {
-                Guid.TryParse(userModel.RefTcsUserId, out var tcsGuid);
                 var leaveDay = DateTime.Today;
                 
                 if (DateTime.TryParse(userModel.DateOfLeave, out var entDate))

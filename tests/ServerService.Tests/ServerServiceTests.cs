@@ -1,0 +1,181 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Text;
+using System.Threading;
+using Microsoft.AspNet.SignalR.Client;
+using Newtonsoft.Json.Linq;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.Communication;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_.Client;
+using SYRATO.SELLEZO.OperationContracts_.Server;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using Xunit;
+
+namespace ServerService.Tests
+{
+    /// <summary>
+    /// One test per job of the running ServerService, each through the endpoint its real callers use: the
+    /// ServerApp's pipe (net.tcp on the loopback under Mono), the client service's TCP endpoint and SignalR hubs,
+    /// the UDP broadcast discovery, the licence pipe and the TSE API over HTTPS.
+    /// </summary>
+    [Collection("Server")]
+    public class ServerServiceTests
+    {
+        private readonly ServerFixture _server;
+
+        public ServerServiceTests(ServerFixture server)
+        {
+            _server = server;
+        }
+
+        private static TResult ServerApp<TResult>(Func<IServerAppToServerSvc, TResult> call) =>
+            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
+
+        private static void ServerApp(Action<IServerAppToServerSvc> call) =>
+            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
+
+        private static void ClientService(Action<IClientSvcToServerSvc> call) =>
+            ChannelFactoryBuilder.GetTcpFactory<IClientSvcToServerSvc>(ServiceAddresses.ServerSvcTcpUri).CreateChannel().Execute(call);
+
+        private static ClientDto Client(string machineName) => new ClientDto
+        {
+            MachineName = machineName,
+            OsName = "Microsoft Windows 10 Pro",
+            OsVersion = "10.0.19045",
+            LastRefresh = DateTime.Now,
+            Hardware = new HardwareDto { CpuName = "Test CPU", NumberOfCores = "4", TotalMemory = "16 GB" },
+            Network = new NetworkDto { IpAddress = "127.0.0.1", MacAddress = "00-11-22-33-44-55" },
+            TaskEventLog = new System.Collections.Generic.List<TaskEventRecordDto>(),
+            Software = new System.Collections.Generic.List<SoftwareDtoWithInstallPath>
+            {
+                new SoftwareDtoWithInstallPath { Name = "SYRATO VCS", Version = "2.80.0.1", Publisher = "SYRATO EDV Ing. Büro GmbH" },
+                new SoftwareDtoWithInstallPath { Name = "Other Tool", Version = "1.0", Publisher = "Other GmbH" }
+            }
+        };
+
+        [Fact]
+        public void Start_loads_the_modules_and_opens_every_host()
+        {
+            var output = _server.Output;
+            foreach (var endpoint in new[] { "net.tcp://127.0.0.1:31339/ConnectionInfoService/admin", "https://127.0.0.1:31348/TseApi",
+                         "net.tcp://127.0.0.1:31338/SELLEZOServer/tcp", "/LicenseServer/pipe", "net.tcp://127.0.0.1:31341/AuthenticationServer/tcp",
+                         "net.tcp://127.0.0.1:31342/FileServer/tcp" })
+                Assert.Contains(endpoint, output);
+            Assert.DoesNotContain("FATAL", _server.Log.ToUpperInvariant());
+        }
+
+        [Fact]
+        public void ServerApp_pipe_answers_with_the_server_settings()
+        {
+            var settings = ServerApp(x => x.GetAppSettings());
+            Assert.Equal("127.0.0.1", settings["ActiveIp"]);
+            Assert.Equal("127.0.0.1", ServerApp(x => x.GetConfiguredActiveIp()));
+        }
+
+        [Fact]
+        public void Client_inventory_client_sends_its_data_is_listed_shown_and_deleted()
+        {
+            ClientService(x => x.SendClient(Client("TESTPC01")));
+            ClientService(x => x.SendClient(Client("TESTPC02")));
+
+            var names = ServerApp(x => x.GetClients()).Select(c => c.MachineName).ToList();
+            Assert.Contains("TESTPC01", names);
+            Assert.Contains("TESTPC02", names);
+            var details = ServerApp(x => x.GetClientDetails("testpc01"));
+            Assert.Equal("Test CPU", details.Client.Hardware.CpuName);
+            Assert.Contains(ServerApp(x => x.GetSystemInfo()).Split('\n'), l => l.Contains("SYRATO VCS"));
+
+            ServerApp(x => x.DeleteClient("TESTPC02"));
+            Assert.DoesNotContain("TESTPC02", ServerApp(x => x.GetClients()).Select(c => c.MachineName));
+            Assert.Null(ServerApp(x => x.GetClientDetails("TESTPC02"))?.Client);
+        }
+
+        [Fact]
+        public void Users_and_roles_are_administered_over_the_pipe()
+        {
+            var id = ServerApp(x => x.AddUser(new UserDto { Username = "h10test", Password = "Geheim-1", PreName = "Test", LastName = "Benutzer" }));
+            ServerApp(x => x.AddRole("H10Rolle"));
+            var role = ServerApp(x => x.GetRoles()).Single(r => r.Name == "H10Rolle");
+            ServerApp(x => x.AddUserRoles(id, new[] { role }));
+
+            Assert.Contains(ServerApp(x => x.GetUsers()), u => u.Id == id && u.Username == "h10test");
+            Assert.Contains(ServerApp(x => x.GetUserRoles(id)), r => r.Name == "H10Rolle");
+
+            ServerApp(x => x.RemoveUser(id));
+            Assert.DoesNotContain(ServerApp(x => x.GetUsers()), u => u.Id == id);
+        }
+
+        [Fact]
+        public void Email_addresses_are_saved_and_read_back()
+        {
+            ServerApp(x => x.SaveEmailAddresses("info@example.org", "technik@example.org", "updates@example.org"));
+            Assert.Equal("info@example.org", ServerApp(x => x.GetEmail()));
+            Assert.Equal("technik@example.org", ServerApp(x => x.GetTechEmail()));
+            Assert.Equal("updates@example.org", ServerApp(x => x.GetUpdatesEmail()));
+        }
+
+        [Fact]
+        public void Firewall_toggle_fails_through_the_code_own_error_path_without_the_firewall()
+        {
+            Assert.ThrowsAny<FaultException>(() => ServerApp(x => x.ServerMigrationFirewallRulesToggle()));
+        }
+
+        [Fact]
+        public void Udp_broadcast_discovery_answers_with_the_service_addresses()
+        {
+            using (var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                udp.Client.ReceiveTimeout = 10000;
+                var probe = Encoding.UTF8.GetBytes(ServiceAddresses.DiscoveryUri().AbsoluteUri);
+                udp.Send(probe, probe.Length, new IPEndPoint(IPAddress.Loopback, 31347));
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                var answer = JArray.Parse(Encoding.UTF8.GetString(udp.Receive(ref from)));
+
+                Assert.Contains(answer, s => (string)s["ContractTypeName"] == "IFileSvc" && (string)s["EndpointAddress"] == "net.tcp://127.0.0.1:31342/FileServer/tcp");
+                Assert.Contains(answer, s => (string)s["ContractTypeName"] == "IAuthentication");
+            }
+        }
+
+        [Fact]
+        public void License_pipe_refuses_without_a_valid_licence_package()
+        {
+            var license = ChannelFactoryBuilder.GetPipeFactory<ILicenseService>(ServiceAddresses.LicenseServicePipeUri).CreateChannel();
+            Assert.Equal(0, license.Execute(x => x.CountAssignedLicenses(196000)));
+        }
+
+        [Fact]
+        public void Tse_api_answers_ping_over_https()
+        {
+            using (var handler = new HttpClientHandler())
+            using (var http = new HttpClient(handler))
+            {
+                var json = JObject.Parse(http.GetStringAsync(ServiceAddresses.TseApiUri + "/Ping").Result);
+                Assert.Equal("SYRATO.SELLEZO.ServerService", (string)json["ServiceMainAssembly"]);
+            }
+        }
+
+        [Fact]
+        public void SignalR_client_service_gets_remote_commands_and_its_status_reaches_the_server()
+        {
+            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()))
+            {
+                var toClient = connection.CreateHubProxy("ServerSvcToClientSvcHub");
+                var restarted = new ManualResetEventSlim();
+                toClient.On("Restart", () => restarted.Set());
+                connection.Start().Wait(TimeSpan.FromSeconds(30));
+                toClient.Invoke("RegisterClient", "TESTPC03").Wait();
+                ClientService(x => x.SendClient(Client("TESTPC03")));
+
+                ServerApp(x => x.Restart("TESTPC03"));
+
+                Assert.True(restarted.Wait(TimeSpan.FromSeconds(20)));
+                Assert.Contains(ServerApp(x => x.GetProtocolEntries()), p => p.MachineName == "TESTPC03" && p.Action == "Restart");
+            }
+        }
+    }
+}
