@@ -18,7 +18,7 @@ const files = {
   'Scripts/bootstrap.js': 'bootstrap/dist/js/bootstrap.js',
   'Scripts/bootstrap-dialog.js': 'bootstrap3-dialog/dist/js/bootstrap-dialog.js',
   'Scripts/respond.js': 'respond.js/dest/respond.src.js',
-  'Scripts/jquery-3.7.1.js': 'jquery/dist/jquery.js',
+  'Scripts/jquery-2.2.4.js': 'jquery/dist/jquery.js',
   'Scripts/jquery-ui.js': 'jquery-ui-dist/jquery-ui.js',
   'Scripts/jquery.fileupload.js': 'blueimp-file-upload/js/jquery.fileupload.js',
   'Scripts/jquery.iframe-transport.js': 'blueimp-file-upload/js/jquery.iframe-transport.js',

@@ -130,13 +130,14 @@ namespace Microsoft.Owin.Host.SystemWeb
                 task = failed.Task;
             }
 
-            var done = new TaskCompletionSource<object>(state);
+            // The end handler may run on another thread (no HttpContext.Current): the task carries the context.
+            var done = new TaskCompletionSource<HttpContext>(state);
             task.ContinueWith(t =>
             {
                 if (t.IsFaulted)
                     done.SetException(t.Exception.InnerExceptions);
                 else
-                    done.SetResult(null);
+                    done.SetResult(context);
                 callback?.Invoke(done.Task);
             }, TaskContinuationOptions.ExecuteSynchronously);
             return done.Task;
@@ -144,11 +145,7 @@ namespace Microsoft.Owin.Host.SystemWeb
 
         private static void EndRequestAsync(IAsyncResult result)
         {
-            var task = (Task<object>)result;
-            task.GetAwaiter().GetResult();
-            var context = HttpContext.Current;
-            if (context == null)
-                return;
+            var context = ((Task<HttpContext>)result).GetAwaiter().GetResult();
             var env = GetEnvironment(context);
             if (env.ContainsKey(PassedThroughKey))
             {

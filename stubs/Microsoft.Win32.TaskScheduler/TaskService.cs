@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.Win32.TaskScheduler (TaskScheduler package; the Windows Task Scheduler), written from the
 // SELLEZO ClientService's calls. A registered task is a JSON file (<store>/Tasks/<name>.json, store as in
-// EventLogStore). A task with a RegistrationTrigger starts when it is registered: its ExecAction runs as a process
+// EventLogStore). A task with a RegistrationTrigger starts half a second after it is registered: its ExecAction runs as a process
 // (under this service's account; the logon account is only recorded) and the events of the log
 // "Microsoft-Windows-TaskScheduler/Operational" are written as Windows writes them: 106 registered, 100 task started,
 // 200 action started, 201 action completed (ResultCode = exit code) or 203 action failed to start, 102 task
@@ -140,7 +140,8 @@ namespace Microsoft.Win32.TaskScheduler
             if ((createType & TaskCreation.IgnoreRegistrationTriggers) == 0
                 && definition.Triggers.OfType<RegistrationTrigger>().Any(x => x.EndBoundary > DateTime.Now))
             {
-                TaskService.Run(task);
+                // The scheduler service starts it shortly after the registration, as Windows does.
+                System.Threading.Tasks.Task.Delay(TaskService.StartDelay).ContinueWith(_ => TaskService.Run(task));
             }
 
             return task;
@@ -170,6 +171,8 @@ namespace Microsoft.Win32.TaskScheduler
         internal static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
 
         private static TaskService _instance;
+
+        internal static readonly TimeSpan StartDelay = TimeSpan.FromMilliseconds(500);
 
         public static TaskService Instance => _instance ??= new TaskService();
 

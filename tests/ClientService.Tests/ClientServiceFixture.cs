@@ -74,7 +74,6 @@ namespace SYRATO.SELLEZO.ClientService.Tests
         static ClientServiceFixture()
         {
             Directory.CreateDirectory(Work);
-            Common.Logging.LogManager.Adapter = new Common.Logging.Simple.ConsoleOutLoggerFactoryAdapter();
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Work, "config"));
             Environment.SetEnvironmentVariable("SELLEZO_WINDOWS_STUBS", Path.Combine(Work, "windows"));
         }

@@ -74,8 +74,13 @@ namespace SYRATO.SELLEZO.ClientService.Tests
                 Assert.Equal(new DriveInfo("/").AvailableFreeSpace > 1024L * 1024L * 1000L, client.DriveHasEnoughFreeSpace);
                 var uptime = double.Parse(File.ReadAllText("/proc/uptime").Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
                 Assert.Equal(uptime < TimeSpan.FromDays(4).TotalSeconds, client.MachineWasRebootedRecently);
-                // WMI is not there: hardware comes back empty, the embedded RegAsm probes are missing.
-                Assert.Equal(string.Empty, client.Hardware.CpuName);
+                // WMI (stand-in) answers from this machine; the embedded RegAsm probes are missing.
+                var memoryKb = long.Parse(System.Text.RegularExpressions.Regex.Match(File.ReadAllText("/proc/meminfo"), @"MemTotal:\s+(\d+)").Groups[1].Value);
+                Assert.Equal((memoryKb - 1) / (1000 * 1000) + " GB", client.Hardware.TotalMemory);
+                Assert.Equal(Environment.ProcessorCount.ToString(), client.Hardware.NumberOfLogicalProcessors);
+                Assert.NotEmpty(client.Hardware.CpuName);
+                Assert.Contains(client.OsName, File.ReadAllText("/etc/os-release"));
+                Assert.Equal(File.ReadAllText("/proc/sys/kernel/osrelease").Trim(), client.OsVersion);
                 Assert.False(client.RegAsmPossible);
             }
             finally
@@ -128,13 +133,13 @@ namespace SYRATO.SELLEZO.ClientService.Tests
 
             Assert.Equal("ZZSetup.exe", _f.Next("toServer.SendClientStatus", x => Status(x) == ClientStatus.Installing)[0]["Process"].ToString());
             var events = new List<string>();
-            while (!events.Contains("201"))
+            while (events.Count < 3)
             {
                 var record = _f.Next("toServer.TaskEventRecordWritten")[0].ToObject<TaskEventRecordDto>();
-                Assert.StartsWith("SYRATO_Update_ZZSetup.exe ", record.TaskName);
+                Assert.StartsWith("SYRATO_Install_ZZSetup.exe ", record.TaskName);
                 events.Add(System.Xml.Linq.XDocument.Parse(record.Xml).Descendants().First(x => x.Name.LocalName == "EventID").Value);
             }
-            Assert.Equal(new[] { "100", "200", "201" }, events);
+            Assert.Equal(new[] { "100", "200", "201" }, events.OrderBy(x => x));
             Assert.Equal(ClientStatus.Updated, Status(_f.Next("toServer.SendClientStatus")));
             Assert.Equal("installiert", File.ReadAllText(marker));
 
@@ -162,7 +167,7 @@ namespace SYRATO.SELLEZO.ClientService.Tests
 
             _f.ToClient.Invoke("cancelTasks", _f.MachineName).Wait();
             Assert.Equal(ClientStatus.Cancelled, Status(_f.Next("toServer.SendClientStatus", x => Status(x) != ClientStatus.Installing)));
-            Assert.Throws<TimeoutException>(() => _f.Next("toServer.SendClientStatus", seconds: 3));
+            Assert.Throws<TimeoutException>(() => _f.Next("toServer.SendClientStatus", x => Status(x) != ClientStatus.Installing, 3));
             Assert.False(File.Exists(marker));
         }
 

@@ -11,6 +11,7 @@ using SYRATO.SELLEZO.ClientComponents_;
 using SYRATO.SELLEZO.ClientService;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.OperationContracts_.Client;
+using SYRATO.SELLEZO.ServerComponents_;
 using SYRATO.SELLEZO.SharedComponents_;
 using ServiceInfo = SYRATO.SELLEZO.SharedContracts_.DataContracts.ServiceInfo;
 using Xunit;
@@ -163,26 +164,17 @@ namespace DiscoveryCli.Tests
         [Fact]
         public void WithoutDirectory_AScopeIsAskedForByUdpBroadcast()
         {
-            // No endpoints directory is open: the CLI broadcasts each scope of the filter on port 31347 and
-            // takes the first answer (a JSON list of ServiceInfo) as a ServerService's listener sends it.
-            var answer = JsonConvert.SerializeObject(DirectoryList());
-            using (var listener = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Any, 31347)))
-            {
-                var answered = listener.ReceiveAsync().ContinueWith(request =>
-                {
-                    Assert.Equal(Standard, System.Text.Encoding.UTF8.GetString(request.Result.Buffer));
-                    var bytes = System.Text.Encoding.UTF8.GetBytes(answer);
-                    listener.Send(bytes, bytes.Length, request.Result.RemoteEndPoint);
-                });
+            // No endpoints directory is open: the CLI sends each scope of the filter to port 31347, where the
+            // ServerService's listener (036) answers its own scope with the server's service list.
+            _ = new UdpBroadcastDiscoveryListener(new ServiceInfoCollector(), null, null).Start();
 
-                var result = RunCli("-s", Standard);
+            var result = RunCli("-s", Standard);
 
-                Assert.Equal(0, result.ExitCode);
-                answered.Wait();
-                Assert.True(Has(result.Found, "IConnectionInfoServiceAdminClient", "https://127.0.0.1:31345/ConnectionInfoService/admin", Standard));
-                Assert.True(Has(result.Found, "IDiscoveryTestSvc", DiscoverableHosts.SellezoAddress, Standard));
-                Assert.DoesNotContain(result.Found, x => x.Scope != Standard);
-            }
+            Assert.Equal(0, result.ExitCode);
+            // A ServerService test in the same namespace may hold the port first; its answer has IFileSvc too.
+            Assert.True(Has(result.Found, "IFileSvc", "net.tcp://127.0.0.1:31342/FileServer/tcp", Standard), result.Error);
+            Assert.True(Has(result.Found, "IDiscoveryTestSvc", DiscoverableHosts.SellezoAddress, Standard));
+            Assert.DoesNotContain(result.Found, x => x.Scope != Standard);
         }
 
         [Fact]

@@ -239,6 +239,35 @@ namespace ServerApp.Tests
         }
 
         [Fact]
+        public void Acceptance_protocol_is_saved_with_its_successful_and_failed_tests_and_needs_a_description()
+        {
+            AcceptanceProtocol saved = null;
+            _backend.Svc.On("GetOsaSellezoIds", _ => new OsaSellezoDto(Guid.NewGuid(), "S-1"))
+                .On("SaveAcceptanceProtocol", a => { saved = (AcceptanceProtocol)a[0]; return null; });
+            var controller = new AcceptanceProtocolController(_backend.Client);
+
+            var refused = Json(controller.SaveAcceptanceProtocol(" ", new[] { "PC-A" }, null));
+            var ok = Json(controller.SaveAcceptanceProtocol("Abnahme Filiale 3", new[] { "Verbindung zu PC-A" }, new[] { "Verbindung zu PC-B" }));
+
+            Assert.False((bool)refused["Success"]);
+            Assert.True((bool)ok["Success"]);
+            Assert.Equal("Abnahme Filiale 3", saved.Description);
+            Assert.Equal("S-1", saved.osaSellezoIds.SellezoId);
+            Assert.Equal(new[] { "Verbindung zu PC-A" }, saved.SuccessfulAcceptanceProtocols.Select(x => x.TestDescription));
+            Assert.Equal(new[] { "Verbindung zu PC-B" }, saved.FailedAcceptanceProtocols.Select(x => x.TestDescription));
+        }
+
+        [Fact]
+        public void Sms_panel_asks_for_the_customer_and_reports_an_unreachable_gateway()
+        {
+            var controller = new SmsServiceController(new SYRATO.SELLEZO.ConfigReader_.ConfigReader(StaticConfig.Configuration));
+
+            Assert.Contains("osaId", (string)Json(controller.GetLogs(""))["ErrorMessage"]);
+            // The gateway's address (ConfigReader) is outside the loopback-only network of the tests.
+            Assert.Equal("Der SMS-Dienst ist nicht erreichbar.", (string)Json(controller.GetUsageStatistics(Guid.NewGuid().ToString()))["ErrorMessage"]);
+        }
+
+        [Fact]
         public void Network_categories_get_their_german_names()
         {
             var mapper = Mapper;

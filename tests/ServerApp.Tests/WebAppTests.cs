@@ -7,6 +7,9 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using SYRATO.LicensingContracts_;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
 
 namespace ServerApp.Tests
@@ -52,13 +55,66 @@ namespace ServerApp.Tests
         }
     }
 
-    public class WebAppTests : IClassFixture<RunningWebApp>
+    public class WebAppTests : IClassFixture<RunningWebApp>, IClassFixture<Backend>
     {
         private readonly RunningWebApp _app;
+        private readonly Backend _backend;
 
-        public WebAppTests(RunningWebApp app)
+        public WebAppTests(RunningWebApp app, Backend backend)
         {
             _app = app;
+            _backend = backend;
+        }
+
+        private static string Token(string html) => Regex.Match(html, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+
+        [Fact]
+        public void An_administrator_logs_in_opens_every_screen_and_logs_out()
+        {
+            var fileId = Guid.NewGuid();
+            _backend.Svc.On("GetUsers", _ => new[] { new UserDto { Username = "admin", IsSellezoAdmin = true } })
+                .On("GetOsaSellezoIds", _ => new OsaSellezoDto(Guid.NewGuid(), "S-1"))
+                .On("GetAppSettings", _ => new System.Collections.Generic.Dictionary<string, string> { ["Version"] = "1" })
+                .On("GetLanguagesWithActiveFlag", _ => new LanguageWithActiveFlag[0])
+                .On("GetProtocolEntries", _ => new ProtocolDto[0])
+                .On("GetLicenseProductGroups", _ => new LicenseProductGroup[0])
+                .On("GetTcsVersion", _ => null)
+                .On("GetFiles", _ => new[] { new FileInformationDto { Id = fileId, Alias = "Kasse", SyratoProducts = new string[0] } });
+            _backend.Auth.On("VerifyPassword", a => (string)a[1] == "Geheim-1");
+            using (var licenses = new FakeService<ILicenseService>(ServiceAddresses.LicenseServicePipeBase).On("GetLicenseInfos", _ => new ProductLicenseInfoDto[0]))
+            using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(RunningWebApp.Root) })
+            {
+                string LogIn(string password)
+                {
+                    var form = client.GetStringAsync("/Account/Login").Result;
+                    var answer = client.PostAsync("/Account/Login", new FormUrlEncodedContent(new[]
+                    {
+                        new System.Collections.Generic.KeyValuePair<string, string>("__RequestVerificationToken", Token(form)),
+                        new System.Collections.Generic.KeyValuePair<string, string>("UserName", "admin"),
+                        new System.Collections.Generic.KeyValuePair<string, string>("Password", password)
+                    })).Result;
+                    return answer.StatusCode == HttpStatusCode.Redirect ? answer.Headers.Location.OriginalString : answer.Content.ReadAsStringAsync().Result;
+                }
+
+                Assert.Contains("Benutzername oder Kennwort ist falsch.", LogIn("falsch"));
+                Assert.Equal("/", LogIn("Geheim-1"));
+                foreach (var page in new[] { "/", "/Clients", "/Clients/Updates", "/Clients/Details/PC-A", "/Files", "/Files/Details/" + fileId,
+                             "/Protocol", "/Connections", "/SqlMaintenance", "/User", "/User/UserWizard", "/User/VcsUserImport", "/Permission/Roles",
+                             "/Licensing", "/Language", "/Contact", "/ApplicationInfo", "/Syrato/Tools", "/Syrato/AppLog", "/UpdateAssistent?token=x", "/Home/Register" })
+                {
+                    var response = client.GetAsync(page).Result;
+                    Assert.True(response.StatusCode == HttpStatusCode.OK, page + ": " + response.StatusCode + " " + response.Content.ReadAsStringAsync().Result);
+                }
+
+                if (Environment.GetEnvironmentVariable("H12_HOLD") != null) Thread.Sleep(150000);
+                var home = client.GetStringAsync("/").Result;
+                var logout = client.PostAsync("/Account/LogOff", new FormUrlEncodedContent(new[]
+                {
+                    new System.Collections.Generic.KeyValuePair<string, string>("__RequestVerificationToken", Token(home))
+                })).Result;
+                Assert.Equal(HttpStatusCode.Redirect, logout.StatusCode);
+                Assert.Equal(HttpStatusCode.Redirect, client.GetAsync("/Clients").Result.StatusCode);
+            }
         }
 
         [Fact]
@@ -75,7 +131,7 @@ namespace ServerApp.Tests
                 Assert.Equal("/Account/Login?ReturnUrl=%2F", home.Headers.Location.OriginalString);
                 Assert.Equal(HttpStatusCode.OK, login.StatusCode);
                 Assert.Contains("name=\"__RequestVerificationToken\"", html);
-                Assert.True(assets.IndexOf("/Scripts/jquery-3.7.1.js") < assets.IndexOf("/Scripts/bootstrap.js"));
+                Assert.True(assets.IndexOf("/Scripts/jquery-2.2.4.js") < assets.IndexOf("/Scripts/bootstrap.js"));
                 Assert.All(assets, a => Assert.Equal(HttpStatusCode.OK, client.GetAsync(a).Result.StatusCode));
             }
         }

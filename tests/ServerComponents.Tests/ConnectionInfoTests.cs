@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.ServiceModel;
@@ -11,6 +12,7 @@ using SYRATO.SELLEZO.OperationContracts_.CQRS;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.OperationContracts_.Server.ConnectionManager;
 using SYRATO.SELLEZO.ServerComponents_.ConnectionManager;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
 
 namespace SYRATO.SELLEZO.ServerComponents.Tests
@@ -110,14 +112,15 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             {
                 var host = new ServiceHost(_service);
                 host.AddServiceEndpoint(typeof(IConnectionInfoServiceAdminClient), BindingFactory.CreateNetNamedPipeBinding(), ServiceAddresses.ConnectionInfoServiceAdminPipeClient);
-                host.Open();
+                ServerComponentsFixture.OnOwnThread(host.Open);
                 _service.AddOrUpdateConnection(new ConnectionBase("Nord", 195000, north.Url));
                 _service.AddOrUpdateConnection(new ConnectionBase("Sued", 195000, south.Url));
                 _service.AddOrUpdateConnection(new ConnectionBase("Alt", 195000, broken.Url));
                 try
                 {
                     var rma = _fixture.Container.GetInstance<IRmaResourceManager>();
-                    var resources = rma.GetAllResources();
+                    IReadOnlyList<RmaResource> resources = null;
+                    ServerComponentsFixture.OnOwnThread(() => resources = rma.GetAllResources());
 
                     // The default service's groups stay as they are; the others get the service name in front; a failing one is left out.
                     Assert.Equal(new[] { "Pumpen", "Sued - Kräne" }, resources.SelectMany(x => x.AssignedPlanningGroupNames).OrderBy(x => x));
@@ -126,9 +129,9 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
                 }
                 finally
                 {
-                    host.Close();
+                    ServerComponentsFixture.OnOwnThread(host.Close);
                     foreach (var name in new[] { "Nord", "Sued", "Alt" })
-                        try { _fixture.Container.GetInstance<ICommandProcessor>().Process(new SYRATO.SELLEZO.CommandsAndQueries_.Sellezo.Commands.DeleteConnectionCommand(name)); } catch (Exception e) { throw new Exception(name + ": " + e, e); }
+                        _service.DeleteConnection(name);
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             twoScopes.Behaviors.Add(new EndpointDiscoveryBehavior { Scopes = { new Uri("http://standard/"), new Uri("http://filiale/") } });
             host.Description.Behaviors.Add(new ServiceDiscoveryBehavior());
             host.AddServiceEndpoint(new UdpDiscoveryEndpoint());
-            host.Open();
+            ServerComponentsFixture.OnOwnThread(host.Open);
             var discovery = new Discovery();
             try
             {
@@ -49,7 +49,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             }
             finally
             {
-                host.Close();
+                ServerComponentsFixture.OnOwnThread(host.Close);
             }
 
             // The first successful search stays cached after the host is gone.

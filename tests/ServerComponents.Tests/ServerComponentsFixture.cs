@@ -36,12 +36,12 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
 
         public ServerComponentsFixture()
         {
-            CreateVcsDatabase();
             using (var context = new SellezoContext())
             {
                 if (context.Database.Exists())
                     context.Database.Delete();
             }
+            CreateVcsDatabase();
 
             EvsaNex.SetupGet(x => x.OsaId).Returns(new Guid("1c8b6a3e-2f0d-4a51-9d7e-5b2a0c4e8f11"));
             EvsaNex.SetupGet(x => x.SellezoId).Returns("SZ-4711");
@@ -63,6 +63,20 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
             container.LoadModules(directory, "SYRATO.SELLEZO.DataAccess.dll");
             container.LoadModules(directory, "SYRATO.SELLEZO.ServerComponents.dll");
             Container = container;
+        }
+
+        /// <summary>
+        /// Runs WCF opens and calls on a thread of their own: under mono, net.tcp's TransactionFlowBindingElement
+        /// leaves an ambient transaction on the opening thread, which later SQL connections there would join.
+        /// </summary>
+        public static void OnOwnThread(Action action)
+        {
+            Exception error = null;
+            var thread = new Thread(() => { try { action(); } catch (Exception e) { error = e; } });
+            thread.Start();
+            thread.Join();
+            if (error != null)
+                throw error;
         }
 
         public static void Execute(string connectionString, string sql)

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -15,7 +16,8 @@ namespace ServerService.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        private static readonly int[] Ports = { 31338, 31339, 31341, 31342, 31345, 31346, 31348, 31350, 31361, 31363, 31364, 31365, 31366 };
+        // Only the net.tcp ports are probed; bare connects to the HTTPS ports would disturb their TLS listeners.
+        private static readonly int[] Ports = { 31338, 31339, 31341, 31342, 31361, 31363, 31364, 31365, 31366 };
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
 
@@ -46,12 +48,18 @@ namespace ServerService.Tests
             _process.BeginErrorReadLine();
 
             var until = DateTime.Now.AddMinutes(3);
-            while (!Ports.All(IsOpen) || Output.Split('\n').Count(x => x.StartsWith("Endpoints:")) < 6)
+            // The hosts print their endpoints only when Environment.UserInteractive (never under Mono), so the
+            // log tells when all six are open; the server's own SignalR client registers last.
+            while (!Ports.All(IsOpen) || CountInLog("erfolgreich geöffnet") < 6 || CountInLog("RegisterServerSvc") < 1)
             {
                 if (_process.HasExited || DateTime.Now > until)
-                    throw new InvalidOperationException("ServerService did not open all hosts:\n" + Output);
+                    throw new InvalidOperationException("ServerService did not open all hosts:\n" + Output + Log);
                 Thread.Sleep(500);
             }
+
+            // HTTPS callers accept exactly the certificate start-server.sh made for the server's ports.
+            var certificate = File.ReadAllBytes(Path.Combine(State, "tls", "cert.cer"));
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => c.GetRawCertData().SequenceEqual(certificate);
         }
 
         public string State { get; }
@@ -65,6 +73,18 @@ namespace ServerService.Tests
         public string Log =>
             string.Join("\n", Directory.GetFiles(Path.Combine(State, "data"), "*.log", SearchOption.AllDirectories)
                 .Select(f => File.ReadAllText(f)));
+
+        private int CountInLog(string text)
+        {
+            try
+            {
+                return Log.Split('\n').Count(x => x.Contains(text));
+            }
+            catch (IOException)
+            {
+                return 0;
+            }
+        }
 
         private static bool IsOpen(int port)
         {

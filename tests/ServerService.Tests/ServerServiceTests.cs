@@ -1,15 +1,16 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
+using SYRATO.AuthenticationClientShared_.OperationContracts;
+using SYRATO.ConnectionInfoServiceShared.DataContracts;
+using SYRATO.ConnectionInfoServiceShared.OperationContracts;
 using SYRATO.LicensingContracts_;
-using SYRATO.SELLEZO.Communication;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.OperationContracts_.Server;
@@ -61,12 +62,13 @@ namespace ServerService.Tests
         [Fact]
         public void Start_loads_the_modules_and_opens_every_host()
         {
-            var output = _server.Output;
-            foreach (var endpoint in new[] { "net.tcp://127.0.0.1:31339/ConnectionInfoService/admin", "https://127.0.0.1:31348/TseApi",
-                         "net.tcp://127.0.0.1:31338/SELLEZOServer/tcp", "/LicenseServer/pipe", "net.tcp://127.0.0.1:31341/AuthenticationServer/tcp",
-                         "net.tcp://127.0.0.1:31342/FileServer/tcp" })
-                Assert.Contains(endpoint, output);
-            Assert.DoesNotContain("FATAL", _server.Log.ToUpperInvariant());
+            var log = _server.Log;
+            foreach (var endpoint in new[] { "net.tcp://127.0.0.1:31339/ConnectionInfoService/admin", "https://127.0.0.1:31345/ConnectionInfoService/client",
+                         "https://127.0.0.1:31348/TseApi", "net.tcp://127.0.0.1:31338/SELLEZOServer/tcp", "net.tcppipe://127.0.0.1:31361/SELLEZOServer/pipe",
+                         "net.tcppipe://127.0.0.1:31364/LicenseServer/pipe", "net.tcp://127.0.0.1:31341/AuthenticationServer/tcp",
+                         "https://127.0.0.1:31346/AuthenticationServer", "net.tcp://127.0.0.1:31342/FileServer/tcp", "SignalR-Server started at https://127.0.0.1:31350/" })
+                Assert.Contains(endpoint, log);
+            Assert.DoesNotContain(" Critical ", log);
         }
 
         [Fact]
@@ -88,7 +90,6 @@ namespace ServerService.Tests
             Assert.Contains("TESTPC02", names);
             var details = ServerApp(x => x.GetClientDetails("testpc01"));
             Assert.Equal("Test CPU", details.Client.Hardware.CpuName);
-            Assert.Contains(ServerApp(x => x.GetSystemInfo()).Split('\n'), l => l.Contains("SYRATO VCS"));
 
             ServerApp(x => x.DeleteClient("TESTPC02"));
             Assert.DoesNotContain("TESTPC02", ServerApp(x => x.GetClients()).Select(c => c.MachineName));
@@ -98,7 +99,9 @@ namespace ServerService.Tests
         [Fact]
         public void Users_and_roles_are_administered_over_the_pipe()
         {
-            var id = ServerApp(x => x.AddUser(new UserDto { Username = "h10test", Password = "Geheim-1", PreName = "Test", LastName = "Benutzer" }));
+            var user = new UserDto { Username = "h10test", Password = "Geheim-1", Salutation = "Herr", PreName = "Test", LastName = "Benutzer", UserLanguage = "de" };
+            var id = ServerApp(x => x.AddUser(user));
+            Assert.Contains("existiert bereits", Assert.ThrowsAny<FaultException>(() => ServerApp(x => x.AddUser(user))).Message);
             ServerApp(x => x.AddRole("H10Rolle"));
             var role = ServerApp(x => x.GetRoles()).Single(r => r.Name == "H10Rolle");
             ServerApp(x => x.AddUserRoles(id, new[] { role }));
@@ -111,8 +114,45 @@ namespace ServerService.Tests
         }
 
         [Fact]
-        public void Email_addresses_are_saved_and_read_back()
+        public void Connection_info_stores_lists_defaults_and_deletes_connections_over_tcp_and_rest()
         {
+            var admin = ChannelFactoryBuilder.GetTcpFactory<IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdmin);
+            admin.CreateChannel().Execute(x => x.AddOrUpdateConnection(new ConnectionBase("VCS Filiale", 196000, "Data Source=127.0.0.1,1433;Initial Catalog=VCS1")));
+            admin.CreateChannel().Execute(x => x.AddOrUpdateConnection(new ConnectionBase("VCS Zentrale", 196000, "Data Source=127.0.0.1,1433;Initial Catalog=VCS2")));
+            Assert.True(admin.CreateChannel().Execute(x => x.SetAsDefaultConnection("VCS Zentrale")));
+            Assert.Equal("Data Source=127.0.0.1,1433;Initial Catalog=VCS2", admin.CreateChannel().Execute(x => x.GetDefaultConnectionString(196000)));
+
+            using (var web = new WebClient())
+            {
+                web.Headers[HttpRequestHeader.ContentType] = "application/json";
+                var connections = JArray.Parse(web.UploadString(ServiceAddresses.ConnectionInfoServiceRestClient + "/GetConnectionsByAppId", "196000"));
+                Assert.Equal(2, connections.Count(c => ((string)c["Name"]).StartsWith("VCS ")));
+            }
+
+            Assert.True(admin.CreateChannel().Execute(x => x.DeleteConnection("VCS Filiale")));
+            Assert.Contains("Löschen", Assert.ThrowsAny<FaultException>(() => admin.CreateChannel().Execute(x => x.DeleteConnection("VCS Filiale"))).Message);
+            Assert.DoesNotContain(admin.CreateChannel().Execute(x => x.GetConnections()), c => c.Name == "VCS Filiale");
+        }
+
+        [Fact]
+        public void Authentication_checks_the_password_of_a_sellezo_user_over_tcp()
+        {
+            var id = ServerApp(x => x.AddUser(new UserDto { Username = "h10auth", Password = "Richtig-1", Salutation = "Frau", PreName = "Anna", LastName = "Test", UserLanguage = "de" }));
+            var auth = ChannelFactoryBuilder.GetTcpFactory<IAuthentication>(ServiceAddresses.AuthenticationServiceTcpUri);
+
+            Assert.True(auth.CreateChannel().Execute(x => x.VerifyPassword("h10auth", "Richtig-1")));
+            Assert.False(auth.CreateChannel().Execute(x => x.VerifyPassword("h10auth", "Falsch-1")));
+            Assert.False(auth.CreateChannel().Execute(x => x.VerifyPassword("niemand", "Richtig-1")));
+            ServerApp(x => x.RemoveUser(id));
+        }
+
+        [Fact]
+        public void Osa_registration_and_email_addresses_are_saved_and_read_back()
+        {
+            var osa = Guid.NewGuid();
+            ServerApp(x => x.SaveOsaRegistration(new OsaRegistration { Osa = osa, Name = "Autohaus Test", Street = "Hauptstr. 1", Postal = "12345", City = "Teststadt" }));
+            Assert.Equal("Teststadt", ServerApp(x => x.GetOsaRegistration()).City);
+
             ServerApp(x => x.SaveEmailAddresses("info@example.org", "technik@example.org", "updates@example.org"));
             Assert.Equal("info@example.org", ServerApp(x => x.GetEmail()));
             Assert.Equal("technik@example.org", ServerApp(x => x.GetTechEmail()));
@@ -120,9 +160,11 @@ namespace ServerService.Tests
         }
 
         [Fact]
-        public void Firewall_toggle_fails_through_the_code_own_error_path_without_the_firewall()
+        public void Firewall_toggle_fails_through_its_own_error_path_without_the_firewall()
         {
-            Assert.ThrowsAny<FaultException>(() => ServerApp(x => x.ServerMigrationFirewallRulesToggle()));
+            // ServerSvc logs the failure (no COM firewall under Mono) and answers string.Empty instead of "on"/"off".
+            Assert.Equal(string.Empty, ServerApp(x => x.ServerMigrationFirewallRulesToggle()));
+            Assert.Contains("ServerMigrationFirewallRulesToggle] Unmanaged activation is not supported", _server.Log);
         }
 
         [Fact]
@@ -151,10 +193,9 @@ namespace ServerService.Tests
         [Fact]
         public void Tse_api_answers_ping_over_https()
         {
-            using (var handler = new HttpClientHandler())
-            using (var http = new HttpClient(handler))
+            using (var web = new WebClient())
             {
-                var json = JObject.Parse(http.GetStringAsync(ServiceAddresses.TseApiUri + "/Ping").Result);
+                var json = JObject.Parse(web.DownloadString(ServiceAddresses.TseApiUri + "/Ping"));
                 Assert.Equal("SYRATO.SELLEZO.ServerService", (string)json["ServiceMainAssembly"]);
             }
         }

@@ -43,6 +43,22 @@ window.momentDateTimeDe = function (value) {
     return value ? moment(value).format("DD.MM.YYYY HH:mm:ss") : "";
 };
 
+// DataTables column renderer: German date and time for display, the time value for sorting.
+$.fn.dataTable.render.momentDateTimeDe = function () {
+    return function (data, type) {
+        var value = parseJsonDate(data);
+        if (type === "display" || type === "filter") return momentDateTimeDe(value);
+        return value ? new Date(value).getTime() : 0;
+    };
+};
+
+// table.processing(true|false): shows or hides the "processing" indicator of a DataTable (DataTables' plug-in API).
+$.fn.dataTable.Api.register("processing()", function (show) {
+    return this.iterator("table", function (settings) {
+        settings.oApi._fnProcessingDisplay(settings, show);
+    });
+});
+
 // MVC's JSON dates ("/Date(1700000000000)/") become moment's input.
 window.parseJsonDate = function (value) {
     var match = /\/Date\((-?\d+)\)\//.exec(value || "");

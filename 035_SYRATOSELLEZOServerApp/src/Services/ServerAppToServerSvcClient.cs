@@ -52,6 +52,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Services
 
         public IEnumerable<ClientExtendedDto> GetClientsWithDetails(IEnumerable<string> machineNames) => Call(c => c.GetClientsWithDetails(machineNames));
         public IEnumerable<UserAccountWithConnectionState> InstallAllWithLogOff(Guid fileId) => Call(c => c.InstallAllWithLogOff(fileId));
+        public void SaveAcceptanceProtocol(AcceptanceProtocol acceptanceProtocol) => Call(c => c.SaveAcceptanceProtocol(acceptanceProtocol));
         public void Install(string machineName, Guid fileId) => Call(c => c.Install(machineName, fileId));
         public void InstallMultiple(string machineName,bool withLogOff) => Call(c => c.InstallMultiple(machineName, withLogOff));
         public void CancelInstallMultiple(string machineName) => Call(c => c.CancelInstallMultiple(machineName));

@@ -246,7 +246,7 @@ namespace SYRATO.SELLEZO.ServerService_
             try
             {
                 //Remote invocation
-                _serverSvcToClientServiceProxy.Invoke("getUserSessions", clientsOnline);
+                _serverSvcToClientServiceProxy.Invoke("getUserSessionsOfMachines", (object)clientsOnline);
             }
             catch (Exception e)
             {

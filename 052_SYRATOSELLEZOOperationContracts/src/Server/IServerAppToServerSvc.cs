@@ -313,5 +313,8 @@ namespace SYRATO.SELLEZO.OperationContracts_.Server
 
         [OperationContract]
         IEnumerable<UserAccountWithConnectionState> InstallAllWithLogOff(Guid fileId);
+
+        [OperationContract]
+        void SaveAcceptanceProtocol(AcceptanceProtocol acceptanceProtocol);
     }
 }

@@ -26,9 +26,6 @@ namespace SYRATO.SELLEZO.OperationContracts_.Server
         FileInformationDto GetFileInformation(Guid id);
 
         [OperationContract]
-        void SaveAcceptanceProtocol(AcceptanceProtocol acceptanceProtocol);
-
-        [OperationContract]
         void TransmitAcceptanceProtocol(AcceptanceProtocol acceptanceProtocol);
 
         [OperationContract]

@@ -136,7 +136,8 @@ namespace SYRATO.SELLEZO.ClientService
             var s = _serverSvcToClientSvcProxy;
             s.On<FileInformationDto>("Install", x => Task.Run(() => Install(x)));
             s.On<FileInformationDto>("InstallClientsWithLogOff", x => Task.Run(() => InstallClientsWithLogOff(x)));
-            s.On("GetStatus", () => SendStatus(_status));
+            // Die Antwort auf GetStatus geht über denselben Hub (SendStatus) an den Server zurück.
+            s.On("GetStatus", () => Invoke(_serverSvcToClientSvcProxy, "SendStatus", new ClientWithStatus { MachineName = _machineName, ClientStatus = _status }));
             s.On("GetUserSessions", () => Invoke(_serverSvcToClientSvcProxy, "NotifyUserSessions", GetUserSessions().ToList()));
             s.On("LogOffUsers", () => Invoke(_serverSvcToClientSvcProxy, "NotifyLogOffUsers", LogOffUsers().ToList()));
             s.On<string>("ShowLogOffWarning", ShowLogOffWarning);
@@ -290,7 +291,8 @@ namespace SYRATO.SELLEZO.ClientService
 
         private void SendStatus(ClientStatus status, string process = null)
         {
-            _status = status;
+            // Nach dem Ergebnis einer Installation ist der Client wieder bereit (Online).
+            _status = status == ClientStatus.Installing ? status : ClientStatus.Online;
             var clientWithStatus = new ClientWithStatus { MachineName = _machineName, ClientStatus = status, Process = process };
             SendToServer("SendClientStatus", x => x.SendClientStatus(clientWithStatus), clientWithStatus);
         }
@@ -429,7 +431,7 @@ namespace SYRATO.SELLEZO.ClientService
         private string DownloadSetup(FileInformationDto fileInformation)
         {
             Directory.CreateDirectory(SetupDirectory);
-            var filePath = Path.Combine(SetupDirectory, Path.GetFileName(fileInformation.FileName));
+            var filePath = Path.GetFullPath(Path.Combine(SetupDirectory, Path.GetFileName(fileInformation.FileName)));
             var fileSvcUri = new UriBuilder(ServiceAddresses.FileServiceTcpUri) { Host = GetServerAddressHost() }.Uri;
             var factory = ChannelFactoryBuilder.GetTcpStreamingFactory<IFileSvc>(fileSvcUri);
             var channel = factory.CreateChannel();

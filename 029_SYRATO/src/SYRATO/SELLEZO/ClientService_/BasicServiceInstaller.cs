@@ -51,7 +51,8 @@ namespace SYRATO.SELLEZO.ClientService
 
             // Install output is written to a log file named after the service, next to the working
             // directory.
-            var context = new InstallContext(serviceName + ".install.log", null);
+            // No further command-line options; an empty list, since Mono's InstallContext fails on null.
+            var context = new InstallContext(serviceName + ".install.log", new string[0]);
             // The service is registered against the entry executable, so install and run must use
             // the same binary.
             context.Parameters["assemblypath"] = Assembly.GetEntryAssembly().Location;

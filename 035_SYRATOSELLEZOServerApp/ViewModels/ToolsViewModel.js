@@ -1,0 +1,25 @@
+// View model of Syrato/Tools: the ping panel (the other panels are bound by the page itself).
+function ToolsViewModel() {
+    var self = this;
+    self.pingTarget = ko.observable("");
+    self.pingHeaderText = ko.observable("");
+    self.pingResponseText = ko.observable("");
+    self.isPingButtonEnabled = ko.pureComputed(function () { return $.trim(self.pingTarget()).length > 0; });
+}
+
+// Pings the target four times through the server (Syrato/Ping answers one line per ping, or null on failure).
+function sendPing(viewModel, url) {
+    var target = $.trim(viewModel.pingTarget());
+    var lines = [];
+    viewModel.pingHeaderText("Ping wird ausgeführt: " + target);
+    viewModel.pingResponseText("");
+    var next = function (count) {
+        if (count === 0) { viewModel.pingHeaderText("Ping an " + target + ":"); return; }
+        $.post(url, { host: target }).done(function (answer) {
+            lines.push(answer === null ? "Zeitüberschreitung oder unbekanntes Ziel." : answer);
+            viewModel.pingResponseText(lines.join("\n"));
+            next(count - 1);
+        });
+    };
+    next(4);
+}
