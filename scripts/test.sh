@@ -7,6 +7,10 @@ export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1 MONO_IOMAP=all
 need=()
 command -v mono >/dev/null || need+=(mono-complete)
 command -v openssl >/dev/null || need+=(openssl)
+command -v cc >/dev/null || need+=(gcc)
+command -v nginx >/dev/null || need+=(nginx-light)
+command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+command -v npm >/dev/null || need+=(npm)
 ls /usr/lib/postgresql/*/bin/initdb >/dev/null 2>&1 || need+=(postgresql)
 if ((${#need[@]})); then
   apt-get update -qq
@@ -15,14 +19,13 @@ fi
 dotnet build SELLEZO.sln -c Release -v q -nologo
 dotnet build stubs/SqlServer/SqlServer.csproj -c Release -v q -nologo
 rm -rf TestResults
-set +e
-# The test projects run one after the other: several of them open the programs' fixed ports.
-unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh; rc=0
-  for p in $(dotnet sln SELLEZO.sln list | grep "^tests/.*\.csproj$"); do
-    dotnet test "$p" -c Release --no-build --logger trx --results-directory TestResults || rc=1
-  done; exit $rc'
-rc=$?
-set -e
+# Each test project runs in a loopback-only network namespace of its own, one after the other: several of them
+# open the programs' fixed ports, and a program a test leaves behind cannot take them from the next one.
+rc=0
+for p in $(dotnet sln SELLEZO.sln list | grep '^tests/.*\.csproj$'); do
+  unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh
+    dotnet test "$0" -c Release --no-build --logger trx --results-directory TestResults' "$p" || rc=1
+done
 passed=0; failed=0
 for f in TestResults/*.trx; do
   [ -f "$f" ] || continue

@@ -11,7 +11,7 @@ namespace SYRATO.SELLEZO.Communication_
         public static NetTcpBinding CreateSecureNetTcpBinding()
         {
             var timeout = TimeSpan.FromSeconds(15);
-            return new NetTcpBinding
+            return new NoTransactionFlowNetTcpBinding
             {
                 OpenTimeout = timeout,
                 CloseTimeout = timeout,
@@ -90,6 +90,7 @@ namespace SYRATO.SELLEZO.Communication_
                 TransferMode = pipeBinding.TransferMode,
                 ReaderQuotas = XmlDictionaryReaderQuotas.Max
             }.CreateBindingElements();
+            elements.Remove(elements.Find<TransactionFlowBindingElement>());
             var transport = elements.Find<TcpTransportBindingElement>();
             elements[elements.IndexOf(transport)] = new LoopbackPipeTransportBindingElement(transport);
             return new CustomBinding(elements)
@@ -99,6 +100,22 @@ namespace SYRATO.SELLEZO.Communication_
                 SendTimeout = pipeBinding.SendTimeout,
                 ReceiveTimeout = pipeBinding.ReceiveTimeout
             };
+        }
+
+        /// <summary>
+        /// Under Mono a TransactionFlowBindingElement leaves an open ambient transaction on the thread that opens a host or
+        /// a channel, and every later SQL connection of that thread enlists in it; SELLEZO flows no transactions, so the
+        /// element is left out there.
+        /// </summary>
+        private class NoTransactionFlowNetTcpBinding : NetTcpBinding
+        {
+            public override BindingElementCollection CreateBindingElements()
+            {
+                var elements = base.CreateBindingElements();
+                if (PipeOverLoopbackTcp)
+                    elements.Remove(elements.Find<TransactionFlowBindingElement>());
+                return elements;
+            }
         }
 
         private class LoopbackPipeTransportBindingElement : TcpTransportBindingElement

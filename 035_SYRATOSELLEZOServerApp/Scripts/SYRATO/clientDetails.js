@@ -48,8 +48,10 @@ window.clientDetailsInitializer = (function () {
     return {
         initClientDetailsViewModel: function (machineName) {
             viewModel = new ClientDetailsViewModel(machineName);
-            ko.applyBindings(viewModel, document.getElementById("clientDetailsContainer"));
-            ko.applyBindings(viewModel, document.getElementById("clientModal"));
+            var container = document.getElementById("clientDetailsContainer");
+            var modal = document.getElementById("clientModal");
+            ko.applyBindings(viewModel, container);
+            if (modal && !$.contains(container, modal)) ko.applyBindings(viewModel, modal);
             $(document).on("clientUpdated", function (e) { if (e.machineName === machineName) viewModel.fill(e.clientData); });
             $(document).on("clientStatusChanged", function (e) { if (e.machineName === machineName) viewModel.status(e.status); });
             $(document).on("hubConnectionEstablished", function () { $.post(window.refreshClientInfo, { machineName: machineName }); });
