@@ -106,7 +106,6 @@ namespace ServerApp.Tests
                     Assert.True(response.StatusCode == HttpStatusCode.OK, page + ": " + response.StatusCode + " " + response.Content.ReadAsStringAsync().Result);
                 }
 
-                if (Environment.GetEnvironmentVariable("H12_HOLD") != null) Thread.Sleep(150000);
                 var home = client.GetStringAsync("/").Result;
                 var logout = client.PostAsync("/Account/LogOff", new FormUrlEncodedContent(new[]
                 {
