@@ -93,9 +93,16 @@ namespace SYRATO.SELLEZO.ClientService.Tests
         [Fact]
         public void Register_TheServerListsTheClientAndGetsItsInventoryStatusAndHeartbeat()
         {
-            _f.ToClient.Invoke("GetConnectedClients").Wait();
+            // A task of the machine under the SELLEZO admin account is reported; one with a group principal (no account) is not.
+            var tasks = Microsoft.Win32.TaskScheduler.TaskService.Instance;
+            tasks.RootFolder.RegisterTaskDefinition("ZZ Sicherung", tasks.NewTask(), Microsoft.Win32.TaskScheduler.TaskCreation.CreateOrUpdate, "PC\\ksrsmc", "x", Microsoft.Win32.TaskScheduler.TaskLogonType.Password);
+            tasks.RootFolder.RegisterTaskDefinition("ZZ Gruppe", tasks.NewTask(), Microsoft.Win32.TaskScheduler.TaskCreation.CreateOrUpdate, null, null, Microsoft.Win32.TaskScheduler.TaskLogonType.Group);
             _f.ToClient.Invoke("sendClientInfo", _f.MachineName).Wait();
             Assert.Equal(_f.MachineName, _f.Next("toServer.SendClient")[0]["MachineName"].ToString());
+            var usage = _f.Next("toServer.SendAdminUserUsageInfo")[0].ToObject<AdminUserUsageInfo>();
+            tasks.RootFolder.DeleteTask("ZZ Sicherung");
+            tasks.RootFolder.DeleteTask("ZZ Gruppe");
+            Assert.Equal(new[] { _f.MachineName, "KSRSMC" }, new[] { usage.MachineName, usage.UserName });
             Assert.Equal(_f.MachineName, (string)_f.Next("toServer.SendInstalledSyratoSoftwares")[1]);
             Assert.Equal(ClientStatus.Online, Status(_f.Next("toServer.SendClientStatus")));
 

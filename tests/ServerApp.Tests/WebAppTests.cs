@@ -50,7 +50,7 @@ namespace ServerApp.Tests
         public void Dispose()
         {
             // setsid made the script a process group of its own: end it with nginx and the FastCGI server.
-            Process.Start("kill", "-TERM -" + _process.Id)?.WaitForExit();
+            Process.Start("kill", "-s TERM -- -" + _process.Id)?.WaitForExit();
             _process.WaitForExit(10000);
         }
     }

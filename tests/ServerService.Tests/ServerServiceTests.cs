@@ -147,6 +147,18 @@ namespace ServerService.Tests
         }
 
         [Fact]
+        public void File_service_answers_over_streamed_tcp_and_refuses_an_unsigned_setup()
+        {
+            var files = ChannelFactoryBuilder.GetTcpStreamingFactory<IFileSvc>(ServiceAddresses.FileServiceTcpUri);
+            Assert.Equal("SYRATO.SELLEZO.ServerService", files.CreateChannel().Execute(x => x.Ping()).ServiceMainAssembly);
+
+            // The file store accepts only Authenticode-signed setups.
+            Assert.ThrowsAny<FaultException>(() => files.CreateChannel().Execute(x => x.Upload(new System.IO.MemoryStream(Encoding.UTF8.GetBytes("kein Setup")))));
+            Assert.Contains("Integrity check failed", _server.Log);
+            Assert.Empty(ServerApp(x => x.GetFiles()));
+        }
+
+        [Fact]
         public void Osa_registration_and_email_addresses_are_saved_and_read_back()
         {
             var osa = Guid.NewGuid();
@@ -206,16 +218,26 @@ namespace ServerService.Tests
             using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()))
             {
                 var toClient = connection.CreateHubProxy("ServerSvcToClientSvcHub");
+                var toServer = connection.CreateHubProxy("ClientSvcToServerSvcHub");
                 var restarted = new ManualResetEventSlim();
+                var heartbeat = new ManualResetEventSlim();
                 toClient.On("Restart", () => restarted.Set());
+                toClient.On<string>("SendClientHeartbeat", m => heartbeat.Set());
                 connection.Start().Wait(TimeSpan.FromSeconds(30));
                 toClient.Invoke("RegisterClient", "TESTPC03").Wait();
-                ClientService(x => x.SendClient(Client("TESTPC03")));
+                toServer.Invoke("SendClient", Client("TESTPC03")).Wait();
 
                 ServerApp(x => x.Restart("TESTPC03"));
+                toServer.Invoke("SendClientStatus", new ClientWithStatus { MachineName = "TESTPC03", ClientStatus = ClientStatus.Busy, Process = "setup.exe" }).Wait();
+                toServer.Invoke("SendClientHeartbeat", "TESTPC03").Wait();
 
                 Assert.True(restarted.Wait(TimeSpan.FromSeconds(20)));
-                Assert.Contains(ServerApp(x => x.GetProtocolEntries()), p => p.MachineName == "TESTPC03" && p.Action == "Restart");
+                Assert.True(heartbeat.Wait(TimeSpan.FromSeconds(20)));
+                Thread.Sleep(1000);
+                Assert.Equal(ClientStatus.Busy, ServerApp(x => x.GetClientDetails("TESTPC03")).Client.Status);
+                var protocol = ServerApp(x => x.GetProtocolEntries()).Where(p => p.MachineName == "TESTPC03").ToList();
+                Assert.Contains(protocol, p => p.Action == "Restart");
+                Assert.Contains(protocol, p => p.ProcessName == "setup.exe" && p.Status == ClientStatus.Busy);
             }
         }
     }

@@ -278,7 +278,7 @@ namespace SYRATO.SELLEZO.ClientService
                 SendToServer("SendInstalledSyratoSoftwares", x => x.SendInstalledSyratoSoftwares(syratoSoftware, _machineName), syratoSoftware, _machineName);
                 if (adminAccountTasks.Any())
                 {
-                    var info = new AdminUserUsageInfo();
+                    var info = new AdminUserUsageInfo { MachineName = _machineName, UserName = _windowsAccount.UserName, Date = DateTime.Now };
                     SendToServer("SendAdminUserUsageInfo", x => x.SendAdminUserUsageInfo(info), info);
                 }
                 SendStatus(_status);
