@@ -50,14 +50,15 @@ for standin in "OnlineLicenseService http://127.0.0.1:31400/" "PCSv2Api http://1
   mono "$exe" $2 >"$SELLEZO_STATE/$1.log" 2>&1 &
   STANDIN_PIDS="$STANDIN_PIDS $!"
 done
+echo $STANDIN_PIDS >"$SELLEZO_STATE/standins.pid"
 trap "kill $STANDIN_PIDS 2>/dev/null; $(trap -p EXIT | sed -E "s/^trap -- '(.*)' EXIT$/\1/")" EXIT
 
 cd "$SERVER_DIR"
 # The console host waits for a key (Console.ReadKey), which Mono answers at once when the input is no terminal:
 # without one (tests, background runs) the server gets a pseudo-terminal from script(1) that never sends a key;
-# stop it then with SIGTERM.
+# stop it then with SIGTERM to the pids in $SELLEZO_STATE/server.pid and standins.pid.
 if [ -t 0 ]; then
   mono --debug SYRATO.SELLEZO.ServerService.exe
 else
-  tail -f /dev/null | script -qfec "mono --debug SYRATO.SELLEZO.ServerService.exe" /dev/null
+  tail -f /dev/null | script -qfec "echo \$\$ >'$SELLEZO_STATE/server.pid'; exec mono --debug SYRATO.SELLEZO.ServerService.exe" /dev/null
 fi

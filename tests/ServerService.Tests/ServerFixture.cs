@@ -104,8 +104,10 @@ namespace ServerService.Tests
 
         public void Dispose()
         {
-            if (!_process.HasExited)
-                Process.Start("kill", "-TERM -- -" + _process.Id)?.WaitForExit();
+            // The server runs in a session of its own (script), so it and the stand-ins are ended by the pids the
+            // start script wrote, the script itself by its process group.
+            var pids = new[] { "server.pid", "standins.pid" }.Select(f => Path.Combine(State, f)).Where(File.Exists).Select(File.ReadAllText);
+            Process.Start("kill", "-TERM " + string.Join(" ", pids).Trim() + " -- -" + _process.Id)?.WaitForExit();
             _process.WaitForExit(10000);
         }
     }

@@ -203,6 +203,21 @@ namespace ServerService.Tests
         }
 
         [Fact]
+        public void Licence_hub_gives_no_concurrent_licence_without_a_licence_package()
+        {
+            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()))
+            {
+                var licences = connection.CreateHubProxy("LicenseServerSvcHub");
+                connection.Start().Wait(TimeSpan.FromSeconds(30));
+
+                // Without a valid licence package (and under Mono without the WMI machine id) every answer is a refusal.
+                var refusal = Assert.ThrowsAny<AggregateException>(() => licences.Invoke<bool>("LicenseAvailable", 196000).Result);
+                Assert.Contains("nicht eindeutig identifiziert", refusal.InnerException.Message);
+                Assert.ThrowsAny<AggregateException>(() => licences.Invoke<LicenseGetState>("GetLicense", 196000, "h10", "127.0.0.1", "VCS").Result);
+            }
+        }
+
+        [Fact]
         public void Tse_api_answers_ping_over_https()
         {
             using (var web = new WebClient())
