@@ -62,6 +62,7 @@ namespace SqlServerStandIn
             ThreePartNames();
             TableHints();
             Apply();
+            Pivot();
             Top();
             Output();
             OpenRowset();
@@ -381,6 +382,42 @@ namespace SqlServerStandIn
                 if (end < _t.Count && _t[end].IsName && !Keywords.Contains(_t[end].T)) end++;
                 _t.Insert(end, Tok.Raw("on true"));
             }
+        }
+
+        // (SELECT a, b, c FROM ...) AS s PIVOT (AGG(c) FOR b IN (x, y)) AS p -> (SELECT a, AGG(c) FILTER (WHERE b = 'x') AS x,
+        // ... FROM (SELECT ...) AS s GROUP BY a) AS p: grouped by the source's other columns.
+        private void Pivot()
+        {
+            var p = _t.FindIndex(k => k.Is("pivot"));
+            if (p < 0) return;
+            var srcClose = _t.FindLastIndex(p, k => k.IsOp(")"));
+            var srcOpen = Enumerable.Range(0, srcClose).Last(j => _t[j].IsOp("(") && Match(j) == srcClose);
+            var close = Match(p + 1);
+            var aggClose = Match(p + 3);
+            var agg = _t.GetRange(p + 2, aggClose - p - 1);
+            var col = _t[aggClose + 2];
+            var used = _t.GetRange(p + 2, aggClose - p + 1).Select(k => k.L).ToList();
+            var groups = new List<Tok>();
+            for (int j = srcOpen + 2, depth = 0; !(depth == 0 && _t[j - 1].Is("from")); j++)
+            {
+                if (_t[j].IsOp("(")) depth++;
+                else if (_t[j].IsOp(")")) depth--;
+                else if (depth == 0 && (_t[j].IsOp(",") || _t[j].Is("from")) && !used.Contains(_t[j - 1].L)) groups.AddRange(new[] { _t[j - 1], Tok.Raw(",") });
+            }
+            var sel = new List<Tok> { new Tok { K = TK.Op, T = "(" }, Tok.Raw("select") };
+            sel.AddRange(groups);
+            foreach (var v in _t.GetRange(aggClose + 5, close - aggClose - 6).Where(k => !k.IsOp(",")))
+            {
+                sel.AddRange(agg);
+                sel.AddRange(new[] { Tok.Raw("filter (where"), col, Tok.Raw("="), new Tok { K = TK.Str, T = v.T }, Tok.Raw(") as"), new Tok { K = TK.Quoted, T = v.T }, Tok.Raw(",") });
+            }
+            sel[sel.Count - 1] = Tok.Raw("from");
+            sel.AddRange(_t.GetRange(srcOpen, p - srcOpen));
+            sel.Add(Tok.Raw("group by"));
+            sel.AddRange(groups.Take(groups.Count - 1));
+            sel.Add(new Tok { K = TK.Op, T = ")" });
+            _t.RemoveRange(srcOpen, close - srcOpen + 1);
+            _t.InsertRange(srcOpen, sel);
         }
 
         // SELECT [DISTINCT] TOP (n) ... -> ... LIMIT n at the end of that SELECT's scope.
