@@ -200,6 +200,14 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
                 worker.Stop();
             }
 
+            // The maintenance status page: the last backup of each type (PIVOT over msdb's backupset) and the backup directory.
+            var status = _container.GetInstance<ISqlMaintenanceInformationManager>().GetDatabaseInformation().Single();
+            Assert.Equal("WartungTest", status.DatabaseName);
+            Assert.Equal(DateTime.Today, status.LastBackupFull.Value.Date);
+            Assert.Equal(DateTime.Today, status.LastBackupDiffential.Value.Date);
+            Assert.Null(status.LastBackupLog);
+            Assert.Equal(Environment.GetEnvironmentVariable("SQLSTANDIN_BACKUPDIR"), status.BackupPath);
+
             functions.SwitchRecoveryModelToSimple(database);
             Assert.Equal("Einfach", Sent().RecoveryModel);
         }

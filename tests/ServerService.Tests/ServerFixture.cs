@@ -40,7 +40,7 @@ namespace ServerService.Tests
             start.EnvironmentVariables["SELLEZO_STATE"] = State;
             start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(State, "data");
             start.EnvironmentVariables["SERVER_DIR"] = Path.Combine(root, "037_SYRATOSELLEZO", "bin",
-                binDir.Contains("/bin/Release/") ? "Release" : "Debug");
+                Path.GetFileName(binDir.TrimEnd('/')));
             _process = Process.Start(start);
             _process.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
             _process.ErrorDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
