@@ -30,9 +30,19 @@ fi
 tls=$SELLEZO_STATE/tls
 if [ ! -f "$tls/cert.pem" ]; then
   mkdir -p "$tls"
-  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -keyout "$tls/key.pem" -out "$tls/cert.pem" -subj /CN=127.0.0.1 \
-    -addext "subjectAltName=DNS:127.0.0.1,DNS:localhost,IP:127.0.0.1" 2>/dev/null
-  openssl rsa -in "$tls/key.pem" -outform PVK -pvk-none -out "$tls/key.pvk" 2>/dev/null
+  # Mono hands the PVK's fixed-length key parts to its TLS library as they are, which refuses a part with a needless
+  # leading zero byte (about one key in twenty): such a key is made again.
+  while :; do
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -keyout "$tls/key.pem" -out "$tls/cert.pem" -subj /CN=127.0.0.1 \
+      -addext "subjectAltName=DNS:127.0.0.1,DNS:localhost,IP:127.0.0.1" 2>/dev/null
+    openssl rsa -in "$tls/key.pem" -outform PVK -pvk-none -out "$tls/key.pvk" 2>/dev/null
+    python3 -c '
+import struct, sys
+pvk = open(sys.argv[1], "rb").read(); n = struct.unpack_from("<i", pvk, 36)[0] // 8; end = 44
+for part in (n, n // 2, n // 2, n // 2, n // 2, n // 2, n):
+    end += part
+    if pvk[end - 1] == 0 and pvk[end - 2] < 0x80: sys.exit(1)' "$tls/key.pvk" && break
+  done
   openssl x509 -in "$tls/cert.pem" -outform DER -out "$tls/cert.cer"
   for port in 31345 31346 31348 31350; do
     httpcfg -add -port $port -pvk "$tls/key.pvk" -cert "$tls/cert.cer" >/dev/null

@@ -77,7 +77,7 @@ namespace SYRATO.ConnectionInfoServiceShared
             // All four timeouts are 15 seconds. On a sessionful TCP channel, ReceiveTimeout also
             // limits how long the channel may stay idle.
             var timeout = TimeSpan.FromSeconds(15);
-            return new NetTcpBinding
+            return new NoTransactionFlowNetTcpBinding
                    {
                        OpenTimeout = timeout,
                        CloseTimeout = timeout,
@@ -94,6 +94,22 @@ namespace SYRATO.ConnectionInfoServiceShared
                                                   }
                                   }
                    };
+        }
+
+        /// <summary>
+        /// Under Mono a TransactionFlowBindingElement leaves an open ambient transaction on the thread that opens the
+        /// channel, and every later SQL connection of that thread enlists in it; no transaction flows here, so the
+        /// element is left out there.
+        /// </summary>
+        private class NoTransactionFlowNetTcpBinding : NetTcpBinding
+        {
+            public override System.ServiceModel.Channels.BindingElementCollection CreateBindingElements()
+            {
+                var elements = base.CreateBindingElements();
+                if (Type.GetType("Mono.Runtime") != null)
+                    elements.Remove(elements.Find<System.ServiceModel.Channels.TransactionFlowBindingElement>());
+                return elements;
+            }
         }
 
         /// <summary>

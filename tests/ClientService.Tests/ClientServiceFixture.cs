@@ -168,13 +168,32 @@ namespace SYRATO.SELLEZO.ClientService.Tests
         {
             var tls = Path.Combine(Work, "tls");
             Directory.CreateDirectory(tls);
-            Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -days 2 -keyout {tls}/key.pem -out {tls}/cert.pem -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1");
-            Run("openssl", $"rsa -in {tls}/key.pem -outform PVK -pvk-none -out {tls}/key.pvk");
+            // Mono hands the key to BoringSSL as DER with each part at its full PVK length; BoringSSL refuses a part
+            // that so begins with a needless zero byte (some keys in a hundred) and the handshake fails: make a new one.
+            do
+            {
+                Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -days 2 -keyout {tls}/key.pem -out {tls}/cert.pem -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1");
+                Run("openssl", $"rsa -in {tls}/key.pem -outform PVK -pvk-none -out {tls}/key.pvk");
+            } while (HasNeedlessZero(File.ReadAllBytes($"{tls}/key.pvk")));
             Run("openssl", $"x509 -in {tls}/cert.pem -outform DER -out {tls}/cert.cer");
             Run("httpcfg", $"-add -port {port} -pvk {tls}/key.pvk -cert {tls}/cert.cer");
             var trust = Path.Combine(Work, "config", ".mono", "new-certs", "Trust");
             Directory.CreateDirectory(trust);
             File.Copy(Path.Combine(tls, "cert.pem"), Path.Combine(trust, Run("openssl", $"x509 -in {tls}/cert.pem -hash -noout") + ".0"), true);
+        }
+
+        /// <summary>Whether a part of the PVK key (little-endian: modulus, p, q, dp, dq, 1/q mod p, d) has a zero top byte over one below 0x80.</summary>
+        private static bool HasNeedlessZero(byte[] pvk)
+        {
+            var length = BitConverter.ToInt32(pvk, 36) / 8;
+            var end = 44;
+            foreach (var part in new[] { length, length / 2, length / 2, length / 2, length / 2, length / 2, length })
+            {
+                end += part;
+                if (pvk[end - 1] == 0 && pvk[end - 2] < 0x80)
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>A setup program: writes its first argument's file after sleeping arg 3 ms and exits with arg 2.</summary>

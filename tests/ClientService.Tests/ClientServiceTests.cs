@@ -218,6 +218,8 @@ namespace SYRATO.SELLEZO.ClientService.Tests
             {
                 _f.ToClient.Invoke("changeServerAddress", "net.tcp://127.0.0.1:31338/").Wait();
                 Assert.Equal(_f.MachineName, _f.Next("toServer.SendClient")[0]["MachineName"].ToString());
+                // The registration ends with the status (after the old connection's Disconnected); none of it may reach the next test.
+                _f.Next("toServer.SendClientStatus", x => Status(x) == ClientStatus.Online);
                 Assert.Equal("net.tcp://127.0.0.1:31338/", StaticConfig.Configuration.AppSettings.Settings["SELLEZO_ServerAddress"].Value);
             }
             finally
@@ -255,6 +257,7 @@ namespace SYRATO.SELLEZO.ClientService.Tests
                 Assert.Equal(ClientStatus.Online, channel.GetStatus());
                 channel.SendClientInfo();
                 Assert.Equal(_f.MachineName, _f.Next("toServer.SendClient")[0]["MachineName"].ToString());
+                Assert.Equal(ClientStatus.Online, Status(_f.Next("toServer.SendClientStatus")));
                 factory.Close();
             }
             finally

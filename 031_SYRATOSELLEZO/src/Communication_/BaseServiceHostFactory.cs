@@ -9,6 +9,7 @@ namespace SYRATO.SELLEZO.Communication_
             var host = new ServiceHost(instance, addresses);
             host.AddServiceDiscovery();
             host.EnableIncludeExceptionDetailInFaults();
+            BindingFactory.LeaveOutHelpPageTransactionFlow(host);
             host.ConfigureCustomClientAuthByCertificate();
             return host;
         }

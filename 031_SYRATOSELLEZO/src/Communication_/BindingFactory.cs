@@ -2,6 +2,7 @@ using System;
 using System.Net.Security;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
 using System.Xml;
 
 namespace SYRATO.SELLEZO.Communication_
@@ -116,6 +117,28 @@ namespace SYRATO.SELLEZO.Communication_
                     elements.Remove(elements.Find<TransactionFlowBindingElement>());
                 return elements;
             }
+        }
+
+        /// <summary>
+        /// Under Mono the help pages of a host's http(s) base addresses run on the metadata exchange bindings, which carry
+        /// such a TransactionFlowBindingElement too; there they get those bindings without it.
+        /// </summary>
+        public static void LeaveOutHelpPageTransactionFlow(ServiceHost host)
+        {
+            if (!PipeOverLoopbackTcp)
+                return;
+            var debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
+            if (debug == null)
+                host.Description.Behaviors.Add(debug = new ServiceDebugBehavior());
+            debug.HttpHelpPageBinding = WithoutTransactionFlow(MetadataExchangeBindings.CreateMexHttpBinding());
+            debug.HttpsHelpPageBinding = WithoutTransactionFlow(MetadataExchangeBindings.CreateMexHttpsBinding());
+        }
+
+        private static Binding WithoutTransactionFlow(Binding binding)
+        {
+            var customBinding = new CustomBinding(binding);
+            customBinding.Elements.Remove<TransactionFlowBindingElement>();
+            return customBinding;
         }
 
         private class LoopbackPipeTransportBindingElement : TcpTransportBindingElement

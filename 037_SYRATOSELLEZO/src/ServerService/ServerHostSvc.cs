@@ -439,6 +439,7 @@ namespace SYRATO.SELLEZO.ServerService_
                 // address, so the endpoint listens at TseApiUri itself.
                 var tseApiServiceHost = new System.ServiceModel.ServiceHost(_container.GetInstance<ITseApi>(),
                     new[] { ServiceAddresses.TseApiUri });
+                BindingFactory.LeaveOutHelpPageTransactionFlow(tseApiServiceHost);
 
                 tseApiServiceHost.AddServiceEndpoint(typeof(ITseApi),
                         binding, "")
