@@ -24,7 +24,7 @@ rm -rf TestResults
 rc=0
 for p in $(dotnet sln SELLEZO.sln list | grep '^tests/.*\.csproj$'); do
   unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh
-    dotnet test "$0" -c Release --no-build --logger trx --results-directory TestResults' "$p" || rc=1
+    timeout 1200 dotnet test "$0" -c Release --no-build --logger trx --results-directory TestResults' "$p" || rc=1
 done
 passed=0; failed=0
 for f in TestResults/*.trx; do

@@ -38,6 +38,20 @@ namespace DiscoveryCli.Tests
         public string Ping() => "pong";
     }
 
+    /// <summary>The server contract the ClientService looks for; no call reaches it.</summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    public class ServerTestSvc : IClientSvcToServerSvc
+    {
+        public bool Connect(string machineName, SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientStatus status) => true;
+        public void Disconnect(string machineName) { }
+        public void SendClient(SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientDto client) { }
+        public void TaskEventRecordWritten(SYRATO.SELLEZO.SharedContracts_.DataContracts.TaskEventRecordDto taskEventRecord) { }
+        public void BroadcastMessageToServer(string user, string message) { }
+        public void SendClientStatus(SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientWithStatus clientWithStatus) { }
+        public void SendInstalledSyratoSoftwares(IEnumerable<SYRATO.SELLEZO.SharedContracts_.DataContracts.SoftwareDto> softwareDtos, string machineName) { }
+        public void SendAdminUserUsageInfo(SYRATO.SELLEZO.SharedContracts_.DataContracts.AdminUserUsageInfo adminUserUsageInfo) { }
+    }
+
     /// <summary>
     /// Two WCF hosts that answer WS-Discovery probes: a SELLEZO one made as the services make theirs (031's
     /// host factory, secure net.tcp endpoint, scope from SYRATO.config) and an http one with its own scope.
@@ -175,6 +189,33 @@ namespace DiscoveryCli.Tests
             Assert.True(Has(result.Found, "IFileSvc", "net.tcp://127.0.0.1:31342/FileServer/tcp", Standard), result.Error);
             Assert.True(Has(result.Found, "IDiscoveryTestSvc", DiscoverableHosts.SellezoAddress, Standard));
             Assert.DoesNotContain(result.Found, x => x.Scope != Standard);
+        }
+
+        [Fact]
+        public void ClientService_WithoutServerAddress_FindsTheServerByDiscovery()
+        {
+            // SELLEZO_ServerAddress empty (in memory only); a scope of its own keeps other tests' servers out.
+            var settings = StaticConfig.Configuration.AppSettings.Settings;
+            var serverAddress = settings["SELLEZO_ServerAddress"].Value;
+            settings["SELLEZO_ServerAddress"].Value = string.Empty;
+            settings["SELLEZO_Scope"].Value = "http://clientsvc-test/";
+            var server = BaseServiceHostFactory.CreateBaseServiceHost(new ServerTestSvc(), new Uri("net.tcp://localhost:31373/SELLEZOServer"));
+            try
+            {
+                server.AddSecureTcpEndpoint<IClientSvcToServerSvc>(new Uri("net.tcp://localhost:31373/SELLEZOServer/tcp"));
+                server.Open();
+
+                var clientSvc = new ClientSvcSignalR(Mock.Of<IClientInformationBuilder>(), Mock.Of<ISoftwareBuilder>(), Mock.Of<ITaskScheduler>(), Mock.Of<IWindowsAccount>());
+
+                Assert.Equal("http://clientsvc-test/", clientSvc.GetScope());
+                Assert.Equal("localhost", clientSvc.GetServerAddressHost());
+            }
+            finally
+            {
+                settings["SELLEZO_ServerAddress"].Value = serverAddress;
+                settings["SELLEZO_Scope"].Value = Standard;
+                server.Close();
+            }
         }
 
         [Fact]

@@ -18,6 +18,7 @@ using SYRATO.SELLEZO.ServerApp_.Controllers;
 using SYRATO.SELLEZO.ServerApp_.Models;
 using SYRATO.SELLEZO.ServerApp_.Services;
 using SYRATO.SELLEZO.ServerApp_.ViewModels;
+using SYRATO.SELLEZO.ServiceDiscovery_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
 
@@ -41,6 +42,19 @@ namespace ServerApp.Tests
         }
     }
 
+    [ServiceContract]
+    public interface IToolsTestSvc
+    {
+        [OperationContract]
+        string Ping();
+    }
+
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    public class ToolsTestSvc : IToolsTestSvc
+    {
+        public string Ping() => "pong";
+    }
+
     /// <summary>
     /// One test per screen job: the app's controller with the app's own client of the ServerService; the JSON is
     /// read as MVC serializes it for the page scripts.
@@ -57,6 +71,27 @@ namespace ServerApp.Tests
         private static JToken Json(ActionResult result) => JToken.Parse(new JavaScriptSerializer().Serialize(((JsonResult)result).Data));
 
         private static IMapper Mapper => new MapperConfiguration(cfg => cfg.AddProfile(new AutoMapperConfig())).CreateMapper();
+
+        [Fact]
+        public void Tools_page_shows_a_service_found_by_discovery()
+        {
+            // A host made as the services make theirs (031's host factory, secure net.tcp endpoint, discovery).
+            var host = BaseServiceHostFactory.CreateBaseServiceHost(new ToolsTestSvc(), new Uri("net.tcp://127.0.0.1:31374/ToolsTest"));
+            try
+            {
+                host.AddSecureTcpEndpoint<IToolsTestSvc>(new Uri("net.tcp://127.0.0.1:31374/ToolsTest/tcp"));
+                host.Open();
+
+                var tree = Json(new SyratoController(_backend.Client, new Discovery()).GetReloadedServicesInfo(1));
+
+                var endpoint = tree.Single(x => (string)x["text"] == "127.0.0.1")["nodes"].Single(x => (string)x["text"] == "net.tcp | 31374 | /ToolsTest/tcp ");
+                Assert.Equal(new[] { "Contract: IToolsTestSvc", "Scope: " + ServiceAddresses.DiscoveryUri().Host }, endpoint["nodes"].Select(x => (string)x["text"]));
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
 
         [Fact]
         public void Dashboard_counts_come_under_the_names_the_page_reads()
