@@ -10,14 +10,15 @@
 #    through httpcfg) and lets Mono trust it, so the server's own SignalR client accepts it; all of it lives in
 #    $SELLEZO_STATE (default /tmp/sellezo-server), used as XDG_CONFIG_HOME of the server;
 #  - starts the stand-ins of the outside services: the Online License Service (stubs/OnlineLicenseService, refuses
-#    every request) on 127.0.0.1:31400 and the PCSv2 API (stubs/PCSv2Api, its own data file) on 127.0.0.1:31401;
+#    every request) on 127.0.0.1:31400, the PCSv2 API (stubs/PCSv2Api, its own data file) on 127.0.0.1:31401 and the
+#    mail service (stubs/MailService, stores each mail in $SELLEZO_STATE/mail) on 127.0.0.1:31404;
 #  - runs SYRATO.SELLEZO.ServerService.exe from its output folder; a key press ends it.
 # The settings are in SYRATO.config and SYRATO.SELLEZO.ServerService.exe.config next to the exe.
 set -eo pipefail
 cd "$(dirname "$0")/.."
 SELLEZO_ROOT=$(pwd)
 export MONO_IOMAP=all
-SERVER_DIR=${SERVER_DIR:-$(ls -d 037_SYRATOSELLEZO/bin/Release 037_SYRATOSELLEZO/bin/Debug 2>/dev/null | head -1 || true)}
+SERVER_DIR=${SERVER_DIR:-$(ls -dU 037_SYRATOSELLEZO/bin/Release 037_SYRATOSELLEZO/bin/Debug 2>/dev/null | head -1 || true)}
 [ -f "$SERVER_DIR/SYRATO.SELLEZO.ServerService.exe" ] || { echo "ServerService not built (dotnet build SELLEZO.sln -c Release)"; exit 1; }
 export SELLEZO_STATE=${SELLEZO_STATE:-/tmp/sellezo-server}
 export XDG_CONFIG_HOME=$SELLEZO_STATE/config
@@ -53,9 +54,9 @@ fi
 
 # The outside services the server calls, as stand-ins on the addresses SYRATO.config gives.
 STANDIN_PIDS=
-for standin in "OnlineLicenseService http://127.0.0.1:31400/" "PCSv2Api http://127.0.0.1:31401/"; do
+for standin in "OnlineLicenseService http://127.0.0.1:31400/" "PCSv2Api http://127.0.0.1:31401/" "MailService http://127.0.0.1:31404/"; do
   set -- $standin
-  exe=$(ls stubs/$1/bin/{Release,Debug}/$1.exe 2>/dev/null | head -1 || true)
+  exe=$(ls -U stubs/$1/bin/{Release,Debug}/$1.exe 2>/dev/null | head -1 || true)
   [ -n "$exe" ] || { echo "stand-in $1 not built"; continue; }
   mono "$exe" $2 >"$SELLEZO_STATE/$1.log" 2>&1 &
   STANDIN_PIDS="$STANDIN_PIDS $!"

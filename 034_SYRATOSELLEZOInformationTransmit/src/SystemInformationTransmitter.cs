@@ -308,14 +308,14 @@ namespace SYRATO.SELLEZO.InformationTransmitter_
 		{
 			// ToDictionary throws if two SELLEZO connection types share an ApplicationId. That
 			// exception reaches CreateSystemInfo and aborts the whole cycle.
-			var sellezoConnectionType = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetConnectionTypes()
+			var sellezoConnectionType = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().Execute(x => x.GetConnectionTypes())
 				.Where(x => x.Kind == Kind.SellezoConnectionType)
 				.ToDictionary(x => x.ApplicationId, x => x);
 
 			// Only default connections whose application has an SELLEZO connection type are reported.
 			var connections = ConnectionInfoServiceAdminClientChannelFactory
 				.CreateChannel()
-				.GetConnections()
+				.Execute(x => x.GetConnections())
 				.Where(x => x.IsDefault)
 				.ToArray()
 				.Where(x => sellezoConnectionType.ContainsKey(x.ApplicationId))
@@ -448,14 +448,14 @@ namespace SYRATO.SELLEZO.InformationTransmitter_
 		{
 			try
 			{
-				var sellezoConnectionType = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetConnectionTypes()
+				var sellezoConnectionType = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().Execute(x => x.GetConnectionTypes())
 					.Where(x => x.Kind == Kind.SellezoConnectionType)
 					.Select(k => k.ApplicationId)
 					.ToList();
 
 				var connections = ConnectionInfoServiceAdminClientChannelFactory
 					.CreateChannel()
-					.GetConnections()
+					.Execute(x => x.GetConnections())
 					.Where(b => sellezoConnectionType.Contains(b.ApplicationId))
 					.ToList();
 

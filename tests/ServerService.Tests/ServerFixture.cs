@@ -39,8 +39,18 @@ namespace ServerService.Tests
             };
             start.EnvironmentVariables["SELLEZO_STATE"] = State;
             start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(State, "data");
-            start.EnvironmentVariables["SERVER_DIR"] = Path.Combine(root, "037_SYRATOSELLEZO", "bin",
-                Path.GetFileName(binDir.TrimEnd('/')));
+            // The server writes its SYRATO.config at run time (single-workstation mode) and keeps its file store next to
+            // it, so it runs from a copy of its output folder.
+            var serverDir = Path.Combine(State, "server");
+            Directory.CreateDirectory(State);
+            Process.Start("cp", $"-a \"{Path.Combine(root, "037_SYRATOSELLEZO", "bin", Path.GetFileName(binDir.TrimEnd('/')))}\" \"{serverDir}\"")?.WaitForExit();
+            start.EnvironmentVariables["SERVER_DIR"] = serverDir;
+            // Mono has no WMI to compute the machine's SELLEZO id, so the server finds it where the code keeps it once
+            // computed (HKLM\Software\SYRATO\SELLEZO_Server, value Sellezo_Id), in a registry of its own.
+            var key = Path.Combine(State, "registry", "LocalMachine", "software", "syrato", "sellezo_server");
+            Directory.CreateDirectory(key);
+            File.WriteAllText(Path.Combine(key, "values.xml"), $"<values><value name=\"Sellezo_Id\" type=\"string\">{SellezoId}</value></values>");
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(State, "registry");
             _process = Process.Start(start);
             _process.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
             _process.ErrorDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
@@ -63,6 +73,9 @@ namespace ServerService.Tests
         }
 
         public string State { get; }
+
+        /// <summary>The machine's SELLEZO id the server reads (39 characters, as the code computes it).</summary>
+        public const string SellezoId = "0A1B-2C3D-4E5F-6071-8293-A4B5-C6D7-E8F9";
 
         public string Output
         {

@@ -68,7 +68,8 @@ namespace ServerService.Tests
                          "net.tcppipe://127.0.0.1:31364/LicenseServer/pipe", "net.tcp://127.0.0.1:31341/AuthenticationServer/tcp",
                          "https://127.0.0.1:31346/AuthenticationServer", "net.tcp://127.0.0.1:31342/FileServer/tcp", "SignalR-Server started at https://127.0.0.1:31350/" })
                 Assert.Contains(endpoint, log);
-            Assert.DoesNotContain(" Critical ", log);
+            // Without a licence package the licence service logs its refusal as fatal; nothing else may be.
+            Assert.DoesNotContain(log.Split('\n'), l => l.Contains(" Critical ") && !l.Contains("[SYRATO.LicenseServer_.LicenseContingent.GetLicensePackage]"));
         }
 
         [Fact]
@@ -161,9 +162,13 @@ namespace ServerService.Tests
         [Fact]
         public void Osa_registration_and_email_addresses_are_saved_and_read_back()
         {
+            // The first registration is saved, a later one replaces it (keeping the address and e-mail addresses).
+            ConfigurationAndLicensingTests.EnsureOsaRegistration();
             var osa = Guid.NewGuid();
-            ServerApp(x => x.SaveOsaRegistration(new OsaRegistration { Osa = osa, Name = "Autohaus Test", Street = "Hauptstr. 1", Postal = "12345", City = "Teststadt" }));
-            Assert.Equal("Teststadt", ServerApp(x => x.GetOsaRegistration()).City);
+            ServerApp(x => x.UpdateOsaRegistration(new OsaRegistration { Osa = osa, Name = "Autohaus Neu", Street = "Nebenstr. 2", Postal = "12345", City = "Teststadt" }));
+            var registration = ServerApp(x => x.GetOsaRegistration());
+            Assert.Equal(osa, registration.Osa);
+            Assert.Equal("Autohaus Neu", registration.Name);
 
             ServerApp(x => x.SaveEmailAddresses("info@example.org", "technik@example.org", "updates@example.org"));
             Assert.Equal("info@example.org", ServerApp(x => x.GetEmail()));
@@ -210,9 +215,10 @@ namespace ServerService.Tests
                 var licences = connection.CreateHubProxy("LicenseServerSvcHub");
                 connection.Start().Wait(TimeSpan.FromSeconds(30));
 
-                // Without a valid licence package (and under Mono without the WMI machine id) every answer is a refusal.
+                // Without a valid licence package every answer is a refusal.
+                ConfigurationAndLicensingTests.EnsureOsaRegistration();
                 var refusal = Assert.ThrowsAny<AggregateException>(() => licences.Invoke<bool>("LicenseAvailable", 196000).Result);
-                Assert.Contains("nicht eindeutig identifiziert", refusal.InnerException.Message);
+                Assert.Contains("Es steht kein Lizenzpaket zur Verfügung", refusal.InnerException.Message);
                 Assert.ThrowsAny<AggregateException>(() => licences.Invoke<LicenseGetState>("GetLicense", 196000, "h10", "127.0.0.1", "VCS").Result);
             }
         }

@@ -112,7 +112,7 @@ namespace SYRATO.LicenseServer_
           this._log.Fatal(m => m("Fehler beim Lesen des Lizenzpakets lokal)"), fileException);
 
           //  Restart the service if no license package can be fetched.
-          var restartService = new System.Timers.Timer(TimeSpan.FromMinutes(3).TotalMilliseconds);
+          var restartService = new System.Timers.Timer(TimeSpan.FromMinutes(3).TotalMilliseconds) { AutoReset = false };
           restartService.Elapsed += (sender, args) => RestartService(fileException.Message);
           restartService.Start();
         }
@@ -131,7 +131,14 @@ namespace SYRATO.LicenseServer_
         Type = "Fatal GetLicensePackage",
       };
 
-      this._onlineLicenseService.TransmitSellezoErrorInfoMessage(error);
+      try
+      {
+        this._onlineLicenseService.TransmitSellezoErrorInfoMessage(error);
+      }
+      catch (Exception e)
+      {
+        this._log.Warn(m => m("Fehler beim Senden der Fehlerinformation an OLS."), e);
+      }
 
       // restart service
       string command = "/C net stop \"" + SellezoServerServiceName + "\"" + "&" + "net start \"" + SellezoServerServiceName + "\"";

@@ -39,9 +39,12 @@ namespace SYRATO.SELLEZO.ClientService
             var acceptedCommandsFieldInfo = typeof(ServiceBase).GetField("acceptedCommands",
                 BindingFlags.Instance | BindingFlags.NonPublic);
             // Without this field the pre-shutdown flag cannot be set, so construction fails rather
-            // than run without it.
+            // than run without it. Mono's ServiceBase has no such field, and mono-service sends no
+            // pre-shutdown: there the service runs without it.
             if (acceptedCommandsFieldInfo == null)
             {
+                if (Type.GetType("Mono.Runtime") != null)
+                    return;
                 throw new ApplicationException("acceptedCommands field not found");
             }
 

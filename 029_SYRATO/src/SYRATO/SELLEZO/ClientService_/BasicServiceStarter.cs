@@ -45,9 +45,10 @@ namespace SYRATO.SELLEZO.ClientService
 
             // A console start is interactive; the service control manager starts the process
             // non-interactively. Mono always reports UserInteractive as false, so there a plain
-            // "mono x.exe" start (not one by mono-service) counts as a console start.
+            // "mono x.exe" start (not one by mono-service, whose program is the first command-line
+            // argument) counts as a console start.
             if (Environment.UserInteractive || Type.GetType("Mono.Runtime") != null
-                && !AppDomain.CurrentDomain.FriendlyName.StartsWith("mono-service", StringComparison.OrdinalIgnoreCase))
+                && !System.IO.Path.GetFileName(Environment.GetCommandLineArgs()[0]).StartsWith("mono-service", StringComparison.OrdinalIgnoreCase))
             {
                 // Only the first argument counts; with none the component is hosted in the
                 // console.
