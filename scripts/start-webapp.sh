@@ -4,7 +4,7 @@
 # Build first (dotnet build SELLEZO.sln, or the web app's csproj: it lays out 035_SYRATOSELLEZOServerApp/bin/wwwroot).
 # Start it after the ServerService (scripts/start-server.sh), in the same loopback-only network namespace, e.g.
 #   unshare -n bash -c 'ip link set lo up; scripts/start-server.sh & sleep 60; scripts/start-webapp.sh'
-# State (nginx config, logs, Mono's key store for the login cookie) lives in $WEBAPP_STATE (default /tmp/sellezo-webapp).
+# State (nginx config, logs, Mono's key store for the login cookie, the compiled views) lives in $WEBAPP_STATE (default /tmp/sellezo-webapp).
 # Runs in the foreground until interrupted; both processes end with it.
 set -eo pipefail
 cd "$(dirname "$0")/.."
@@ -13,8 +13,10 @@ WEBROOT=$(pwd)/035_SYRATOSELLEZOServerApp/bin/wwwroot
 PORT=${WEBAPP_PORT:-31380}
 FASTCGI_PORT=${WEBAPP_FASTCGI_PORT:-31381}
 STATE=${WEBAPP_STATE:-/tmp/sellezo-webapp}
-mkdir -p "$STATE/nginx" "$STATE/home"
+mkdir -p "$STATE/nginx" "$STATE/home" "$STATE/tmp"
 export MONO_IOMAP=all
+# Mono compiles the views below $TMPDIR/<user>-temp-aspnet-0: each instance its own, so another one's restart removes none.
+export TMPDIR=$STATE/tmp
 # Mono keeps the data protection key of the login cookie below $HOME.
 export HOME=$STATE/home
 

@@ -79,7 +79,7 @@ namespace SYRATO.SELLEZO.ServerApp_
             // The service call is synchronous, so the request thread blocks until the
             // authentication service replies; Task.FromResult only wraps the result.
             return await Task.FromResult(AuthSvcChannelFactory.CreateChannel()
-                .VerifyPassword(user.Id, password));
+                .Execute(x => x.VerifyPassword(user.Id, password)));
         }
 
         /// <summary>

@@ -411,11 +411,11 @@ namespace ASP {
 
             this.WriteLiteral(">\r\n    $(document).ready(function() {\r\n    var viewModel = new ContactViewModel(\'");
 
-            this.Write(Model.OsaSellezoDto.OsaId);
+            this.Write(Model.OsaSellezoDto?.OsaId);
 
             this.WriteLiteral("\',\r\n    \'");
 
-            this.Write(Model.OsaSellezoDto.SellezoId);
+            this.Write(Model.OsaSellezoDto?.SellezoId);
 
             this.WriteLiteral("\');\r\n    var element = document.getElementById(\"ContactView\");\r\n\r\n    if (k" +
 "o.dataFor(element))\r\n    ko.cleanNode(element);\r\n\r\n    ko.applyBindings(vie" +

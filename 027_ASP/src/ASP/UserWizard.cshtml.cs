@@ -1976,7 +1976,7 @@ WriteLiteral("\" },\r\n                lengthMenu: [[5, 10, 25, 50, -1], [5, 10,
 "\n                    { data: \"PreName\", visible: false },\r\n                    { d" +
 "ata: \"LastName\", visible: false },\r\n                    { data: \"VcsUserId\", visib" +
 "le: false, searchable: false },\r\n                    { data: \"TcsUserId\", visible:" +
-" false, searchable: false },\r\n                    { data: \"JpsResourceKeyDto\", visib" +
+" false, searchable: false },\r\n                    { data: \"JpsResourceKeyData\", visib" +
 "le: false, searchable: false },\r\n                    { data: \"RmaResourceKeyData\", " +
 "visible: false, searchable: false },\r\n                    { data: \"Username\", visib" +
 "le: false },\r\n                    { data: \"UserLanguage\", visible: false, searchabl" +
@@ -2057,7 +2057,7 @@ WriteLiteral("\" },\r\n                lengthMenu: [[5, 10, 25, 50, -1], [5, 10,
 "\n                    { data: \"PreName\", visible: false },\r\n                    { d" +
 "ata: \"LastName\", visible: false },\r\n                    { data: \"VcsUserId\", visib" +
 "le: false, searchable: false },\r\n                    { data: \"TcsUserId\", visible:" +
-" false, searchable: false },\r\n                    { data: \"JpsResourceKeyDto\", visib" +
+" false, searchable: false },\r\n                    { data: \"JpsResourceKeyData\", visib" +
 "le: false, searchable: false },\r\n                    { data: \"RmaResourceKeyData\", " +
 "visible: false, searchable: false },\r\n                    { data: \"Username\", visib" +
 "le: false },\r\n                    { data: \"UserLanguage\", visible: false, searchabl" +

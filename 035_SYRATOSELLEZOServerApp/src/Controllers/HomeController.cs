@@ -51,6 +51,15 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
             ConnectionInfoServiceAdminClientChannelFactory =>
                 _connectionInfoServiceAdminClientChannelFactory.Value;
 
+        // The channels are not closed one by one: closing the factory at the end of the request closes them all,
+        // so no session to the connection-info service stays open.
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _connectionInfoServiceAdminClientChannelFactory.IsValueCreated)
+                _connectionInfoServiceAdminClientChannelFactory.Value.Abort();
+            base.Dispose(disposing);
+        }
+
         public ActionResult Register()
         {
             return View();

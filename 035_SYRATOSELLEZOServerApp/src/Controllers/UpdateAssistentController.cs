@@ -35,6 +35,15 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
         private ChannelFactory<IConnectionInfoServiceAdminClient> ConnectionInfoServiceAdminClientChannelFactory => 
             _connectionInfoServiceAdminClientChannelFactory.Value;
 
+        // The channels are not closed one by one: closing the factory at the end of the request closes them all,
+        // so no session to the connection-info service stays open.
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _connectionInfoServiceAdminClientChannelFactory.IsValueCreated)
+                _connectionInfoServiceAdminClientChannelFactory.Value.Abort();
+            base.Dispose(disposing);
+        }
+
         private readonly Lazy<ChannelFactory<IConnectionInfoServiceAdminClient>> _connectionInfoServiceAdminClientChannelFactory =
             new Lazy<ChannelFactory<IConnectionInfoServiceAdminClient>>(() => ChannelFactoryBuilder.GetPipeFactory<IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient));
 

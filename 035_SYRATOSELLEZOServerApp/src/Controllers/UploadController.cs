@@ -65,7 +65,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
                 // Upload and the later metadata call each open a new channel from the shared
                 // factory; the returned id links the stored content to the information record.
-                var uploadedFileId = FileSvcChannelFactory.CreateChannel().Upload(file.InputStream);
+                var uploadedFileId = FileSvcChannelFactory.CreateChannel().Execute(x => x.Upload(file.InputStream));
 
                 var info = new SimpleFileInformation
                 {
@@ -78,7 +78,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
                 // If this call fails after a successful upload, the content is already stored but
                 // has no information record, and the client receives the exception message.
-                FileSvcChannelFactory.CreateChannel().AddOrUpdateFileInformation(info);
+                FileSvcChannelFactory.CreateChannel().Execute(x => x.AddOrUpdateFileInformation(info));
 
                 return Json(new { responseText = DateTime.Now.ToString("T"), fileName = filename, status = "Success", resultText = "Übertragung erfolgreich" });
             }

@@ -46,6 +46,15 @@ public class UserController : SyratoBaseController
 
     private ChannelFactory<IConnectionInfoServiceAdminClient> ConnectionInfoServiceAdminClientChannelFactory => _connectionInfoServiceAdminClientChannelFactory.Value;
 
+    // The channels are not closed one by one: closing the factory at the end of the request closes them all,
+    // so no session to the connection-info service stays open.
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && _connectionInfoServiceAdminClientChannelFactory.IsValueCreated)
+            _connectionInfoServiceAdminClientChannelFactory.Value.Abort();
+        base.Dispose(disposing);
+    }
+
     public ActionResult Index(string user = "")
     {
         if (!string.IsNullOrWhiteSpace(user))

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Concurrent;
+using System.Data.SqlClient;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading;
+using System.Web.Mvc;
+using System.Web.Script.Serialization;
+using Microsoft.AspNet.SignalR.Client;
+using Newtonsoft.Json.Linq;
+using ServerService.Tests;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.ServerApp_;
+using SYRATO.SELLEZO.ServerApp_.Controllers;
+using SYRATO.SELLEZO.ServerApp_.EventBroker;
+using SYRATO.SELLEZO.ServerApp_.Models;
+using SYRATO.SELLEZO.ServerApp_.Services;
+using SYRATO.SELLEZO.ServerApp_.ViewModels;
+using SYRATO.SELLEZO.SharedContracts_.DataContracts;
+using Xunit;
+
+namespace ServerApp.Tests
+{
+    /// <summary>
+    /// The web app's controllers with the app's own clients against the real ServerService (started by
+    /// scripts/start-server.sh through the ServerService tests' fixture): the jobs whose answer comes from the
+    /// server's own rules, refusals and notifications, which the test double cannot show.
+    /// </summary>
+    [Collection("Server")]
+    public class RealServerTests
+    {
+        private readonly ServerAppToServerSvcClient _svc = new ServerAppToServerSvcClient();
+
+        // The fixture is only needed for its running server.
+        public RealServerTests(ServerFixture server)
+        {
+        }
+
+        private static JToken Json(ActionResult result) => JToken.Parse(new JavaScriptSerializer().Serialize(((JsonResult)result).Data));
+
+        private static void Sql(string sql, params SqlParameter[] parameters)
+        {
+            using (var connection = new SqlConnection("Data Source=127.0.0.1,1433;Initial Catalog=SELLEZO;User ID=sa;Password=x"))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                command.Parameters.AddRange(parameters);
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
+        [Fact]
+        public void Contact_addresses_are_kept_with_the_osa_registration_and_read_back()
+        {
+            Sql("DELETE FROM sellezo.OsaRegistrations");
+            var contact = new ContactController(_svc);
+
+            // Without a registration the server has nothing to keep the addresses with.
+            Assert.True((bool)Json(contact.SaveEmail("chef@muster.de", "technik@muster.de", "updates@muster.de"))["Success"]);
+            Assert.Equal("", (string)Json(contact.GetEmail())["Object"]);
+
+            Sql("INSERT INTO sellezo.OsaRegistrations (Osa, Name) VALUES (@osa, @name)",
+                new SqlParameter("@osa", Guid.NewGuid()), new SqlParameter("@name", "Autohaus Muster"));
+            Json(contact.SaveEmail("chef@muster.de", "technik@muster.de", "updates@muster.de"));
+
+            Assert.Equal("chef@muster.de", (string)Json(contact.GetEmail())["Object"]);
+            Assert.Equal("technik@muster.de", (string)Json(contact.GetTechEmail())["Object"]);
+            Assert.Equal("updates@muster.de", (string)Json(contact.GetUpdatesEmail())["Object"]);
+            Assert.IsType<ViewResult>(contact.Index(null));
+        }
+
+        [Fact]
+        public void Licensing_page_shows_the_licence_services_refusal()
+        {
+            var refusal = Assert.ThrowsAny<FaultException>(() => new LicensingController(new LicenseServiceClient(), _svc, null).Index());
+
+            Assert.StartsWith("Der Rechner konnte nicht eindeutig identifiziert werden", refusal.Message);
+        }
+
+        [Fact]
+        public void A_user_name_given_twice_is_refused_and_the_administrator_logs_in_with_the_password()
+        {
+            var user = new UserDtoViewModel { Username = "berta", Password = "Geheim-2", PreName = "Berta", LastName = "Muster", Salutation = "Frau", UserLanguage = "de", IsSellezoAdmin = true };
+            var users = new UserController(_svc, null, null, null);
+
+            Assert.True((bool)Json(users.AddUser(user))["Success"]);
+            var twice = Json(users.AddUser(user));
+            Assert.False((bool)twice["Success"]);
+            Assert.Contains("existiert bereits", (string)twice["ErrorMessage"]);
+
+            // More logins than the service's sessions under Mono: each closes its channel.
+            using (var manager = new ApplicationUserManager(new CustomUserStore(_svc)))
+            {
+                var admin = manager.FindByNameAsync("berta").Result;
+                Assert.False(manager.CheckPasswordAsync(admin, "falsch").Result);
+                for (var i = 0; i < 12; i++)
+                    Assert.True(manager.CheckPasswordAsync(admin, "Geheim-2").Result);
+            }
+        }
+
+        [Fact]
+        public void Dashboard_and_connections_answer_again_and_again()
+        {
+            // Each request closes the channels of its controller; the service's sessions are not used up.
+            for (var i = 0; i < 12; i++)
+            {
+                using (var home = new HomeController(_svc, new LicenseServiceClient()))
+                    Assert.True((bool)Json(home.GetOverviewConnectionsAndBackups())["Success"]);
+                using (var connections = new ConnectionsController(_svc))
+                    Assert.NotNull(Json(connections.GetConnectionTypes()));
+            }
+        }
+
+        [Fact]
+        public void Status_and_task_events_of_a_client_service_reach_the_web_apps_event_broker()
+        {
+            ServerEventBroker.Start();
+            var events = new BlockingCollection<string>();
+            ServerEventBroker.ServerAppSvc.OnClientStatusChanged += (s, e) => events.Add(e.MachineName + " " + e.ClientStatus);
+            ServerEventBroker.ServerAppSvc.OnTaskEventRecordWritten += (s, e) => events.Add(e.MachineName + " task");
+
+            // A client service as the real one reports over SignalR.
+            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()))
+            {
+                var toClient = connection.CreateHubProxy("ServerSvcToClientSvcHub");
+                var toServer = connection.CreateHubProxy("ClientSvcToServerSvcHub");
+                connection.Start().Wait(TimeSpan.FromSeconds(30));
+                toClient.Invoke("RegisterClient", "WEBPC01").Wait();
+                toServer.Invoke("SendClient", new ClientDto { MachineName = "WEBPC01", OsName = "Microsoft Windows 10 Pro", Network = new NetworkDto { IpAddress = "127.0.0.1" },
+                    TaskEventLog = new System.Collections.Generic.List<TaskEventRecordDto>(), Software = new System.Collections.Generic.List<SoftwareDtoWithInstallPath>() }).Wait();
+                toServer.Invoke("SendClientStatus", new ClientWithStatus { MachineName = "WEBPC01", ClientStatus = ClientStatus.Installing, Process = "setup.exe" }).Wait();
+                toServer.Invoke("TaskEventRecordWritten", new TaskEventRecordDto { Id = Guid.NewGuid(), MachineName = "WEBPC01", TaskName = "SELLEZO Setup", TimeStamp = DateTime.Now, Xml = "<Event />" }).Wait();
+
+                var seen = new[] { "WEBPC01 Installing", "WEBPC01 task" }.ToList();
+                while (seen.Count > 0 && events.TryTake(out var e, TimeSpan.FromSeconds(20)))
+                    seen.Remove(e);
+                Assert.Empty(seen);
+            }
+        }
+    }
+}
