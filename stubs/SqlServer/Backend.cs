@@ -80,6 +80,8 @@ namespace SqlServerStandIn
                 Directory.CreateDirectory(Path.GetDirectoryName(local) ?? "/tmp");
                 return local;
             }
+            // A file name without a folder lies in the instance's default backup directory, as on SQL Server.
+            if (!path.Contains('\\') && !path.Contains('/')) return Path.Combine(BackupDirectory, path);
             return path.Replace('\\', '/');
         }
 

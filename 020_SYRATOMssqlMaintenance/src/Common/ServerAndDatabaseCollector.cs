@@ -22,6 +22,7 @@ namespace SYRATO.MssqlMaintenance.Common
 
 		/// <summary>
 		/// Lazy so the pipe channel factory is built on first registry access, not at construction.
+		/// Each channel is closed after its call (Execute), so it holds no session of the service.
 		/// </summary>
 		private readonly Lazy<ChannelFactory<IConnectionInfoServiceAdminClient>>
             _connectionInfoServiceAdminClientChannelFactory =
@@ -128,7 +129,7 @@ namespace SYRATO.MssqlMaintenance.Common
 			// Only connection types of kind Database are kept; their application ids filter the
 			// registry connections below.
 			var connectionTypes = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel()
-                .GetConnectionTypes()
+                .Execute(x => x.GetConnectionTypes())
 				.Where(x => x.Kind == Kind.Database)
 				.Select(k => k.ApplicationId)
 				.ToList();
@@ -136,7 +137,7 @@ namespace SYRATO.MssqlMaintenance.Common
 			// One SqlInstanceInformation per host and instance pair; the sysadmin and default
 			// strings are the first matching ones, or null if none, and the application id is
 			// taken from the first connection of the group.
-			return ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetConnections()
+			return ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().Execute(x => x.GetConnections())
 				.Where(b => connectionTypes.Contains(b.ApplicationId))
 				.Select(ci => ci.ToDbConnectionsWithAdditionalInfo())
 				.GroupBy(e => new
@@ -166,18 +167,18 @@ namespace SYRATO.MssqlMaintenance.Common
 			// Only default connections of these application ids are returned.
 			var connectionTypes = new List<int> {9000, 195001, 156000};
 
-			return ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetConnections()
+			return ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().Execute(x => x.GetConnections())
 				.Where(b => connectionTypes.Contains(b.ApplicationId) && b.IsDefault)
 				.ToList();
         }
 
 		public IReadOnlyList<DbConnectionsWithAdditionalInfo> GetConnectionsWithAdditionalInfos()
 		{
-			var connectionTypes = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetConnectionTypes()
+			var connectionTypes = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().Execute(x => x.GetConnectionTypes())
 				.Where(x => x.Kind == Kind.Database)
 				.Select(k => k.ApplicationId).ToList();
 
-			var connections = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetConnections()
+			var connections = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().Execute(x => x.GetConnections())
 				.Where(b => connectionTypes.Contains(b.ApplicationId))
 				.Select(ci => ci.ToDbConnectionsWithAdditionalInfo()).ToList();
 

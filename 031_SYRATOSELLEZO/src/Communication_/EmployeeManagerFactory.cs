@@ -10,7 +10,7 @@ namespace SYRATO.SELLEZO.Communication_
         {
             var defaultConnectionStringService = ChannelFactoryBuilder.GetPipeFactory<IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient);
             var proxy = defaultConnectionStringService.CreateChannel();
-            var connectionString = ((IConnectionInfoServiceClient)proxy).GetDefaultConnectionString(9000);
+            var connectionString = proxy.Execute(x => ((IConnectionInfoServiceClient)x).GetDefaultConnectionString(9000));
             var employeeManagerConfiguration = new DataAccessConfigurationSql {ConnectionString = connectionString};
             return new global::SYRATO.EmployeeManager.EmployeeManagerFactory()
                 .UseDataAccessSql(employeeManagerConfiguration)

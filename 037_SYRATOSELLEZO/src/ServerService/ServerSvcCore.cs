@@ -226,8 +226,8 @@ namespace SYRATO.SELLEZO.ServerService_
                 // Get old Settings
                 var oldSettings = GetSqlMaintenanceSettings();
 
-                // Get Databases which will be backup
-                var databasesToBackup = this.GetDatabasesToBackup(settings.DatabaseExceptions.ToList());
+                // Get Databases which will be backup (no exceptions come as null, as GetSqlMaintenanceSettings gives them)
+                var databasesToBackup = this.GetDatabasesToBackup(settings.DatabaseExceptions?.ToList() ?? new List<SqlDatabaseInformationDto>());
 
                 // Caculate if database settings change => full backup
                 settings.BackupInformations = MakeFullBackup(databasesToBackup, oldSettings.DatabaseExceptions?.ToList());
