@@ -106,6 +106,7 @@ public class ClientInformationBuilder : IClientInformationBuilder
             RegAsmPossible = regAsmPossible,
             DriveHasEnoughFreeSpace = driveHasEnoughFreeSpace,
             MachineWasRebootedRecently = machineWasRebootedRecently,
+            TaskEventLog = new System.Collections.Generic.List<TaskEventRecordDto>(),
         };
     }
 

@@ -93,7 +93,7 @@ namespace SYRATO.SELLEZO.ServerService_
 
         public bool Connect(string machineName, ClientStatus status)
         {
-            var channelFactory = GetClientChannelFactory();
+            var channelFactory = GetClientChannelFactory(machineName);
             var clientStatus = UpdateClientChannelFactoryAndGetStatus(machineName, channelFactory);
             UpdateClientStatusAndNotifyWebsites(new ClientWithStatus { MachineName = machineName, ClientStatus = clientStatus });
             // True is returned even when the status probe fails. In that case the client is
@@ -112,7 +112,7 @@ namespace SYRATO.SELLEZO.ServerService_
 
             if (!tuple.Item1)
             {
-                var channelFactory = GetClientChannelFactory();
+                var channelFactory = GetClientChannelFactory(client.MachineName);
                 client.Status = UpdateClientChannelFactoryAndGetStatus(client.MachineName, channelFactory);
             }
 
@@ -228,7 +228,7 @@ namespace SYRATO.SELLEZO.ServerService_
             // Every other status is added to the in-memory protocol and then persisted.
             if (clientWithStatus.ClientStatus == ClientStatus.Unavailable)
             {
-                var channelFactory = GetClientChannelFactory();
+                var channelFactory = GetClientChannelFactory(clientWithStatus.MachineName);
                 clientWithStatus.ClientStatus = UpdateClientChannelFactoryAndGetStatus(clientWithStatus.MachineName, channelFactory);
             }
             else
@@ -266,7 +266,7 @@ namespace SYRATO.SELLEZO.ServerService_
             _onlineLicenseServiceSellezo.TransmitAdminUserUsageInfo(adminUserUsageInfo);
         }
 
-        private static ChannelFactory<IServerSvcToClientSvc> GetClientChannelFactory()
+        private static ChannelFactory<IServerSvcToClientSvc> GetClientChannelFactory(string machineName)
         {
             // The client address comes from the caller of the current WCF operation. This only
             // works inside a service call, because OperationContext.Current is null elsewhere. The
@@ -274,7 +274,8 @@ namespace SYRATO.SELLEZO.ServerService_
             var remoteEndpoint = (RemoteEndpointMessageProperty)OperationContext.Current.IncomingMessageProperties[RemoteEndpointMessageProperty.Name];
             var url = new UriBuilder(ServiceAddresses.ClientSvcTcpUri)
             {
-                Host = remoteEndpoint.Address
+                // Mono's net.tcp sets no RemoteEndpointMessageProperty: then the client's machine name.
+                Host = remoteEndpoint?.Address ?? machineName
             }.Uri;
             return ChannelFactoryBuilder.GetTcpFactory<IServerSvcToClientSvc>(url);
         }

@@ -692,6 +692,9 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
+                // Wie über WCF (ServerSvcCore.TaskEventRecordWritten): ins Client-Log, das GetLog liest, und in die Datenbank.
+                _memoryCache.Get<ClientDto>(taskEventRecordDto.MachineName.ToLower())?.TaskEventLog?.Add(taskEventRecordDto);
+                _commandProcessor.Process(new AddOrUpdateTaskEventRecordCommand(taskEventRecordDto));
                 ChannelHelper.Execute(ServerAppChannelFactory.CreateChannel(), x => x.TaskEventRecordWritten(taskEventRecordDto.MachineName));
             }
             catch (EndpointNotFoundException) { }

@@ -107,6 +107,8 @@ namespace SYRATO.SELLEZO.ClientService
                                 // read before the host is actually open, and an error from Open is
                                 // not observed here.
                                 _serviceHost.Open();
+                                // Über WCF erreicht der Server den Client erst jetzt: die Anmeldung wird wiederholt, damit er ihn prüft und einträgt.
+                                if (_clientSvcSignalR.UseWcf) _clientSvcSignalR.SendClientInfo();
                             });
 
                             string endpoints = string.Join("\n", _serviceHost.Description.Endpoints.Select(x => x.Address.ToString()));
