@@ -1,12 +1,17 @@
-// Stand-in for System.Management (WMI), written from the SELLEZO ClientService's queries:
+// Stand-in for System.Management (WMI), written from the SELLEZO ClientService's queries and the ServerService's
+// machine id (015 EvsaNex, Machine.cs), answered from this machine:
 //   SELECT Name, NumberOfCores, NumberOfLogicalProcessors FROM Win32_Processor   <- lscpu (Model name, cores)
 //   SELECT EndingAddress FROM Win32_MemoryArray                                  <- /proc/meminfo (MemTotal, in KB, as WMI)
 //   SELECT Caption, Version FROM Win32_OperatingSystem                           <- /etc/os-release, kernel release
 //   SELECT Name, Version, Vendor FROM Win32_Product WHERE Vendor ="…" OR …       <- dpkg's package list (Maintainer as Vendor)
+//   new ManagementClass("Win32_ComputerSystemProduct" | "Win32_Processor" | "Win32_BIOS" | "Win32_BaseBoard").GetInstances()
+//     <- /sys/class/dmi/id (SMBIOS), lscpu and the CPU's identification register; a value that can't be read here
+//        (no SMBIOS, or a file only root may read) is null, as WMI gives it.
 // Namespace root\cimv2 only; root\SecurityCenter2 does not exist here (as on a Windows server), so Connect throws.
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -106,6 +111,19 @@ namespace System.Management
         }
     }
 
+    public class ManagementClass
+    {
+        private readonly string _className;
+
+        public ManagementClass(string path)
+        {
+            _className = path;
+        }
+
+        public ManagementObjectCollection GetInstances() =>
+            new ManagementObjectCollection(ManagementObjectSearcher.Instances(_className).Select(x => new ManagementObject(x)));
+    }
+
     public class ManagementObjectSearcher : IDisposable
     {
         private readonly ManagementScope _scope;
@@ -130,14 +148,7 @@ namespace System.Management
                 throw new ManagementException("Ungültige Abfrage: " + _query.QueryString);
             }
 
-            IEnumerable<Dictionary<string, object>> instances = match.Groups[1].Value.ToLowerInvariant() switch
-            {
-                "win32_processor" => Processors(),
-                "win32_memoryarray" => MemoryArrays(),
-                "win32_operatingsystem" => OperatingSystems(),
-                "win32_product" => Products(),
-                _ => throw new ManagementException("Ungültige Klasse: " + match.Groups[1].Value)
-            };
+            var instances = Instances(match.Groups[1].Value);
 
             // WHERE: comparisons Property = "value" joined by OR (each OR part may join comparisons by AND).
             var where = match.Groups[2].Value;
@@ -160,6 +171,18 @@ namespace System.Management
             return new ManagementObjectCollection(instances.Select(x => new ManagementObject(x)));
         }
 
+        internal static IEnumerable<Dictionary<string, object>> Instances(string className) => className.ToLowerInvariant() switch
+        {
+            "win32_processor" => Processors(),
+            "win32_memoryarray" => MemoryArrays(),
+            "win32_operatingsystem" => OperatingSystems(),
+            "win32_product" => Products(),
+            "win32_computersystemproduct" => ComputerSystemProducts(),
+            "win32_bios" => Bioses(),
+            "win32_baseboard" => BaseBoards(),
+            _ => throw new ManagementException("Ungültige Klasse: " + className)
+        };
+
         private static IEnumerable<Dictionary<string, object>> Processors()
         {
             var lscpu = Run("lscpu").Split('\n').Select(x => x.Split(new[] { ':' }, 2)).Where(x => x.Length == 2)
@@ -170,8 +193,64 @@ namespace System.Management
             {
                 ["Name"] = Value("Model name") ?? "Unknown",
                 ["NumberOfCores"] = uint.Parse(cores),
-                ["NumberOfLogicalProcessors"] = (uint)Environment.ProcessorCount
+                ["NumberOfLogicalProcessors"] = (uint)Environment.ProcessorCount,
+                ["Manufacturer"] = Value("Vendor ID"),
+                ["MaxClockSpeed"] = Value("CPU max MHz") is string mhz ? (uint?)decimal.Parse(mhz, CultureInfo.InvariantCulture) : null,
+                // CPUID (x86) is not readable without root; ARM's identification register (MIDR) is.
+                ["ProcessorId"] = Read("/sys/devices/system/cpu/cpu0/regs/identification/midr_el1")?.Replace("0x", "").ToUpperInvariant(),
+                ["UniqueId"] = null
             };
+        }
+
+        private static IEnumerable<Dictionary<string, object>> ComputerSystemProducts()
+        {
+            yield return new Dictionary<string, object>
+            {
+                ["UUID"] = Read("/sys/class/dmi/id/product_uuid")?.ToUpperInvariant(),
+                ["Name"] = Read("/sys/class/dmi/id/product_name"),
+                ["Vendor"] = Read("/sys/class/dmi/id/sys_vendor")
+            };
+        }
+
+        private static IEnumerable<Dictionary<string, object>> Bioses()
+        {
+            // WMI gives the release date as a CIM date; SMBIOS as MM/DD/YYYY. Version and IdentificationCode come from
+            // the ACPI tables and the vendor, which are not read here.
+            var date = DateTime.TryParseExact(Read("/sys/class/dmi/id/bios_date"), "MM/dd/yyyy", CultureInfo.InvariantCulture,
+                DateTimeStyles.None, out var released) ? released.ToString("yyyyMMdd") + "000000.000000+000" : null;
+            yield return new Dictionary<string, object>
+            {
+                ["Manufacturer"] = Read("/sys/class/dmi/id/bios_vendor"),
+                ["SMBIOSBIOSVersion"] = Read("/sys/class/dmi/id/bios_version"),
+                ["IdentificationCode"] = null,
+                ["SerialNumber"] = Read("/sys/class/dmi/id/product_serial"),
+                ["ReleaseDate"] = date,
+                ["Version"] = null
+            };
+        }
+
+        private static IEnumerable<Dictionary<string, object>> BaseBoards()
+        {
+            yield return new Dictionary<string, object>
+            {
+                ["Model"] = null,
+                ["Manufacturer"] = Read("/sys/class/dmi/id/board_vendor"),
+                ["Name"] = "Base Board", // WMI's caption of every board; the board's own name is Product
+                ["Product"] = Read("/sys/class/dmi/id/board_name"),
+                ["SerialNumber"] = Read("/sys/class/dmi/id/board_serial")
+            };
+        }
+
+        private static string Read(string file)
+        {
+            try
+            {
+                return File.ReadAllText(file).Trim();
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return null;
+            }
         }
 
         private static IEnumerable<Dictionary<string, object>> MemoryArrays()

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Microsoft.Win32;
 using Moq;
 using SimpleInjector;
 using SYRATO.ModuleLoader_;
@@ -55,14 +56,15 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
         }
 
         [Fact]
-        public void The_machine_fingerprint_reports_that_WMI_cannot_be_read_under_mono()
+        public void The_machine_fingerprint_is_hashed_from_this_machine_and_kept_in_the_registry()
         {
             var evsaNex = CreateEvsaNex();
 
-            // The id comes from WMI (CPU, BIOS, board); Mono has no WMI, so reading it throws instead of giving a made-up id.
-            var error = Record.Exception(() => evsaNex.SellezoId);
-            Assert.IsType<NotImplementedException>(error);
-            Assert.NotNull(Record.Exception(() => evsaNex.GeneratedSellezoId));
+            // CPU, BIOS and board as WMI gives them (the System.Management stand-in reads this machine): an MD5 in hex.
+            Assert.Matches("^([0-9A-F]{4}-){7}[0-9A-F]{4}$", evsaNex.GeneratedSellezoId);
+            Assert.Equal(evsaNex.GeneratedSellezoId, evsaNex.SellezoId);
+            using (var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(@"Software\SYRATO\SELLEZO_Server"))
+                Assert.Equal(evsaNex.SellezoId, key.GetValue("Sellezo_Id"));
         }
     }
 }

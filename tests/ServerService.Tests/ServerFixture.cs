@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -18,6 +19,7 @@ namespace ServerService.Tests
     {
         // Only the net.tcp ports are probed; bare connects to the HTTPS ports would disturb their TLS listeners.
         private static readonly int[] Ports = { 31338, 31339, 31341, 31342, 31361, 31363, 31364, 31365, 31366 };
+        private static string _registry;
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
 
@@ -45,12 +47,9 @@ namespace ServerService.Tests
             Directory.CreateDirectory(State);
             Process.Start("cp", $"-a \"{Path.Combine(root, "037_SYRATOSELLEZO", "bin", Path.GetFileName(binDir.TrimEnd('/')))}\" \"{serverDir}\"")?.WaitForExit();
             start.EnvironmentVariables["SERVER_DIR"] = serverDir;
-            // Mono has no WMI to compute the machine's SELLEZO id, so the server finds it where the code keeps it once
-            // computed (HKLM\Software\SYRATO\SELLEZO_Server, value Sellezo_Id), in a registry of its own.
-            var key = Path.Combine(State, "registry", "LocalMachine", "software", "syrato", "sellezo_server");
-            Directory.CreateDirectory(key);
-            File.WriteAllText(Path.Combine(key, "values.xml"), $"<values><value name=\"Sellezo_Id\" type=\"string\">{SellezoId}</value></values>");
-            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(State, "registry");
+            // A registry of its own, empty: the server computes the machine's SELLEZO id and stores it there.
+            _registry = Path.Combine(State, "registry");
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = _registry;
             _process = Process.Start(start);
             _process.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
             _process.ErrorDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
@@ -74,8 +73,18 @@ namespace ServerService.Tests
 
         public string State { get; }
 
-        /// <summary>The machine's SELLEZO id the server reads (39 characters, as the code computes it).</summary>
-        public const string SellezoId = "0A1B-2C3D-4E5F-6071-8293-A4B5-C6D7-E8F9";
+        /// <summary>
+        /// The machine's SELLEZO id as the server stored it once computed (HKLM\Software\SYRATO\SELLEZO_Server, value
+        /// Sellezo_Id); empty before the server first needs it.
+        /// </summary>
+        public static string SellezoId
+        {
+            get
+            {
+                var values = Path.Combine(_registry, "LocalMachine", "software", "syrato", "sellezo_server", "values.xml");
+                return File.Exists(values) ? Regex.Match(File.ReadAllText(values), @"name=""Sellezo_Id""\s+type=""string"">([^<]*)<").Groups[1].Value : string.Empty;
+            }
+        }
 
         public string Output
         {
