@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -17,8 +16,6 @@ namespace ServerService.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        // Only the net.tcp ports are probed; bare connects to the HTTPS ports would disturb their TLS listeners.
-        private static readonly int[] Ports = { 31338, 31339, 31341, 31342, 31361, 31363, 31364, 31365, 31366 };
         private static string _registry;
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
@@ -58,8 +55,10 @@ namespace ServerService.Tests
 
             var until = DateTime.Now.AddMinutes(3);
             // The hosts print their endpoints only when Environment.UserInteractive (never under Mono), so the
-            // log tells when all six are open; the server's own SignalR client registers last.
-            while (!Ports.All(IsOpen) || CountInLog("erfolgreich geöffnet") < 6 || CountInLog("RegisterServerSvc") < 1)
+            // log tells when all six are open; the server's own SignalR client registers last. No port is probed: under Mono
+            // a bare connect leaves a net.tcp listener a channel whose socket is gone, and the next connection it accepts
+            // (the first call) is dropped unread.
+            while (CountInLog("erfolgreich geöffnet") < 6 || CountInLog("RegisterServerSvc") < 1)
             {
                 if (_process.HasExited || DateTime.Now > until)
                     throw new InvalidOperationException("ServerService did not open all hosts:\n" + Output + Log);
@@ -105,22 +104,6 @@ namespace ServerService.Tests
             catch (IOException)
             {
                 return 0;
-            }
-        }
-
-        private static bool IsOpen(int port)
-        {
-            try
-            {
-                using (var client = new TcpClient())
-                {
-                    client.Connect("127.0.0.1", port);
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
             }
         }
 
