@@ -26,7 +26,7 @@ namespace ServerApp.Tests
             var start = new ProcessStartInfo("setsid", "bash scripts/start-webapp.sh") { WorkingDirectory = repo, UseShellExecute = false };
             start.EnvironmentVariables["WEBAPP_PORT"] = "31390";
             start.EnvironmentVariables["WEBAPP_FASTCGI_PORT"] = "31391";
-            start.EnvironmentVariables["WEBAPP_STATE"] = Path.Combine(Path.GetTempPath(), "sellezo-webapp-test");
+            start.EnvironmentVariables["WEBAPP_STATE"] = Path.Combine(Path.GetTempPath(), "sellezo-webapp-test-" + Guid.NewGuid().ToString("N"));
             _process = Process.Start(start);
             for (var i = 0; i < 120 && !Answers(); i++)
                 Thread.Sleep(500);

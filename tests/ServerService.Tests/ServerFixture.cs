@@ -111,9 +111,13 @@ namespace ServerService.Tests
         {
             // The server runs in a session of its own (script), so it and the stand-ins are ended by the pids the
             // start script wrote, the script itself by its process group.
-            var pids = new[] { "server.pid", "standins.pid" }.Select(f => Path.Combine(State, f)).Where(File.Exists).Select(File.ReadAllText);
-            Process.Start("kill", "-TERM " + string.Join(" ", pids).Trim() + " -- -" + _process.Id)?.WaitForExit();
+            var pids = new[] { "server.pid", "standins.pid" }.Select(f => Path.Combine(State, f)).Where(File.Exists)
+                .SelectMany(f => File.ReadAllText(f).Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).ToList();
+            Process.Start("kill", "-TERM " + string.Join(" ", pids) + " -- -" + _process.Id)?.WaitForExit();
             _process.WaitForExit(10000);
+            // The next fixture of the test run binds the same ports: wait until the server and the stand-ins are gone.
+            for (var i = 0; i < 60 && pids.Any(p => Directory.Exists("/proc/" + p)); i++)
+                Thread.Sleep(500);
         }
     }
 

@@ -1455,6 +1455,9 @@ WriteLiteral(@""", {})
                     });
             }
 
+            // The controller sends each time as a serialized TimeSpan; the time inputs take HH:mm.
+            function toTime(t) { return t && t.Hours !== undefined ? moment({ hour: t.Hours, minute: t.Minutes }).format(""HH:mm"") : t; }
+
             function fillFields(setting) {
                 $(""#isBackupActive"").prop('checked', setting.IsBackupActive);
                 $(""#cleanupTime"").val(setting.CleanupTimeWeeks);
@@ -1467,7 +1470,7 @@ WriteLiteral(@""", {})
                 $(""#isFullFriday"").prop('checked', setting.IsFullFriday);
                 $(""#isFullSaturday"").prop('checked', setting.IsFullSaturday);
                 $(""#isFullSunday"").prop('checked', setting.IsFullSunday);
-                $(""#timeFullBackup"").val(setting.TimeFullBackup);
+                $(""#timeFullBackup"").val(toTime(setting.TimeFullBackup));
 
                 $(""#isDiffMonday"").prop('checked', setting.IsDiffMonday);
                 $(""#isDiffTuesday"").prop('checked', setting.IsDiffTuesday);
@@ -1476,7 +1479,7 @@ WriteLiteral(@""", {})
                 $(""#isDiffFriday"").prop('checked', setting.IsDiffFriday);
                 $(""#isDiffSaturday"").prop('checked', setting.IsDiffSaturday);
                 $(""#isDiffSunday"").prop('checked', setting.IsDiffSunday);
-                $(""#timeDiffBackup"").val(setting.TimeDiffBackup);
+                $(""#timeDiffBackup"").val(toTime(setting.TimeDiffBackup));
 
                 $(""#isTransMonday"").prop('checked', setting.IsTransMonday);
                 $(""#isTransTuesday"").prop('checked', setting.IsTransTuesday);
@@ -1486,8 +1489,8 @@ WriteLiteral(@""", {})
                 $(""#isTransSaturday"").prop('checked', setting.IsTransSaturday);
                 $(""#isTransSunday"").prop('checked', setting.IsTransSunday);
 
-                $(""#timeTransFrom"").val(setting.TimeTransFrom);
-                $(""#timeTransTo"").val(setting.TimeTransTo);
+                $(""#timeTransFrom"").val(toTime(setting.TimeTransFrom));
+                $(""#timeTransTo"").val(toTime(setting.TimeTransTo));
                 $(""#TransPeriod"").val(setting.TransPeriod);
 
                 $(""#eMailFailure"").val(setting.EmailForFailedBackups);

@@ -109,37 +109,37 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                                 return new
                                 {
                                     selectedClass = conn.IsDefault ? "fa fa-check " : string.Empty,
-                                    connectionName = conn.Name + nameAppendix,
-                                    actualName = conn.Name,
+                                    text = conn.Name + nameAppendix,
+                                    Name = conn.Name,
                                     connectionApplicationId = conn.ApplicationId,
                                     connectionTypeName = connectionType.Name,
-                                    type = connectionType,
-                                    dataSource = conStrBuilder.DataSource,
-                                    password = conStrBuilder.Password,
-                                    userId = conStrBuilder.UserID,
-                                    integratedSecurity = conStrBuilder.IntegratedSecurity,
-                                    provider = conStrBuilder.InitialCatalog,
+                                    ConnectionType = connectionType,
+                                    Server = conStrBuilder.DataSource,
+                                    Password = conStrBuilder.Password,
+                                    Username = conStrBuilder.UserID,
+                                    IsWinAuth = conStrBuilder.IntegratedSecurity,
+                                    Database = conStrBuilder.InitialCatalog,
                                     providerName = string.Empty,
                                     initialCatalog = string.Empty,
-                                    serviceAddress = string.Empty
+                                    ServiceAddress = string.Empty
                                 };
                             case Kind.Service:
                                 return new
                                 {
                                     selectedClass = conn.IsDefault ? "fa fa-check" : string.Empty,
-                                    connectionName = conn.Name,
-                                    actualName = conn.Name,
+                                    text = conn.Name,
+                                    Name = conn.Name,
                                     connectionApplicationId = conn.ApplicationId,
                                     connectionTypeName = connectionType.Name,
-                                    type = connectionType,
-                                    dataSource = string.Empty,
-                                    password = string.Empty,
-                                    userId = string.Empty,
-                                    integratedSecurity = false,
-                                    provider = string.Empty,
+                                    ConnectionType = connectionType,
+                                    Server = string.Empty,
+                                    Password = string.Empty,
+                                    Username = string.Empty,
+                                    IsWinAuth = false,
+                                    Database = string.Empty,
                                     providerName = conn.ConnectionString,
                                     initialCatalog = string.Empty,
-                                    serviceAddress = string.Empty
+                                    ServiceAddress = conn.ConnectionString
                                 };
                             default:
                                 return null;
@@ -151,7 +151,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                     {
                         text = connectionTypes[appId].Name,
                         expanded = false,
-                        items = connectionViewModelArr.ToArray(),
+                        nodes = connectionViewModelArr.ToArray(),
                         tags = new[] { connInfosArr.Length.ToString() }
                     };
                 }).OrderBy(x => x.text).ToArray();
@@ -387,7 +387,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                 var data = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetSqlServer().Select(x =>
                 {
                     var serverAndInstance = x.InstanceName != string.Empty ? $@"{x.ServerName}\{x.InstanceName}" : x.ServerName;
-                    return new { DisplayValue = serverAndInstance, DataValue = serverAndInstance };
+                    return new { text = serverAndInstance, value = serverAndInstance };
                 }).ToArray();
 
                 return Json(JsonResponseFactory.SuccessResponse(data));
@@ -404,7 +404,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                 var data =
                     ConnectionInfoServiceAdminClientChannelFactory.CreateChannel()
                         .GetSqlDatabases(connectionString)
-                        .Select(x => new { DisplayValue = x, DataValue = x })
+                        .Select(x => new { text = x, value = x })
                         .ToArray();
                 return Json(JsonResponseFactory.SuccessResponse(data));
             });
@@ -447,7 +447,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
             return SharedControllerMethods.TryExecute(() =>
             {
                 var connectionString = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetDefaultConnectionString(9000);
-                var data = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetSqlDatabases(connectionString).OrderBy(x => x).Select(x => new { DisplayValue = x, DataValue = x }).ToArray();
+                var data = ConnectionInfoServiceAdminClientChannelFactory.CreateChannel().GetSqlDatabases(connectionString).OrderBy(x => x).Select(x => new { text = x, value = x }).ToArray();
                 return Json(JsonResponseFactory.SuccessResponse(data));
             });
         }
