@@ -15,6 +15,7 @@ using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using SYRATO.TCS.StampService.SharedContracts.DataContracts.DataExport;
 using Xunit;
+using static ServerService.Tests.ServerFixture;
 
 namespace ServerService.Tests
 {
@@ -33,12 +34,6 @@ namespace ServerService.Tests
         {
             _server = server;
         }
-
-        private static TResult ServerApp<TResult>(Func<IServerAppToServerSvc, TResult> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
-
-        private static void ServerApp(Action<IServerAppToServerSvc> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
 
         private static TResult License<TResult>(Func<ILicenseService, TResult> call) =>
             ChannelFactoryBuilder.GetPipeFactory<ILicenseService>(ServiceAddresses.LicenseServicePipeUri).CreateChannel().Execute(call);

@@ -11,6 +11,7 @@ using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
+using static ServerService.Tests.ServerFixture;
 
 namespace ServerService.Tests
 {
@@ -36,12 +37,6 @@ namespace ServerService.Tests
             _server = server;
             _ = Databases.Value;
         }
-
-        private static TResult ServerApp<TResult>(Func<IServerAppToServerSvc, TResult> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
-
-        private static void ServerApp(Action<IServerAppToServerSvc> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
 
         private static void Execute(string connectionString, string sql)
         {

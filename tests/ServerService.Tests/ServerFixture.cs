@@ -6,6 +6,8 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using SYRATO.SELLEZO.Communication_;
+using SYRATO.SELLEZO.OperationContracts_.Server;
 using Xunit;
 
 namespace ServerService.Tests
@@ -71,6 +73,13 @@ namespace ServerService.Tests
         }
 
         public string State { get; }
+
+        /// <summary>Calls the server the way the web app does: over its pipe (net.tcp on the loopback under Mono).</summary>
+        public static TResult ServerApp<TResult>(Func<IServerAppToServerSvc, TResult> call) =>
+            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
+
+        public static void ServerApp(Action<IServerAppToServerSvc> call) =>
+            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
 
         /// <summary>
         /// The machine's SELLEZO id as the server stored it once computed (HKLM\Software\SYRATO\SELLEZO_Server, value

@@ -16,6 +16,7 @@ using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
+using static ServerService.Tests.ServerFixture;
 
 namespace ServerService.Tests
 {
@@ -33,12 +34,6 @@ namespace ServerService.Tests
         {
             _server = server;
         }
-
-        private static TResult ServerApp<TResult>(Func<IServerAppToServerSvc, TResult> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
-
-        private static void ServerApp(Action<IServerAppToServerSvc> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
 
         private static void ClientService(Action<IClientSvcToServerSvc> call) =>
             ChannelFactoryBuilder.GetTcpFactory<IClientSvcToServerSvc>(ServiceAddresses.ServerSvcTcpUri).CreateChannel().Execute(call);

@@ -9,6 +9,7 @@ using SYRATO.SELLEZO.OperationContracts_.Client;
 using SYRATO.SELLEZO.OperationContracts_.Server;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
+using static ServerService.Tests.ServerFixture;
 
 namespace ServerService.Tests
 {
@@ -26,12 +27,6 @@ namespace ServerService.Tests
         {
             _server = server;
         }
-
-        private static TResult ServerApp<TResult>(Func<IServerAppToServerSvc, TResult> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
-
-        private static void ServerApp(Action<IServerAppToServerSvc> call) =>
-            ChannelFactoryBuilder.GetPipeFactory<IServerAppToServerSvc>(ServiceAddresses.ServerSvcPipeUri).CreateChannel().Execute(call);
 
         private static List<string> Offers(bool allSetups) =>
             ServerApp(x => x.GetSetupOffers(allSetups)).Select(o => $"{o.Name} {o.Version} {o.SetupId}").OrderBy(o => o).ToList();
