@@ -301,7 +301,7 @@ DECLARE s text; v numeric; BEGIN
   EXECUTE 'SELECT last_value FROM ' || s INTO v; RETURN v; END$$;
 CREATE TABLE IF NOT EXISTS public.tds_procs (name text PRIMARY KEY, params text, body text);
 CREATE OR REPLACE FUNCTION dbo.tsql_object_name(text) RETURNS text LANGUAGE sql IMMUTABLE AS
- $$SELECT lower(replace(replace(regexp_replace($1, '^[^.]+\.([^.]*\.[^.]+)$', '\1'), '[', ''), ']', ''))$$;
+ $$SELECT lower(ltrim(replace(replace(regexp_replace($1, '^[^.]+\.([^.]*\.[^.]+)$', '\1'), '[', ''), ']', ''), '.'))$$;
 CREATE OR REPLACE FUNCTION dbo.object_id(text, text DEFAULT NULL) RETURNS integer LANGUAGE sql STABLE AS
  $$SELECT coalesce(to_regclass(dbo.tsql_object_name($1))::oid::integer,
    (SELECT -abs(hashtext(name)) FROM public.tds_procs WHERE name = regexp_replace(dbo.tsql_object_name($1), '^.*\.', '')))$$;
@@ -357,6 +357,7 @@ CREATE OR REPLACE VIEW sys.databases AS
   coalesce((pg_stat_file('base/' || d.oid || '/PG_VERSION', true)).modification::timestamp(3), localtimestamp(3)) AS create_date,
   d.datname::text AS pg_name
  FROM pg_database d WHERE d.datallowconn AND d.datname NOT IN ('template1', 'postgres');
+CREATE OR REPLACE VIEW dbo.sysdatabases AS SELECT name, database_id::smallint AS dbid, create_date AS crdate FROM sys.databases;
 CREATE OR REPLACE VIEW sys.master_files AS
  SELECT db.database_id, f.file_id, (CASE f.file_id WHEN 1 THEN db.name::text ELSE db.name || '_log' END)::citext AS name,
   (current_setting('data_directory') || '/base/' || db.name || (CASE f.file_id WHEN 1 THEN '.mdf' ELSE '_log.ldf' END))::citext AS physical_name,

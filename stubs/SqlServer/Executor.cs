@@ -601,7 +601,7 @@ namespace SqlServerStandIn
                 if (a.Count > 2 && a[0].K == TK.Var && a[1].IsOp("=")) { pname = a[0].L.TrimStart('@'); expr = a.Skip(2).ToList(); }
                 var isOut = expr.Count > 1 && (expr[expr.Count - 1].Is("output") || expr[expr.Count - 1].Is("out"));
                 if (isOut) expr = expr.Take(expr.Count - 1).ToList();
-                var v = new Var();
+                var v = new Var { Type = NpgsqlDbType.Unknown };
                 Assign(v, expr.Count == 1 && expr[0].K == TK.Var ? GetVar(expr[0].T).Value : Scalar(expr));
                 if (isOut && expr.Count == 1 && expr[0].K == TK.Var) outputs.Add((v, expr[0].T));
                 args.Add((pname, v));

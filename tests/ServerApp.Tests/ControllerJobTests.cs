@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
@@ -166,6 +167,23 @@ namespace ServerApp.Tests
 
             Assert.True((bool)json["Success"]);
             Assert.False((bool)json["ServerUpdateReady"][0]["Ready"]);
+        }
+
+        [Fact]
+        public void File_details_save_the_edit_and_install_with_log_off_after_the_users_are_logged_off()
+        {
+            var fileId = Guid.NewGuid();
+            var calls = new ConcurrentQueue<string>();
+            _backend.Svc.On("UpdateFileInformation", a => { calls.Enqueue("Update " + ((FileInformationDto)a[0]).Id + " " + ((FileInformationDto)a[0]).Alias); return null; });
+            _backend.Svc.On("LogOffUsers", a => { calls.Enqueue("LogOff " + a[0]); return new[] { new UserAccountWithConnectionState { UserAccount = "PC-A\\anna", ConnectionState = "Active" } }; });
+            _backend.Svc.On("Install", a => { calls.Enqueue("Install " + a[0] + " " + a[1]); return null; });
+
+            var saved = new FilesController(_backend.Client, Mapper, new CachingService()).Save(new FileInformationViewModel { Id = fileId, Alias = "Kasse 2.0", Parameters = "/quiet" });
+            var json = Json(new ClientsController(_backend.Client, null, null).UpdateWithLogOff("PC-A", fileId.ToString()));
+
+            Assert.Equal(200, saved.StatusCode);
+            Assert.Equal(new[] { $"Update {fileId} Kasse 2.0", "LogOff PC-A", $"Install PC-A {fileId}" }, calls);
+            Assert.Equal("PC-A\\anna", (string)json["logOffResult"][0]["userAccount"]);
         }
 
         [Fact]

@@ -102,6 +102,15 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
         }
 
         [Fact]
+        public void TheDatabasePickerListsTheDatabasesOfTheServerAndFaultsForAMissingOne()
+        {
+            // GetSchema("Databases") of the SqlClient, as the Connections page's database picker asks for it.
+            Assert.Contains("SellezoServerComponentsVcs", _service.GetSqlDatabases(ServerComponentsFixture.VcsConnectionString));
+            var fault = Assert.Throws<FaultException>(() => _service.GetSqlDatabases(ServerComponentsFixture.Server + "Initial Catalog=Gibtsnicht"));
+            Assert.Equal("Beim Laden der Sql-Datenbanken ist ein Fehler aufgetreten.", fault.Message);
+        }
+
+        [Fact]
         public void RmaResourcesAreCollectedFromEveryRmaServiceOverTheAdminPipe()
         {
             var resource = Guid.NewGuid();

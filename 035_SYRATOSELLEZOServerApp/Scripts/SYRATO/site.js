@@ -4,9 +4,10 @@
 //   taskEventRecordWritten {machineName}, userSessionsUpdated {machineName, userAccountsWithConnectionState},
 //   clientUpdated {machineName, clientData}, serviceRestartResult {machineName, result}.
 
-// Values of SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientStatus as the server sends them (numbers).
+// Values of SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientStatus as the server sends them (numbers). A client
+// that can install is Online (the ClientService reports Online when connected and idle; the server sends no Ready).
 window.ClientStatus = {
-    Unknown: 0, Off: 1, Offline: 2, Online: 3, Ready: 4, Idle: 5, NoUpdateNeeded: 6, NotOnSms: 7, Installed: 8,
+    Unknown: 0, Off: 1, Offline: 2, Online: 3, Ready: 3, Idle: 5, NoUpdateNeeded: 6, NotOnSms: 7, Installed: 8,
     Installing: 9, InstallationCompleted: 10, InstallationFailed: 11, Detecting: 12, RebootRequired: 13,
     UnknownSetupError: 14, Unavailable: 15, Connected: 16, Disconnected: 17, Updated: 18, UpdateFailed: 19, TimeOut: 20,
     Running: 21, Error: 22, Cancelled: 23, Busy: 24,
@@ -86,12 +87,15 @@ BootstrapDialog.confirmAsync = function (message) {
     });
 };
 
-// Asks whether the given signed-in users of a client may be logged off for an update.
-window.logOffUsersConfirmation = function (userAccountsWithConnectionState, machineName) {
-    var users = (userAccountsWithConnectionState || []).map(function (x) { return x.UserName || x.Username || x.Name || ""; });
-    if (users.length === 0) return Promise.resolve(true);
-    return BootstrapDialog.confirmAsync("Auf " + machineName + " sind angemeldet: " + users.join(", ") +
-        ". Diese Benutzer werden abgemeldet. Fortfahren?");
+// Asks whether the signed-in users of a client may be logged off, then installs the file there with log-off
+// (Clients/UpdateWithLogOff); the logged-off sessions come back through the hub (userSessionsUpdated).
+window.logOffUsersConfirmation = function (machineName, fileId) {
+    BootstrapDialog.confirmAsync("Die angemeldeten Benutzer auf " + machineName + " werden abgemeldet. Fortfahren?").then(function (confirmed) {
+        if (!confirmed) return;
+        $.post(window.updateWithLogOffAction, { machineName: machineName, fileId: fileId }).done(function (response) {
+            if (response.Success === false) BootstrapDialog.alert(response.ErrorMessage);
+        });
+    });
 };
 
 $(function () {

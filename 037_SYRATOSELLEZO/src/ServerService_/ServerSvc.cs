@@ -233,10 +233,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
-                // string.Join throws on a null products sequence. This happens only when tracing
-                // is on; it is caught below and yields the empty result, so the core is never
-                // called in that case.
-                _log.Trace(m => m("Zu aktualisierende Clients werden abgerufen. Parameter: {0}", string.Join("\n", products)));
+                _log.Trace(m => m("Zu aktualisierende Clients werden abgerufen. Parameter: {0}", string.Join("\n", products ?? new string[0])));
                 return _serverSvcCore.GetUpdateableClients(products);
             }
             catch (Exception exception)
@@ -299,7 +296,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
-                _log.Trace(m => m("Zu aktualisierende Clients werden abgerufen. (detection active) Parameter: {0}", string.Join("\n", products)));
+                _log.Trace(m => m("Zu aktualisierende Clients werden abgerufen. (detection active) Parameter: {0}", string.Join("\n", products ?? new string[0])));
 
                 return _serverSvcCore.GetUpdateableClientsDetecting(products);
             }
@@ -314,7 +311,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
-                _log.Trace(m => m("Zu installierende Clients werden abgerufen. Parameter: {0}", string.Join("\n", products)));
+                _log.Trace(m => m("Zu installierende Clients werden abgerufen. Parameter: {0}", string.Join("\n", products ?? new string[0])));
                 return _serverSvcCore.GetInstallableClients(products);
             }
             catch (Exception exception)
@@ -328,7 +325,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
-                _log.Trace(m => m("Zu installierende Clients werden abgerufen. (detection active) Parameter: {0}", string.Join("\n", products)));
+                _log.Trace(m => m("Zu installierende Clients werden abgerufen. (detection active) Parameter: {0}", string.Join("\n", products ?? new string[0])));
                 return _serverSvcCore.GetInstallableClientsDetecting(products);
             }
             catch (Exception exception)
@@ -342,7 +339,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
-                _log.Trace(m => m("Aktualisierbare Clients -> Status aktualisieren. Parameter: {0}", string.Join("\n", products)));
+                _log.Trace(m => m("Aktualisierbare Clients -> Status aktualisieren. Parameter: {0}", string.Join("\n", products ?? new string[0])));
                 _serverSvcCore.RefreshUpdateableClientsStatus(products);
             }
             catch (Exception exception)
@@ -355,7 +352,7 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             try
             {
-                _log.Trace(m => m("Installierbare Clients -> Status aktualisieren. Parameter: {0}", string.Join("\n", products)));
+                _log.Trace(m => m("Installierbare Clients -> Status aktualisieren. Parameter: {0}", string.Join("\n", products ?? new string[0])));
                 _serverSvcCore.RefreshInstallableClientsStatus(products);
             }
             catch (Exception exception)
