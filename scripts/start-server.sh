@@ -12,8 +12,9 @@
 #  - starts the stand-ins of the outside services: the Online License Service (stubs/OnlineLicenseService, refuses
 #    every request) on 127.0.0.1:31400, the PCSv2 API (stubs/PCSv2Api, its own data file) on 127.0.0.1:31401 and the
 #    mail service (stubs/MailService, stores each mail in $SELLEZO_STATE/mail) on 127.0.0.1:31404, the VVW API (stubs/VvwApi,
-#    its own data file) on 127.0.0.1:31402 and the download portal (stubs/DownloadPortal, the setups in $SELLEZO_STATE/setups)
-#    on 127.0.0.1:31403;
+#    its own data file) on 127.0.0.1:31402, the download portal (stubs/DownloadPortal, the setups in $SELLEZO_STATE/setups)
+#    on 127.0.0.1:31403 and the SMS gateway of the web app's SMS panel (stubs/SmsGateway, its own data file, the blacklist
+#    in $SELLEZO_STATE/sms) on 127.0.0.1:31405;
 #  - runs SYRATO.SELLEZO.ServerService.exe from its output folder; a key press ends it.
 # The settings are in SYRATO.config and SYRATO.SELLEZO.ServerService.exe.config next to the exe.
 set -eo pipefail
@@ -57,7 +58,7 @@ fi
 # The outside services the server calls, as stand-ins on the addresses SYRATO.config gives.
 STANDIN_PIDS=
 for standin in "OnlineLicenseService http://127.0.0.1:31400/" "PCSv2Api http://127.0.0.1:31401/" "MailService http://127.0.0.1:31404/" \
-               "VvwApi http://127.0.0.1:31402/" "DownloadPortal http://127.0.0.1:31403/ $SELLEZO_STATE/setups"; do
+               "VvwApi http://127.0.0.1:31402/" "DownloadPortal http://127.0.0.1:31403/ $SELLEZO_STATE/setups" "SmsGateway http://127.0.0.1:31405/"; do
   set -- $standin
   exe=$(ls -U stubs/$1/bin/{Release,Debug}/$1.exe 2>/dev/null | head -1 || true)
   [ -n "$exe" ] || { echo "stand-in $1 not built"; continue; }

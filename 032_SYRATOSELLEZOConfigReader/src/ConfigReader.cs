@@ -24,7 +24,7 @@ namespace SYRATO.SELLEZO.ConfigReader_
         /// </summary>
         public string SellezoConnectionString => _sellezoConnectionString ?? (_sellezoConnectionString = GetSellezoConnectionStringFromConfig());
 
-        public string SmsGatewayApiBaseUrl => "https://sms-gateway.example/";
+        public string SmsGatewayApiBaseUrl => TryGetAppSetting(_configuration, "SmsGatewayApiBaseUrl") ?? "https://sms-gateway.example/";
 
         public string SmsGatewayApiFunctionKey => "<SMS_GATEWAY_FUNCTION_KEY>";
 

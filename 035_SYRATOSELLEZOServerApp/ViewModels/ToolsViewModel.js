@@ -7,7 +7,8 @@ function ToolsViewModel() {
     self.isPingButtonEnabled = ko.pureComputed(function () { return $.trim(self.pingTarget()).length > 0; });
 }
 
-// Pings the target four times through the server (Syrato/Ping answers one line per ping, or null on failure).
+// Pings the target four times through the server (Syrato/Ping answers one line per ping, or an empty JSON null on
+// failure, which jQuery reports as a failed request).
 function sendPing(viewModel, url) {
     var target = $.trim(viewModel.pingTarget());
     var lines = [];
@@ -15,11 +16,12 @@ function sendPing(viewModel, url) {
     viewModel.pingResponseText("");
     var next = function (count) {
         if (count === 0) { viewModel.pingHeaderText("Ping an " + target + ":"); return; }
-        $.post(url, { host: target }).done(function (answer) {
-            lines.push(answer === null ? "Zeitüberschreitung oder unbekanntes Ziel." : answer);
+        var answered = function (answer) {
+            lines.push(answer ? answer : "Zeitüberschreitung oder unbekanntes Ziel.");
             viewModel.pingResponseText(lines.join("\n"));
             next(count - 1);
-        });
+        };
+        $.post(url, { host: target }).then(answered, function () { answered(null); });
     };
     next(4);
 }

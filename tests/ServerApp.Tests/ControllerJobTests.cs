@@ -316,7 +316,7 @@ namespace ServerApp.Tests
             var controller = new SmsServiceController(new SYRATO.SELLEZO.ConfigReader_.ConfigReader(StaticConfig.Configuration));
 
             Assert.Contains("osaId", (string)Json(controller.GetLogs(""))["ErrorMessage"]);
-            // The gateway's address (ConfigReader) is outside the loopback-only network of the tests.
+            // No SMS gateway (stand-in) runs outside the real-server tests.
             Assert.Equal("Der SMS-Dienst ist nicht erreichbar.", (string)Json(controller.GetUsageStatistics(Guid.NewGuid().ToString()))["ErrorMessage"]);
         }
 

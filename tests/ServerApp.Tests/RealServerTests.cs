@@ -70,6 +70,19 @@ namespace ServerApp.Tests
         }
 
         [Fact]
+        public void Sms_panel_reads_the_customers_registration_and_failed_messages_and_blacklists_him()
+        {
+            // The SMS gateway stand-in (started with the server) knows this customer from its data file.
+            var sms = new SmsServiceController(new SYRATO.SELLEZO.ConfigReader_.ConfigReader(StaticConfig.Configuration));
+            const string osaId = "3f6c2a10-5b7e-4c1d-9a2e-7d4b8e1f0a01";
+
+            Assert.True((bool)Json(sms.GetRegistrationById(osaId))["Object"]["Active"]);
+            Assert.Contains(Json(sms.GetLogs(osaId))["Object"], log => !(bool)log["Success"] && (string)log["Reason"] == "Empfänger nicht erreichbar");
+            Assert.True((bool)Json(sms.AddToBlackList(osaId))["Success"]);
+            Assert.False((bool)Json(sms.GetRegistrationById(osaId))["Object"]["Active"]);
+        }
+
+        [Fact]
         public void Licensing_page_shows_the_licence_services_refusal()
         {
             var refusal = Assert.ThrowsAny<FaultException>(() => new LicensingController(new LicenseServiceClient(), _svc, null).Index());
