@@ -2,7 +2,7 @@
 // the ManagementServiceHub, whose pushes become document events the pages listen to:
 //   hubConnectionEstablished, clientStatusChanged {machineName, process, status}, clientDataUpdated {machineName},
 //   taskEventRecordWritten {machineName}, userSessionsUpdated {machineName, userAccountsWithConnectionState},
-//   clientUpdated {machineName, clientData}, serviceRestartResult {machineName, result}.
+//   clientUpdated {machineName, clientData}, serviceRestartResult {machineName, serviceRestartResult}.
 
 // Values of SYRATO.SELLEZO.SharedContracts_.DataContracts.ClientStatus as the server sends them (numbers). A client
 // that can install is Online (the ClientService reports Online when connected and idle; the server sends no Ready).
@@ -115,7 +115,7 @@ $(function () {
         trigger("clientUpdated", { machineName: clientData && clientData.Client ? clientData.Client.MachineName : "", clientData: clientData });
     };
     client.serviceRestartResult = function (machineName, result) {
-        trigger("serviceRestartResult", { machineName: machineName, result: result });
+        trigger("serviceRestartResult", { machineName: machineName, serviceRestartResult: result });
         showSnackSidebarMessage("Dienstneustart", machineName + (result ? ": erfolgreich" : ": fehlgeschlagen"), null, result ? SnackSidebarMessageType.Success : SnackSidebarMessageType.Error);
     };
     client.messageReceived = function (user, message) { showSnackSidebarMessage(user, message); };
