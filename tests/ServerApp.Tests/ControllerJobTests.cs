@@ -95,6 +95,15 @@ namespace ServerApp.Tests
         }
 
         [Fact]
+        public void Tools_ping_answers_for_a_reachable_host_and_null_for_an_unknown_one()
+        {
+            var tools = new SyratoController(_backend.Client, new Discovery());
+
+            Assert.StartsWith("Ping an 127.0.0.1: Status = Success", (string)tools.Ping(" 127.0.0.1 ").Data);
+            Assert.Null(tools.Ping("kein-rechner.invalid").Data);
+        }
+
+        [Fact]
         public void Dashboard_counts_come_under_the_names_the_page_reads()
         {
             _backend.Svc.On("GetOverview", _ => new OverviewDto { UpdatesCount = 2, ClientsCount = 3, RolesCount = 1, UsersCount = 4 });
