@@ -86,6 +86,8 @@ namespace ServerService.Tests
             Assert.Contains("TESTPC02", names);
             var details = ServerApp(x => x.GetClientDetails("testpc01"));
             Assert.Equal("Test CPU", details.Client.Hardware.CpuName);
+            // A setup without SYRATO products: the page sends no product list, which means every product.
+            Assert.Contains("TESTPC01", ServerApp(x => x.GetInstallableClients(null)).Select(c => c.MachineName));
 
             ServerApp(x => x.DeleteClient("TESTPC02"));
             Assert.DoesNotContain("TESTPC02", ServerApp(x => x.GetClients()).Select(c => c.MachineName));
