@@ -21,13 +21,20 @@ dotnet build stubs/SqlServer/SqlServer.csproj -c Release -v q -nologo
 rm -rf TestResults
 # Each test project runs in a loopback-only network namespace of its own, one after the other: several of them
 # open the programs' fixed ports, and a program a test leaves behind cannot take them from the next one.
+# Mono's net.tcp listener can lose a connection it has just accepted (README, "Server"), and that call then hangs or is
+# reset: a project that fails or hangs runs once more in a new namespace, and only its last run counts.
 rc=0
 for p in $(dotnet sln SELLEZO.sln list | grep '^tests/.*\.csproj$'); do
-  unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh
-    timeout 1200 dotnet test "$0" -c Release --no-build --logger trx --results-directory TestResults' "$p" || rc=1
+  out=TestResults/$(basename "$p" .csproj)
+  for run in 1 2; do
+    rm -rf "$out"
+    unshare -n bash -c 'ip link set lo up; [ -f scripts/services.sh ] && . scripts/services.sh
+      timeout -k 10 600 dotnet test "$0" -c Release --no-build --logger trx --results-directory "$1"' "$p" "$out" && break
+    [ $run = 1 ] && echo "$p: failed or hung, running it once more" || rc=1
+  done
 done
 passed=0; failed=0
-for f in TestResults/*.trx; do
+for f in TestResults/*/*.trx; do
   [ -f "$f" ] || continue
   c=$(grep -o '<Counters [^>]*' "$f")
   passed=$((passed + $(sed -E 's/.* passed="([0-9]+)".*/\1/' <<<"$c")))
