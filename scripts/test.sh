@@ -21,8 +21,8 @@ dotnet build stubs/SqlServer/SqlServer.csproj -c Release -v q -nologo
 rm -rf TestResults
 # Each test project runs in a loopback-only network namespace of its own, one after the other: several of them
 # open the programs' fixed ports, and a program a test leaves behind cannot take them from the next one.
-# Mono's net.tcp listener can lose a connection it has just accepted (README, "Server"), and that call then hangs or is
-# reset: a project that fails or hangs runs once more in a new namespace, and only its last run counts.
+# Mono's net.tcp listener can miss a connection that arrives as it begins to wait (README, "Server"), and that call then
+# hangs: a project that fails or hangs runs once more in a new namespace, and only its last run counts.
 rc=0
 for p in $(dotnet sln SELLEZO.sln list | grep '^tests/.*\.csproj$'); do
   out=TestResults/$(basename "$p" .csproj)

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Security;
+using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -114,7 +116,11 @@ namespace SYRATO.SELLEZO.Communication_
             {
                 var elements = base.CreateBindingElements();
                 if (PipeOverLoopbackTcp)
+                {
                     elements.Remove(elements.Find<TransactionFlowBindingElement>());
+                    var transport = elements.Find<TcpTransportBindingElement>();
+                    elements[elements.IndexOf(transport)] = new MonoTcpTransportBindingElement(transport);
+                }
                 return elements;
             }
         }
@@ -141,7 +147,7 @@ namespace SYRATO.SELLEZO.Communication_
             return customBinding;
         }
 
-        private class LoopbackPipeTransportBindingElement : TcpTransportBindingElement
+        private class LoopbackPipeTransportBindingElement : MonoTcpTransportBindingElement
         {
             public LoopbackPipeTransportBindingElement(TcpTransportBindingElement elementToBeCloned)
                 : base(elementToBeCloned)
@@ -151,6 +157,35 @@ namespace SYRATO.SELLEZO.Communication_
             public override string Scheme => LoopbackPipeScheme;
 
             public override BindingElement Clone() => new LoopbackPipeTransportBindingElement(this);
+        }
+
+        /// <summary>
+        /// Mono's TCP channel listener keeps the channels it accepted in a list and compares each connection it accepts
+        /// next with their sockets; a channel closing meanwhile (its socket disposed, still in the list) makes that throw,
+        /// and the new connection is dropped unread: its call hangs or is reset. Its listeners get a list that keeps nothing.
+        /// </summary>
+        private class MonoTcpTransportBindingElement : TcpTransportBindingElement
+        {
+            public MonoTcpTransportBindingElement(TcpTransportBindingElement elementToBeCloned)
+                : base(elementToBeCloned)
+            {
+            }
+
+            public override BindingElement Clone() => new MonoTcpTransportBindingElement(this);
+
+            public override IChannelListener<TChannel> BuildChannelListener<TChannel>(BindingContext context)
+            {
+                var listener = base.BuildChannelListener<TChannel>(context);
+                listener.GetType().GetField("accepted_channels", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(listener, new KeepNothing<TChannel>());
+                return listener;
+            }
+        }
+
+        private class KeepNothing<T> : SynchronizedCollection<T>
+        {
+            protected override void InsertItem(int index, T item)
+            {
+            }
         }
     }
 }
