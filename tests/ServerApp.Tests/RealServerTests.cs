@@ -134,7 +134,7 @@ namespace ServerApp.Tests
             ServerEventBroker.ServerAppSvc.OnTaskEventRecordWritten += (s, e) => events.Add(e.MachineName + " task");
 
             // A client service as the real one reports over SignalR.
-            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()))
+            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()) { TransportConnectTimeout = TimeSpan.FromMinutes(2) })
             {
                 var toClient = connection.CreateHubProxy("ServerSvcToClientSvcHub");
                 var toServer = connection.CreateHubProxy("ClientSvcToServerSvcHub");

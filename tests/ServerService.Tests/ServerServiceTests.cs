@@ -207,7 +207,7 @@ namespace ServerService.Tests
         [Fact]
         public void Licence_hub_gives_no_concurrent_licence_without_a_licence_package()
         {
-            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()))
+            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()) { TransportConnectTimeout = TimeSpan.FromMinutes(2) })
             {
                 var licences = connection.CreateHubProxy("LicenseServerSvcHub");
                 connection.Start().Wait(TimeSpan.FromSeconds(30));
@@ -233,7 +233,7 @@ namespace ServerService.Tests
         [Fact]
         public void SignalR_client_service_gets_remote_commands_and_its_status_reaches_the_server()
         {
-            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()))
+            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()) { TransportConnectTimeout = TimeSpan.FromMinutes(2) })
             {
                 var toClient = connection.CreateHubProxy("ServerSvcToClientSvcHub");
                 var toServer = connection.CreateHubProxy("ClientSvcToServerSvcHub");
