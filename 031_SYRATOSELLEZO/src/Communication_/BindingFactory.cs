@@ -176,7 +176,8 @@ namespace SYRATO.SELLEZO.Communication_
             public override IChannelListener<TChannel> BuildChannelListener<TChannel>(BindingContext context)
             {
                 var listener = base.BuildChannelListener<TChannel>(context);
-                listener.GetType().GetField("accepted_channels", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(listener, new KeepNothing<TChannel>());
+                listener.GetType().GetField("accepted_channels", BindingFlags.Instance | BindingFlags.NonPublic)
+                    ?.SetValue(listener, new KeepNothing<TChannel>());
                 return listener;
             }
         }
