@@ -51,10 +51,14 @@ namespace ServerApp.Tests
         }
 
         [Fact]
-        public void Contact_addresses_are_kept_with_the_osa_registration_and_read_back()
+        public void Before_the_osa_registration_application_info_shows_the_sellezo_id_and_contact_addresses_wait_for_it()
         {
             Sql("DELETE FROM sellezo.OsaRegistrations");
             var contact = new ContactController(_svc);
+
+            // An unregistered installation: the SELLEZO id and an empty OSA id.
+            var ids = ((ApplicationInfoViewModel)((ViewResult)new ApplicationInfoController(_svc).Index()).Model).OsaSellezoDto;
+            Assert.Equal((ServerFixture.SellezoId, Guid.Empty), (ids.SellezoId, ids.OsaId));
 
             // Without a registration the server has nothing to keep the addresses with.
             Assert.True((bool)Json(contact.SaveEmail("chef@muster.de", "technik@muster.de", "updates@muster.de"))["Success"]);
@@ -88,7 +92,7 @@ namespace ServerApp.Tests
         {
             var refusal = Assert.ThrowsAny<FaultException>(() => new LicensingController(new LicenseServiceClient(), _svc, null).Index());
 
-            Assert.StartsWith("Der Rechner konnte nicht eindeutig identifiziert werden", refusal.Message);
+            Assert.Equal("Es steht kein Lizenzpaket zur Verfügung, oder das Lizenzpaket ist ungültig.", refusal.Message);
         }
 
         [Fact]

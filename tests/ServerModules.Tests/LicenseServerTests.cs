@@ -85,9 +85,10 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
             _container.LoadModules(Path.GetDirectoryName(typeof(LicenseServerTests).Assembly.Location), "SYRATO.EvsaNex.dll");
             var licenses = _container.GetInstance<ILicenseService>();
 
-            // The fingerprint needs WMI, which Mono lacks.
+            // The OSA id can't be read (the SELLEZO database does not answer).
+            _queries.Setup(x => x.Process(It.IsAny<GetOsaRegistrationQuery>())).Throws(new InvalidOperationException("Keine Verbindung zur Datenbank."));
             var refused = Assert.Throws<FaultException>(() => licenses.GetLicenseInfos());
-            Assert.StartsWith("Der Rechner konnte nicht eindeutig identifiziert werden (", refused.Message);
+            Assert.Equal("Der Rechner konnte nicht eindeutig identifiziert werden (Keine Verbindung zur Datenbank.)", refused.Message);
         }
 
         [Fact]

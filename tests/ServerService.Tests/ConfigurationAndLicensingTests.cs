@@ -43,7 +43,7 @@ namespace ServerService.Tests
         /// <summary>The customer's registration, which the licence service and every transmission name the site by.</summary>
         internal static void EnsureOsaRegistration()
         {
-            if (ServerApp(x => x.GetOsaRegistration()) == null)
+            if (ServerApp(x => x.GetOsaRegistration()).Osa == Guid.Empty)
                 ServerApp(x => x.SaveOsaRegistration(new OsaRegistration { Osa = Guid.NewGuid(), Name = "Autohaus Test", Street = "Hauptstr. 1", Postal = "8010", City = "Graz" }));
         }
 

@@ -149,7 +149,7 @@ INSERT INTO WPTRessGroups VALUES (1, 1, -225), (1, 2, -925);");
 
                 // Integrity check and backup are recent: the VCS database (default connection 9000) is ready for an update.
                 // The report carries the OSA id, so the installation is registered (as the OSA registration job does).
-                if (ServerApp(x => x.GetOsaRegistration()) == null)
+                if (ServerApp(x => x.GetOsaRegistration()).Osa == Guid.Empty)
                     ServerApp(x => x.SaveOsaRegistration(new OsaRegistration { Osa = Guid.NewGuid(), Name = "Autohaus Test", Street = "Hauptstr. 1", Postal = "8010", City = "Graz" }));
                 var ready = ServerApp(x => x.CheckServerUpdateReadyStatus()).Single(r => Is(r.DatabaseName, "H21Vcs"));
                 Assert.True(ready.Ready, ready.DbccText + " " + ready.BackupStatusText);

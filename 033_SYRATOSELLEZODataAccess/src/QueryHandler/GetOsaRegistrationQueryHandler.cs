@@ -7,7 +7,8 @@ using SYRATO.SELLEZO.OperationContracts_.Context;
 namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
 {
     /// <summary>
-    /// Returns the one stored registration, or null when the server is not registered yet.
+    /// Returns the one stored registration, or an empty one (Osa = Guid.Empty, the texts empty) when the server is not
+    /// registered yet: its callers read the fields without a null check.
     /// </summary>
     public class GetOsaRegistrationQueryHandler : IQueryHandler<GetOsaRegistrationQuery, SharedContracts_.DataContracts.OsaRegistration>
     {
@@ -25,7 +26,13 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
                 var row = context.OsaRegistration.FirstOrDefault();
                 if (row == null)
                 {
-                    return null;
+                    return new SharedContracts_.DataContracts.OsaRegistration
+                    {
+                        Name = string.Empty,
+                        Street = string.Empty,
+                        Postal = string.Empty,
+                        City = string.Empty
+                    };
                 }
 
                 return new SharedContracts_.DataContracts.OsaRegistration
