@@ -236,6 +236,20 @@ namespace ServerApp.Tests
         }
 
         [Fact]
+        public void Sql_maintenance_log_gives_each_entrys_database_under_the_name_the_log_table_reads()
+        {
+            _backend.Svc.On("GetSqlMaintenanceLogEntries", _ => new[]
+            {
+                new LogEntrySqlMaintenance { Type = LogTypeSqlMaintenance.Info, Message = "Ende 'Full' backup", DatabaseName = "SRV VCS", Time = DateTime.Today },
+                new LogEntrySqlMaintenance { Type = LogTypeSqlMaintenance.Error, Message = "DBCC fehlgeschlagen", DatabaseName = "SRV TCS", Time = DateTime.Today }
+            });
+
+            var rows = Json(new SqlMaintenanceController(_backend.Client).GetSqlMaintenanceLogEntries())["Object"];
+
+            Assert.Equal(new[] { "Info SRV VCS", "Error SRV TCS" }, rows.Select(x => (string)x["Type"] + " " + (string)x["DatabaseName"]));
+        }
+
+        [Fact]
         public void User_tree_gives_named_fields_not_tuple_items()
         {
             var id = Guid.NewGuid();

@@ -10,6 +10,8 @@ using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using ServerService.Tests;
 using SYRATO.ConnectionInfoServiceShared.DataContracts;
+using SYRATO.PCSv2Clients.ApiClient;
+using SYRATO.PCSv2Clients.ApiRestClient_;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.ServerApp_;
 using SYRATO.SELLEZO.ServerApp_.Controllers;
@@ -17,6 +19,7 @@ using SYRATO.SELLEZO.ServerApp_.EventBroker;
 using SYRATO.SELLEZO.ServerApp_.Models;
 using SYRATO.SELLEZO.ServerApp_.Services;
 using SYRATO.SELLEZO.ServerApp_.ViewModels;
+using SYRATO.SELLEZO.ServerComponents_;
 using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using Xunit;
 
@@ -154,6 +157,31 @@ namespace ServerApp.Tests
                     seen.Remove(e);
                 Assert.Empty(seen);
             }
+        }
+
+        [Fact]
+        public void Update_assistant_finds_an_installation_at_or_above_the_cash_terminal_reset_threshold_of_pcsv2()
+        {
+            // The thresholds come from the PCSv2 API stand-in (VCS 2.81.0.0); each client reports its VCS as a client service does.
+            var pcs = new PCSv2Client(new ApiRestClient(new SYRATO.PCSv2Clients.ApiRestClient_.ConfigAccess(StaticConfig.Configuration)));
+            var assistant = new UpdateAssistentController(_svc, pcs, null, new ProductInfoManager(pcs, new LicenseServiceClient()));
+            var answers = new System.Collections.Generic.List<object>();
+            using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()) { TransportConnectTimeout = TimeSpan.FromMinutes(2) })
+            {
+                var toServer = connection.CreateHubProxy("ClientSvcToServerSvcHub");
+                var toClient = connection.CreateHubProxy("ServerSvcToClientSvcHub");
+                connection.Start().Wait(TimeSpan.FromSeconds(30));
+                foreach (var (machine, version) in new[] { ("KASSE01", "2.80.0.1"), ("KASSE02", "2.81.0.0") })
+                {
+                    toClient.Invoke("RegisterClient", machine).Wait();
+                    toServer.Invoke("SendClient", new ClientDto { MachineName = machine, OsName = "Microsoft Windows 10 Pro", Network = new NetworkDto { IpAddress = "127.0.0.1" },
+                        TaskEventLog = new System.Collections.Generic.List<TaskEventRecordDto>(),
+                        Software = new System.Collections.Generic.List<SoftwareDtoWithInstallPath> { new SoftwareDtoWithInstallPath { Name = "VCS", Publisher = "SYRATO EDV Ing. Büro GmbH", Version = version } } }).Wait();
+                    answers.Add(((JsonResult)assistant.OneInstallationWithThresholdVersionOrHigherExists()).Data);
+                }
+            }
+
+            Assert.Equal(new object[] { false, true }, answers);
         }
 
         [Fact]

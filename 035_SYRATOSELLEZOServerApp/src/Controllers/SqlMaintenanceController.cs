@@ -39,7 +39,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                 {
                     Type = e.Type.ToString(),
                     Message = e.Message,
-                    Database = e.DatabaseName,
+                    DatabaseName = e.DatabaseName,
                     Time = e.Time
                 });
 
