@@ -135,7 +135,8 @@ namespace SYRATO.SELLEZO.ServerModules.Tests
             {
                 worker.Stop();
             }
-            Assert.True(scheduler.IsShutdown);
+            // Stop starts Quartz's shutdown and does not wait for it.
+            Assert.True(SpinWait.SpinUntil(() => scheduler.IsShutdown, TimeSpan.FromSeconds(10)));
         }
 
         [Fact]
