@@ -57,12 +57,12 @@ namespace ServerService.Tests
         }
 
         [Fact]
-        public void Auto_update_check_at_start_without_an_osa_id_leaves_the_versions_at_zero_and_downloads_nothing()
+        public void Auto_update_check_at_start_without_an_osa_registration_is_refused_by_the_portal_and_downloads_nothing()
         {
-            // The fixture's server starts on a new database: the check at start finds no OSA id, so it does not ask the
-            // portal, and the newest versions stay 0.0.0.0; nothing is downloaded into the file store.
-            Assert.Contains("[SYRATO.SELLEZO.ServerComponents_.AutoUpdateManager.CheckForNewVersion] CheckForNewVersion nicht erfolgreich.", _server.Log);
-            Assert.DoesNotContain("GetNewestClientAndServerVersion", Stored("DownloadPortal.log"));
+            // The fixture's server starts on a new database: the check at start asks the portal with the empty OSA id, the
+            // portal refuses it, and the newest versions stay 0.0.0.0; nothing is downloaded into the file store.
+            Assert.Contains("GET /GetNewestClientAndServerVersion?osaId=00000000-0000-0000-0000-000000000000&sellezoId=" + SellezoId, Stored("DownloadPortal.log"));
+            Assert.Contains("[SYRATO.SELLEZO.ServerComponents_.AutoUpdateManager.CheckForNewVersion] Die automatische Aktualisierung wurde nicht freigeschalten.", _server.Log);
             Assert.DoesNotContain(ServerApp(x => x.GetFiles()), f => f.SyratoProducts.Any(p => p.StartsWith("SELLEZO")));
         }
 
