@@ -145,6 +145,17 @@ namespace ServerService.Tests
         }
 
         [Fact]
+        public void Authentication_checks_the_password_of_a_sellezo_user_over_rest()
+        {
+            var id = ServerApp(x => x.AddUser(new UserDto { Username = "carla", Password = "Richtig-1", Salutation = "Frau", PreName = "Carla", LastName = "Test", UserLanguage = "de" }));
+            var auth = new SYRATO.AuthenticationClientRest.Components.AuthenticationClientRest(ServiceAddresses.AuthenticationServiceHttpsUri);
+
+            Assert.True(auth.VerifyPassword("carla", "Richtig-1"));
+            Assert.False(auth.VerifyPassword("carla", "Falsch-1"));
+            ServerApp(x => x.RemoveUser(id));
+        }
+
+        [Fact]
         public void File_service_answers_over_streamed_tcp_and_refuses_an_unsigned_setup()
         {
             var files = ChannelFactoryBuilder.GetTcpStreamingFactory<IFileSvc>(ServiceAddresses.FileServiceTcpUri);

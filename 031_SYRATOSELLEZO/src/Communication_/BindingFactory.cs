@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Security;
 using System.Reflection;
+using System.Runtime.Serialization.Json;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.ServiceModel.Web;
 using System.Xml;
 
 namespace SYRATO.SELLEZO.Communication_
@@ -145,6 +149,60 @@ namespace SYRATO.SELLEZO.Communication_
             var customBinding = new CustomBinding(binding);
             customBinding.Elements.Remove<TransactionFlowBindingElement>();
             return customBinding;
+        }
+
+        /// <summary>
+        /// Mono's webHttp dispatcher reads a wrapped request body as one parameter and fails at the next one ("'Element' is an
+        /// invalid XmlNodeType"), so the operation is never called. Under Mono the operations with a wrapped request read a
+        /// JSON body into their parameters by name.
+        /// </summary>
+        public class WrappedJsonWebHttpBehavior : WebHttpBehavior
+        {
+            protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription operation,
+                ServiceEndpoint endpoint)
+            {
+                var formatter = base.GetRequestDispatchFormatter(operation, endpoint);
+                var bodyStyle = operation.Behaviors.Find<WebInvokeAttribute>()?.BodyStyle;
+                var wrapped = bodyStyle == WebMessageBodyStyle.Wrapped || bodyStyle == WebMessageBodyStyle.WrappedRequest;
+                return PipeOverLoopbackTcp && wrapped
+                    ? new WrappedJsonRequestFormatter(operation.Messages[0].Body.Parts, formatter)
+                    : formatter;
+            }
+        }
+
+        private class WrappedJsonRequestFormatter : IDispatchMessageFormatter
+        {
+            private readonly MessagePartDescriptionCollection _parts;
+            private readonly IDispatchMessageFormatter _formatter;
+
+            public WrappedJsonRequestFormatter(MessagePartDescriptionCollection parts, IDispatchMessageFormatter formatter)
+            {
+                _parts = parts;
+                _formatter = formatter;
+            }
+
+            public void DeserializeRequest(Message message, object[] parameters)
+            {
+                var bodyFormat = message.Properties[WebBodyFormatMessageProperty.Name] as WebBodyFormatMessageProperty;
+                if (bodyFormat?.Format != WebContentFormat.Json)
+                {
+                    _formatter.DeserializeRequest(message, parameters);
+                    return;
+                }
+                var reader = message.GetReaderAtBodyContents();
+                reader.ReadStartElement("root");
+                while (reader.IsStartElement())
+                {
+                    var part = _parts.FirstOrDefault(x => x.Name == reader.LocalName);
+                    if (part == null)
+                        reader.Skip();
+                    else
+                        parameters[part.Index] = new DataContractJsonSerializer(part.Type, part.Name).ReadObject(reader);
+                }
+            }
+
+            public Message SerializeReply(MessageVersion messageVersion, object[] parameters, object result) =>
+                _formatter.SerializeReply(messageVersion, parameters, result);
         }
 
         private class LoopbackPipeTransportBindingElement : MonoTcpTransportBindingElement

@@ -534,7 +534,7 @@ namespace SYRATO.SELLEZO.ServerService_
         /// </summary>
         private WebHttpBehavior GetWebHttpsBehavior()
         {
-            var webHttpsBehavior = new WebHttpBehavior
+            var webHttpsBehavior = new BindingFactory.WrappedJsonWebHttpBehavior
             {
                 HelpEnabled = true,
                 DefaultOutgoingRequestFormat = WebMessageFormat.Json,
