@@ -177,6 +177,8 @@ namespace ServerApp.Tests
                     toServer.Invoke("SendClient", new ClientDto { MachineName = machine, OsName = "Microsoft Windows 10 Pro", Network = new NetworkDto { IpAddress = "127.0.0.1" },
                         TaskEventLog = new System.Collections.Generic.List<TaskEventRecordDto>(),
                         Software = new System.Collections.Generic.List<SoftwareDtoWithInstallPath> { new SoftwareDtoWithInstallPath { Name = "VCS", Publisher = "SYRATO EDV Ing. Büro GmbH", Version = version } } }).Wait();
+                    // The hub hands the client on to the server's own connection; it is known once the server lists it.
+                    Assert.True(SpinWait.SpinUntil(() => _svc.GetClients().Any(c => c.MachineName == machine), TimeSpan.FromSeconds(30)));
                     answers.Add(((JsonResult)assistant.OneInstallationWithThresholdVersionOrHigherExists()).Data);
                 }
             }
