@@ -163,7 +163,7 @@ namespace ServerApp.Tests
         public void Update_assistant_finds_an_installation_at_or_above_the_cash_terminal_reset_threshold_of_pcsv2()
         {
             // The thresholds come from the PCSv2 API stand-in (VCS 2.81.0.0); each client reports its VCS as a client service does.
-            var pcs = new PCSv2Client(new ApiRestClient(new SYRATO.PCSv2Clients.ApiRestClient_.ConfigAccess(StaticConfig.Configuration)));
+            var pcs = new PCSv2Client(new ApiRestClient(new ConfigAccess(StaticConfig.Configuration)));
             var assistant = new UpdateAssistentController(_svc, pcs, null, new ProductInfoManager(pcs, new LicenseServiceClient()));
             var answers = new System.Collections.Generic.List<object>();
             using (var connection = new HubConnection(ServiceAddresses.SignalRServerUri.ToString()) { TransportConnectTimeout = TimeSpan.FromMinutes(2) })
