@@ -101,7 +101,7 @@ namespace SYRATO.MssqlMaintenance.Backup
             SwitchMaintenanceDatabaseToSimple(sqlInstanceInformation.SysAdminConnectionToHost, maintenanceDbName);
 
             // 2. Recoverymodes der Datenbanken auf Volle SqlBackupInformation stellen und ggf. Sofortbackup für neue Datenbanken durchführen
-            _log.Trace(m => m("Modify recovery model and create initial backup for the following databases {0} of instance {1} if nescessary...", sqlInstanceInformation.Databases.Aggregate((a, b) => a + ", " + b), sqlInstanceInformation.Hostname + (string.IsNullOrWhiteSpace(sqlInstanceInformation.Instance) ? string.Empty : "/" + sqlInstanceInformation.Instance)));
+            _log.Trace(m => m("Modify recovery model and create initial backup for the following databases {0} of instance {1} if nescessary...", string.Join(", ", sqlInstanceInformation.Databases), sqlInstanceInformation.Hostname + (string.IsNullOrWhiteSpace(sqlInstanceInformation.Instance) ? string.Empty : "/" + sqlInstanceInformation.Instance)));
             PrepareDatabasesOnHostForMaintenance(sqlInstanceInformation.SysAdminConnectionToHost, maintenanceDbName, sqlInstanceInformation.Databases, backupInformations, sqlInstanceInformation.Hostname + (string.IsNullOrWhiteSpace(sqlInstanceInformation.Instance) ? string.Empty : "/" + sqlInstanceInformation.Instance));
         }
 
