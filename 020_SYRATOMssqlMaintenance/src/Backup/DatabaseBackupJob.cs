@@ -36,18 +36,15 @@ namespace SYRATO.MssqlMaintenance.Backup
             // Parameters are built eagerly with ToList, so a bad connection string or database
             // list throws here, before any backup starts.
             var backupParameters = serverInstances.Select(x => BackupParameter.Create(mergedJobDataMap.GetAdminConnection(x), maintenanceDatabase, backupType, mergedJobDataMap.GetDatabasesToMaintain(x))).ToList();
-            return Task.Run(() =>
+            return Task.WhenAll(backupParameters.Select(instance =>
             {
-                backupParameters.ForEach(instance =>
+                // Each instance backs up on its own task; the returned task completes when
+                // all of them do and carries their exceptions to Quartz.
+                return Task.Run(() =>
                 {
-                    // Each instance backs up on its own task that nobody awaits, so the returned
-                    // task finishes before the backups do and their exceptions never reach Quartz.
-                    Task.Run(() =>
-                    {
-                        this._backupHandler.BackupDatabases(instance);
-                    });
+                    this._backupHandler.BackupDatabases(instance);
                 });
-            });
+            }));
         }
     }
 }
