@@ -108,9 +108,15 @@ namespace SYRATO.MssqlMaintenance
             // While set, a concurrent Stop waits here instead of shutting down a half-built
             // schedule.
             _starting = true;
-            _log.Info(m => m("Schedule SQL-Server backup jobs..."));
-            ScheduleMaintenanceJobs();
-            _starting = false;
+            try
+            {
+                _log.Info(m => m("Schedule SQL-Server backup jobs..."));
+                ScheduleMaintenanceJobs();
+            }
+            finally
+            {
+                _starting = false;
+            }
 
             _running = true;
             _log.Info(m => m("Backup jobs for Sql-Server scheduled successfully."));
