@@ -175,9 +175,8 @@ WriteLiteral("&sellezoId=");
             
             #line default
             #line hidden
-// The &nbsp; sits inside the span. jQuery's text() returns it as U+00A0, so the copied query ends
-// with that character.
-WriteLiteral("&nbsp;</span>\r\n                <a");
+// The &nbsp; sits after the span, so jQuery's text() returns only the query itself.
+WriteLiteral("</span>&nbsp;\r\n                <a");
 
 // The copy script finds this button and the query span by id, so both ids must stay unique and
 // unchanged.
