@@ -918,6 +918,8 @@ WriteLiteral(@"'.toLowerCase();
                     localStorage.removeItem(x.MachineName + 'failedUpdateCount');
                     viewModel.hasFailedUpdate(false);
                     if (x.Updates !== void(0)) viewModel.updatesTooltipText(x.Updates.map(u => u.Alias).join(""\n""));
+                    viewModel.updateInProgess(false);
+                    localStorage.removeItem(x.MachineName + 'updateInProgress');
 
 
                     if (updatesInProgress) {
