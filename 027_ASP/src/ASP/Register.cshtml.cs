@@ -120,28 +120,29 @@ WriteLiteral("\",\r\n                                            data: formSeria
 "rm();\r\n                                            if (data.Success === true) {\r\n  " +
 "                                              $.post({\r\n                          " +
 "                              url: \"");
-// The local save is sent with the same serialized data but is not awaited or checked; the success
-// dialog appears whatever this request returns.
+// The local save is sent with the same serialized data; the success dialog appears only after
+// this request has completed.
 Write(Url.Action("SaveOsaRegistration", "Home"));
 WriteLiteral("\",\r\n                                                    data: formSeria" +
-"lized\r\n                                                });\r\n                   " +
+"lized\r\n                                                }).done(function() {\r\n                   " +
 "                             BootstrapDialog.alert(\"Kunde wurde erfolgreich regis" +
 "triert.\", function() {\r\n                                                    var" +
 " homeUrl = \"");
-// Redirect happens only after the user closes the success dialog. Because the local save is not
-// awaited, the navigation can begin while that request is still pending.
+// Redirect happens only after the user closes the success dialog. Because the dialog waits for the
+// local save, the navigation begins only after that request has finished.
 Write(Url.Action("Index", "Home"));
 WriteLiteral("\";\r\n                                                    window.location.href" +
-" = homeUrl;\r\n                                                });\r\n\r\n             " +
+" = homeUrl;\r\n                                                });\r\n                                                }).fail(function(xhr, status, error) {\r\n                                                    console.log(error);\r\n                                                });\r\n\r\n             " +
 "                               } else {\r\n                                          " +
 "      console.log(data.ErrorMessage);\r\n                                           " +
 " }\r\n                                        })\r\n                                  " +
 "      .fail(function(xhr, status, error) {\r\n                                      " +
 "      console.log(error);\r\n                                        });\r\n        " +
 "                        }\r\n                            });\r\n                    " +
-"    }\r\n                    });\r\n            } else {\r\n                $(\"#lo" +
+"    } else {\r\n                        $(\"#loading5dots\").removeClass(\"loading5dots-container\");\r\n                        $(\"#loading5dots\").hide();\r\n                    " +
+"    }\r\n                    })\r\n                    .fail(function () {\r\n                        $(\"#loading5dots\").removeClass(\"loading5dots-container\");\r\n                        $(\"#loading5dots\").hide();\r\n                    });\r\n            } else {\r\n                $(\"#lo" +
 "ading5dots\").removeClass(\"loading5dots-container\");\r\n                $(\"#loadin" +
-"g5dots\").hide();\r\n            }\r\n        });\r\n</script>\r\n");
+"g5dots\").hide();\r\n            }\r\n        })\r\n        .fail(function () {\r\n            $(\"#loading5dots\").removeClass(\"loading5dots-container\");\r\n            $(\"#loading5dots\").hide();\r\n        });\r\n</script>\r\n");
 });
 
         }
