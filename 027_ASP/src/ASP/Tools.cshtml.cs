@@ -551,7 +551,7 @@ WriteLiteral("\");\r\n" +
 "            }\r\n" +
 "\r\n" +
 "            async function ensureEtiToken(etiConnection) {\r\n" +
-"                const ifrm = $(`<iframe src=\"${etiConnection}\" width=\"0\" height=\"0\"><iframe/>`);\r\n" +
+"                const ifrm = $(`<iframe src=\"${toHttp(etiConnection)}\" width=\"0\" height=\"0\"><iframe/>`);\r\n" +
 "                $(document.body).append(ifrm);\r\n" +
 "                await Promise.delay(2000);\r\n" +
 "                ifrm.remove();\r\n" +
