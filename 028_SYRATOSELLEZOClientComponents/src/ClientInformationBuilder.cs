@@ -134,12 +134,13 @@ public class ClientInformationBuilder : IClientInformationBuilder
     }
 
     /// <summary>
-    /// Writes the named resource to the temp folder, overwriting any earlier copy, then runs it and
+    /// Writes the named resource to a new folder of its own in the temp folder, then runs it and
     /// waits without a timeout.
     /// </summary>
     private bool CheckRegAsmExeRunnable(string filename)
     {
-        var tempPath = Path.GetTempPath();
+        var tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(tempPath);
         var tempFlleName = Path.Combine(tempPath, filename);
         WriteResourceToFile(filename, Path.Combine(tempPath, filename));
         var proc = new Process
