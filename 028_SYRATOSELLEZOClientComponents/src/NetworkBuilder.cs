@@ -60,9 +60,9 @@ public class NetworkBuilder : INetworkBuilder
         {
             throw new Exception("Die Netzwerkinformationen konnten nicht ermittelt werden.");
         }
-        // SingleOrDefault returns null when there are several matches, so with more than one
+        // The value is null when there are several matches, so with more than one
         // candidate the first is used and a warning is logged.
-        var singleOrDefault = currentIpProperty.SingleOrDefault();
+        var singleOrDefault = currentIpProperty.Length == 1 ? currentIpProperty[0] : null;
         if (singleOrDefault is null)
         {
             _log.Warn(m => m("Die Netzwerkinformationen konnten nicht eindeutig ermittelt werden.\n " +
