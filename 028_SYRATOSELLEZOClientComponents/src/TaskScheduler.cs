@@ -105,9 +105,9 @@ namespace SYRATO.SELLEZO.ClientComponents_
             {
                 if(!TasksToWatch.Any()) return;
 
-                // Stopping a task does not change TasksToWatch, so enumerating the list directly
-                // is fine here. Cleanup only happens later, through the event handler.
-                foreach (var taskname in TasksToWatch)
+                // The event handler may remove names from TasksToWatch while stopping, so the
+                // loop runs over a copy. Cleanup happens through the event handler.
+                foreach (var taskname in TasksToWatch.ToArray())
                 {
                     var task = TaskService.Instance.GetTask(taskname);
                     if (task == null)
@@ -302,7 +302,7 @@ namespace SYRATO.SELLEZO.ClientComponents_
             // Tasks created by this class carry the Update or Install prefix and are excluded.
             // Only other tasks whose account contains KSRSMC, compared case-insensitively, are
             // returned.
-            return TaskService.Instance.AllTasks.Where(x => x.Definition.Principal.Account.Contains("KSRSMC", StringComparison.CurrentCultureIgnoreCase) && !x.Name.StartsWith("SYRATO_Update_") && !x.Name.StartsWith("SYRATO_Install_")).Select(x =>
+            return TaskService.Instance.AllTasks.Where(x => x.Definition.Principal.Account?.Contains("KSRSMC", StringComparison.CurrentCultureIgnoreCase) == true && !x.Name.StartsWith("SYRATO_Update_") && !x.Name.StartsWith("SYRATO_Install_")).Select(x =>
             {
                 _log.Trace(m=>m("Aufgabe: {0} ist auf den KSRSMC User eingerichtet.", x.Name));
                 return x.Name;
