@@ -114,6 +114,7 @@ namespace SYRATO.SELLEZO.Communication_
               catch (Exception)
               {
                 // fallback for networks without internet connection
+                socket.EnableBroadcast = true;
                 socket.Connect("255.255.255.255", 65530);
               }
 
