@@ -81,14 +81,20 @@ namespace SYRATO.SELLEZO.Communication_
             if (_retryingToConnect)
                 throw new RetryingToConnectException();
 
-            Policy.Handle<EndpointNotFoundException>().RetryForever(exception =>
+            try
             {
-                _retryingToConnect = true;
-                var log = LogManager.GetLogger<ChannelFactoryBuilder>();
-                log.Warn(m => m("Der SELLEZO Server-Dienst konnte nicht gefunden werden. Erneuter Versuch in 5 Minuten."));
-                Task.Delay(TimeSpan.FromMinutes(5)).Wait();
-            }).Execute(() => address = FindEndpointAddress<T>());
-            _retryingToConnect = false;
+                Policy.Handle<EndpointNotFoundException>().RetryForever(exception =>
+                {
+                    _retryingToConnect = true;
+                    var log = LogManager.GetLogger<ChannelFactoryBuilder>();
+                    log.Warn(m => m("Der SELLEZO Server-Dienst konnte nicht gefunden werden. Erneuter Versuch in 5 Minuten."));
+                    Task.Delay(TimeSpan.FromMinutes(5)).Wait();
+                }).Execute(() => address = FindEndpointAddress<T>());
+            }
+            finally
+            {
+                _retryingToConnect = false;
+            }
             return address;
         }
 
