@@ -37,10 +37,10 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler.VCS
                     var city = command.VcsCompanyDescription.City;
                     var postalCode = command.VcsCompanyDescription.PostalCode;
                     var street = command.VcsCompanyDescription.Street;
-                    cmd.Parameters.AddWithValue("companyDescription", companyDescription);
-                    cmd.Parameters.AddWithValue("city", city);
-                    cmd.Parameters.AddWithValue("postalCode", postalCode);
-                    cmd.Parameters.AddWithValue("street", street);
+                    cmd.Parameters.AddWithValue("companyDescription", companyDescription ?? string.Empty);
+                    cmd.Parameters.AddWithValue("city", city ?? string.Empty);
+                    cmd.Parameters.AddWithValue("postalCode", postalCode ?? string.Empty);
+                    cmd.Parameters.AddWithValue("street", street ?? string.Empty);
                     cmd.ExecuteNonQuery();
                 }
             }
