@@ -70,7 +70,9 @@ namespace SYRATO.SELLEZO.DataAccess_.Migrations
                 .PrimaryKey(t => t.Id);
             
             AddColumn("sellezo.UserRoles", "Role_Name", c => c.String(nullable: false, maxLength: 100));
+            Sql("UPDATE ur SET ur.Role_Name = r.Name FROM sellezo.UserRoles ur INNER JOIN sellezo.Roles r ON r.Id = ur.Role_Id");
             AddColumn("sellezo.RolePermissions", "RoleName", c => c.String(nullable: false, maxLength: 100));
+            Sql("UPDATE rp SET rp.RoleName = r.Name FROM sellezo.RolePermissions rp INNER JOIN sellezo.Roles r ON r.Id = rp.RoleId");
             DropForeignKey("sellezo.UserRoles", "Role_Id", "sellezo.Roles");
             DropForeignKey("sellezo.RolePermissions", "RoleId", "sellezo.Roles");
             DropIndex("sellezo.UserRoles", new[] { "Role_Id" });
