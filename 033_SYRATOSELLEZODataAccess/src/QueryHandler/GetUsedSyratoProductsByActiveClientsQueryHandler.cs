@@ -55,17 +55,28 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
                 //Take only the last version of one product (if we have more than one version for one product in the database):
                 foreach (var group in result.GroupBy(x=>x.Name).ToList())
                 {
-                    // new Version throws on a string that isn't a dotted numeric version, such as
-                    // "1.2a" or a single number like "5", so one bad row fails the whole query.
+                    // A single number like "5" counts as 5.0; text that isn't a numeric version,
+                    // such as "1.2a", ranks lowest instead of failing the whole query.
                     // MaxBy returns every entry tied for the highest version, so identical rows
                     // all stay. Example: 1.10.0 beats 1.9.3 because parts compare as numbers.
-                    var groupInTable = group.MaxBy(x => new Version(x.Version)).ToList();
+                    var groupInTable = group.MaxBy(x => ParseVersion(x.Version)).ToList();
                     listToReturn.AddRange(groupInTable);
                 }
 
                 // Result is in groups of the same name, not sorted.
                 return listToReturn;
             }
+        }
+
+        private static Version ParseVersion(string text)
+        {
+            Version version;
+            if (Version.TryParse(text, out version))
+                return version;
+            int major;
+            if (int.TryParse(text, out major) && major >= 0)
+                return new Version(major, 0);
+            return new Version(0, 0);
         }
     }
 }
