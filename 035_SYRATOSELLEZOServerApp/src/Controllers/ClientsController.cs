@@ -233,7 +233,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                 {
                     var machine = _serverAppToServerSvc
                         .GetClientsWithDetails(machineUpdateDtos.Select(x => x.name).ToList())
-                        .Where(x => x.Client.Network.IpAddress == requestSenderIpAddress).Select(x => x.Client.MachineName)
+                        .Where(x => x.Client.Network?.IpAddress == requestSenderIpAddress).Select(x => x.Client.MachineName)
                         .FirstOrDefault();
 
                     requestSenderMachineName = machine;
