@@ -45,6 +45,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
         /// Returns 200 on success and 500 with the exception message as status description on
         /// failure, so callers must check the status code rather than a JSON body.
         /// </summary>
+        [HttpPost]
         public HttpStatusCodeResult Clear()
         {
             try
