@@ -12,6 +12,7 @@ using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 using MoreLinq.Extensions;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
+using System.Runtime.InteropServices;
 
 using FileMode = System.IO.FileMode;
 
@@ -141,6 +142,11 @@ namespace SYRATO.SELLEZO.ServerComponents_
             try
             {
                 X509Certificate.CreateFromSignedFile(filepath);
+                // Mono has no wintrust.dll: there only the signer certificate is read.
+                if (Type.GetType("Mono.Runtime") == null && !IsSignatureTrusted(filepath))
+                {
+                    throw new CryptographicException("Die digitale Signatur der Datei ist ungültig oder nicht vertrauenswürdig.");
+                }
             }
             catch (Exception)
             {
@@ -339,6 +345,67 @@ namespace SYRATO.SELLEZO.ServerComponents_
                 
             }
             _log.Trace(m => m("Beende die Bereinigung vom Syrato SELLEZO Server FileStore."));
+        }
+
+        private static readonly Guid WinTrustActionGenericVerifyV2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct WinTrustFileInfo
+        {
+            public uint cbStruct;
+            public string pcwszFilePath;
+            public IntPtr hFile;
+            public IntPtr pgKnownSubject;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct WinTrustData
+        {
+            public uint cbStruct;
+            public IntPtr pPolicyCallbackData;
+            public IntPtr pSIPClientData;
+            public uint dwUIChoice;
+            public uint fdwRevocationChecks;
+            public uint dwUnionChoice;
+            public IntPtr pFile;
+            public uint dwStateAction;
+            public IntPtr hWVTStateData;
+            public IntPtr pwszURLReference;
+            public uint dwProvFlags;
+            public uint dwUIContext;
+        }
+
+        [DllImport("wintrust.dll", ExactSpelling = true, SetLastError = false)]
+        private static extern int WinVerifyTrust(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStruct)] Guid pgActionID, ref WinTrustData pWVTData);
+
+        // Prüft Signatur und Vertrauenskette der Datei (keine UI, ohne Sperrlistenprüfung).
+        private static bool IsSignatureTrusted(string filepath)
+        {
+            var fileInfo = new WinTrustFileInfo
+            {
+                cbStruct = (uint)Marshal.SizeOf(typeof(WinTrustFileInfo)),
+                pcwszFilePath = filepath
+            };
+            var fileInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WinTrustFileInfo)));
+            Marshal.StructureToPtr(fileInfo, fileInfoPtr, false);
+            try
+            {
+                var data = new WinTrustData
+                {
+                    cbStruct = (uint)Marshal.SizeOf(typeof(WinTrustData)),
+                    dwUIChoice = 2,
+                    fdwRevocationChecks = 0,
+                    dwUnionChoice = 1,
+                    pFile = fileInfoPtr,
+                    dwStateAction = 0
+                };
+                return WinVerifyTrust(new IntPtr(-1), WinTrustActionGenericVerifyV2, ref data) == 0;
+            }
+            finally
+            {
+                Marshal.DestroyStructure(fileInfoPtr, typeof(WinTrustFileInfo));
+                Marshal.FreeHGlobal(fileInfoPtr);
+            }
         }
 
         private class TempFile
