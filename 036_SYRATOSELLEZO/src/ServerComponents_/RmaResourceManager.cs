@@ -23,11 +23,12 @@ namespace SYRATO.SELLEZO.ServerComponents_
 
         public IReadOnlyList<RmaResource> GetAllResources()
         {
-            var connections = ChannelFactoryBuilder
+            var channel = ChannelFactoryBuilder
                 .GetPipeFactory<SYRATO.ConnectionInfoServiceShared.OperationContracts.IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient)
-                .CreateChannel()
+                .CreateChannel();
+            var connections = CallAndClose(channel, c => c
                 .GetConnectionsByAppId(195000)
-                .ToList();
+                .ToList());
 
             // Each connection is queried in parallel, at most 12 at a time. A service that fails
             // adds an empty list, so the others still return their resources.
@@ -110,6 +111,22 @@ namespace SYRATO.SELLEZO.ServerComponents_
                 }).ToList());
 
             return result;
+        }
+
+        private static T CallAndClose<TChannel, T>(TChannel channel, Func<TChannel, T> call)
+        {
+            var communicationObject = (System.ServiceModel.ICommunicationObject)channel;
+            try
+            {
+                var result = call(channel);
+                communicationObject.Close();
+                return result;
+            }
+            catch
+            {
+                communicationObject.Abort();
+                throw;
+            }
         }
 
         private IReadOnlyList<RmaResource> DeserializeRmaResource(string responseContent)
