@@ -169,11 +169,16 @@ namespace SYRATO.SELLEZO.ServerService_
                                     }
                                 });
 
-                        // The proxy is initialised whether or not the server start faulted,
-                        // because this continuation does not check signalRTask.
+                        // The proxy is initialised only after the server has started. A start
+                        // failure is logged and the proxy is left uninitialised.
                         Task.Run(StartSignalRServer)
                             .ContinueWith(signalRTask =>
                             {
+                                if (signalRTask.IsFaulted)
+                                {
+                                    _log.Fatal(m => m(signalRTask.Exception?.Message), signalRTask.Exception);
+                                    return;
+                                }
                                 _container.GetInstance<SignalRHubs.IServerSvcSignalR>().InitSignalRProxy();
                             });
 
