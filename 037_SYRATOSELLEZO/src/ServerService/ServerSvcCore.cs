@@ -244,6 +244,7 @@ namespace SYRATO.SELLEZO.ServerService_
             catch (Exception ex)
             {
                 _log.Error(m => m(ex.Message), ex);
+                throw;
             }
         }
 
