@@ -30,6 +30,10 @@ namespace SYRATO.SELLEZO.ServerService_
             // The batch list and its counters are keyed by the lower-cased machine name, so every
             // reader and writer must lower-case it the same way or it will miss the entry.
             var dataSet = _memoryCache.Get<List<Guid>>("BatchUpdates" + machineName.ToLower());
+            if (dataSet == null || dataSet.Count == 0)
+            {
+                return;
+            }
             _memoryCache.Remove("BatchUpdates" + machineName.ToLower());
 
             var remainingCount = _memoryCache.Get<int>("BatchUpdates" + machineName.ToLower() + "remainingCount");
