@@ -45,12 +45,12 @@ namespace SYRATO.SELLEZO.ServerService_
                 .SelectMany(client => client.Software.Select(soft => new {ProductName = soft.Name, soft.Version, Client = client}));
 
             // Pairs every stored file with every installed copy of the same product name. A client
-            // is listed once per matching newer file, so it can appear more than once. The
-            // installed version string goes through new Version, which throws on text it cannot
-            // parse. Only clients with RegAsmPossible are offered.
+            // is listed once per matching newer file, so it can appear more than once. An
+            // installed version string that cannot be parsed is skipped. Only clients with
+            // RegAsmPossible are offered.
             var result = availableFiles
                 .Join(availableClients, x => x.ProductName, c => c.ProductName, (x, y) => new {Files = x, Client = y})
-                .Where(filesAndClients => filesAndClients.Files.Version > (new Version(filesAndClients.Client.Version)).ToVersionWithoutUndefined() && filesAndClients.Client.Client.RegAsmPossible)
+                .Where(filesAndClients => { Version installed; return Version.TryParse(filesAndClients.Client.Version, out installed) && filesAndClients.Files.Version > installed.ToVersionWithoutUndefined() && filesAndClients.Client.Client.RegAsmPossible; })
                  .Select(x =>
                       new UpdateableClientDto()
                       {
@@ -340,9 +340,8 @@ namespace SYRATO.SELLEZO.ServerService_
         {
             lock (_protocolLock)
             {
-                // The lock covers only handing out the reference. The caller enumerates the live
-                // collection after the lock has been released.
-                return _protocol;
+                // A snapshot is taken under the lock, so the caller enumerates a copy.
+                return _protocol.ToList();
             }
         }
 
