@@ -16,7 +16,7 @@ namespace SYRATO.SELLEZO.ServiceDiscovery_
             // Only a successful search is stored, so a failed one is retried on the next call. An
             // empty but successful result is cached, and waitTime is ignored after that.
             if (_serviceInfos == null)
-                _serviceInfos = GetWcfServicesInfo(waitTime);
+                return GetWcfServicesInfo(waitTime);
 
             return _serviceInfos;
         }
