@@ -51,9 +51,23 @@ namespace SYRATO.SELLEZO.SharedComponents_
                 var file = Path.Combine(_fileDir, typeof(T).Name + ".json");
                 var fileTemp = Path.Combine(_fileDir, typeof(T).Name + "_temp.json");
 
-                // A leftover temp file is promoted ahead of the main file, which assumes the temp
-                // file was written completely before the previous Save stopped.
+                // A leftover temp file is promoted ahead of the main file only when it can be read
+                // back completely; otherwise the main file is used.
+                var tempReadable = false;
                 if (File.Exists(fileTemp))
+                {
+                    try
+                    {
+                        ReadObject<T>(fileTemp);
+                        tempReadable = true;
+                    }
+                    catch (Exception)
+                    {
+                        tempReadable = false;
+                    }
+                }
+
+                if (tempReadable)
                 {
                     if (File.Exists(file))
                     {
