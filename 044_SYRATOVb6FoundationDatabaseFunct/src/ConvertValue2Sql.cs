@@ -39,10 +39,10 @@ namespace SYRATO.Vb6Foundation.DatabaseFunctions_
                 {
                     // Style 20 reads yyyy-mm-dd hh:mi:ss regardless of server language settings;
                     // midnight values skip the time part.
-                    return "CONVERT(DATETIME,'" + vdt.ToString("yyyy\\-MM\\-dd") + "',20)";
+                    return "CONVERT(DATETIME,'" + vdt.ToString("yyyy\\-MM\\-dd", CultureInfo.InvariantCulture) + "',20)";
                 }
                 // Datum mit Zeitangabe
-                return "CONVERT(DATETIME,'" + vdt.ToString("yyyy\\-MM\\-dd") + " " + vdt.ToString("HH\\:mm\\:ss") + "',20)";
+                return "CONVERT(DATETIME,'" + vdt.ToString("yyyy\\-MM\\-dd", CultureInfo.InvariantCulture) + " " + vdt.ToString("HH\\:mm\\:ss", CultureInfo.InvariantCulture) + "',20)";
             }
             else if (value is short)
             {
