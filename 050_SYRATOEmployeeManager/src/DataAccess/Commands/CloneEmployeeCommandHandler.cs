@@ -88,6 +88,7 @@ namespace SYRATO.EmployeeManager.DataAccess.Commands
             // Insert into StaffFreifelder
             using (var sqlConnection = _sqlConnectionFactory.GetOpenSqlConnection())
             {
+                var transaction = sqlConnection.BeginTransaction();
                 // One parameter set feeds both the Staff and StaffFreifelder inserts. It therefore
                 // carries recordId and recordId2, plus values that only some script variants use.
                 var param = new DynamicParameters();
@@ -134,12 +135,12 @@ namespace SYRATO.EmployeeManager.DataAccess.Commands
 
                 // Zero affected rows raises a DataException. In that case the StaffFreifelder and
                 // membership inserts are never attempted.
-                if (sqlConnection.Execute(sqlCommand, param: param) == 0)
+                if (sqlConnection.Execute(sqlCommand, param: param, transaction: transaction) == 0)
                     throw new DataException($"Konnte Datensatz in Tabelle Staff nicht anlegen.");
 
                 sqlCommand = ResourceAccess.GetSqlCommand("InsertStaffFreifelder");
 
-                if (sqlConnection.Execute(sqlCommand, param: param) == 0)
+                if (sqlConnection.Execute(sqlCommand, param: param, transaction: transaction) == 0)
                     throw new DataException($"Konnte Datensatz in Tabelle StaffFreifelder nicht anlegen.");
 
 
@@ -169,8 +170,11 @@ namespace SYRATO.EmployeeManager.DataAccess.Commands
 
                     sqlConnection.Execute(
                         sqlCommand,
-                        param: parameters);
+                        param: parameters,
+                        transaction: transaction);
                 }
+
+                transaction.Commit();
 
                 // The company comes from the source employee, not from the command.
                 return new EmployeeKey
