@@ -31,8 +31,8 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
             var clientUsedProducts = _queryProcessor.Process(new GetUsedSyratoProductsByActiveClientsQuery()).ToList();
 
             // Products are matched by name: the info's ApplicationName must equal the reported
-            // Name. new Version throws on a malformed version string, such as "abc".
-            var joined = syratoProductInfos.Join(clientUsedProducts, info => info.ApplicationName, used => used.Name, (info, used) => new Version(used.Version));
+            // Name. A single number like "5" counts as 5.0 and other text as 0.0, as in that query.
+            var joined = syratoProductInfos.Join(clientUsedProducts, info => info.ApplicationName, used => used.Name, (info, used) => GetUsedSyratoProductsByActiveClientsQueryHandler.ParseVersion(used.Version));
 
             // Version compares by value, so "2.1.0" reported by two clients gives one entry.
             return joined.DistinctBy(x => x).ToList();

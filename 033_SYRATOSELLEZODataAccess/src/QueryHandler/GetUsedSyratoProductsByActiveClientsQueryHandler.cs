@@ -68,7 +68,7 @@ namespace SYRATO.SELLEZO.DataAccess_.QueryHandler
             }
         }
 
-        private static Version ParseVersion(string text)
+        internal static Version ParseVersion(string text)
         {
             Version version;
             if (Version.TryParse(text, out version))
