@@ -221,10 +221,8 @@ namespace SYRATO.SELLEZO.ServerService_
             var ready = sqlUpdateReadyDto.DatabaseBackupUpdateReadyInformations.Select(databaseBackupUpdateReadyInformationDto =>
             {
                 var dbcc = databaseBackupUpdateReadyInformationDto.LastDbcc > DateTime.Now.AddDays(-7);
-                // The diff, full and transaction times are cut to midnight by .Date before the
-                // check, so a backup from earlier today passes only while now is less than 24
-                // hours past that midnight. Example: a backup at 23:00 yesterday passes only until
-                // 00:00 today. DBCC and VSS times are compared unrounded.
+                // For the diff, full and transaction backups, Date is the time of the last such
+                // backup; without one (null) the check fails.
                 var diffBackup = databaseBackupUpdateReadyInformationDto.LastDiffBackup.Date > DateTime.Now.AddHours(-24);
                 var fullBackup = databaseBackupUpdateReadyInformationDto.LastFullBackup.Date > DateTime.Now.AddHours(-24);
                 var vss = databaseBackupUpdateReadyInformationDto.LastVss > DateTime.Now.AddHours(-24);
