@@ -57,6 +57,11 @@ namespace Communication.Tests
             Assert.Equal(4, repository.Load<RepositoryTestData>().Version);
             Assert.False(File.Exists(temp));
 
+            // A temp file cut off while a Save was writing it does not replace the saved file.
+            File.WriteAllText(temp, "{\"Tasks\":[\"\\\\SYRATO");
+            Assert.Equal(4, repository.Load<RepositoryTestData>().Version);
+            File.Delete(temp);
+
             File.WriteAllText(file, "kaputt");
             var fallback = repository.Load<RepositoryTestData>();
             Assert.Null(fallback.Tasks);
