@@ -110,6 +110,10 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
             _commands.Process(new AddOrUpdateClientCommand(Client("PC-B", "i7", "Vehicle Calculation System", "KSA")));
             // The second snapshot of a machine replaces hardware, network and security.
             _commands.Process(new AddOrUpdateClientCommand(Client("PC-A", "i9", "Vehicle Calculation System")));
+            // A version that is a single number ranks below the dotted one.
+            var older = Client("PC-C", "i3", "Vehicle Calculation System");
+            older.Software.First().Version = "5";
+            _commands.Process(new AddOrUpdateClientCommand(older));
             var clients = _queries.Process(new ClientsQuery()).Where(x => x.MachineName.StartsWith("PC-")).ToList();
             var a = clients.Single(x => x.MachineName == "PC-A");
             Assert.Equal("i9", a.Hardware.CpuName);
@@ -125,6 +129,7 @@ namespace SYRATO.SELLEZO.DataAccess.Tests
 
             _commands.Process(new AddOrUpdateTaskEventRecordCommand(new TaskEventRecordDto { Id = Guid.NewGuid(), MachineName = "PC-A", TaskName = "Update", TimeStamp = DateTime.Now, Xml = "<x/>" }));
             _commands.Process(new DeleteClientCommand("PC-A"));
+            _commands.Process(new DeleteClientCommand("PC-C"));
             // The software row PC-A shared with PC-B stays for PC-B.
             Assert.Equal("Vehicle Calculation System", _queries.Process(new ClientsQuery()).Single(x => x.MachineName == "PC-B").Software.First().Name);
             Assert.DoesNotContain("PC-A", _queries.Process(new GetClientNamesQuery()));
