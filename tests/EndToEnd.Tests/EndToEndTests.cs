@@ -107,6 +107,8 @@ namespace EndToEnd.Tests
             Assert.Equal(new[] { "JPS 3.1 Setup.exe", "VCS Kasse 3.0 Setup.exe" }, File.ReadAllLines(marker));
             Assert.Contains("logoff pts/1", _f.OsLog);
             Assert.Equal("[]", ServerApp(x => x.GetClientUpdatesInProgress(new[] { Machine })));
+            // The batch is done: starting it again finds nothing left to install.
+            ServerApp(x => x.InstallMultiple(Machine, false));
         }
 
         [Fact]
