@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -212,8 +213,8 @@ namespace SYRATO.SELLEZO.ServerComponents_
             // The day is converted from local time to UTC, so the window runs from local midnight
             // to the next local midnight; in UTC+1 the 5th becomes 2023-style "…-04T23:00:00Z" to
             // "…-05T23:00:00Z".
-            var startDate = date.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ");
-            var endDate = date.AddDays(1).ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ");
+            var startDate = date.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            var endDate = date.AddDays(1).ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
 
             _log.Trace(m => m("Abruf der TSE Daten mit den Parametern: Start - {0}, Ende - {1}, clientId - {2}",
                 startDate, endDate, clientId));
