@@ -875,7 +875,7 @@ namespace SYRATO.SELLEZO.ServerService_
             // the same machine can show up more than once.
             var clientsToChange = from filePacket in filePackets.ToArray()
                                   join clients in clientsWithSoftware on filePacket.ProductName equals clients.Name
-                                  where filePacket.Version > new Version(clients.Version).ToVersionWithoutUndefined()
+                                  where Version.TryParse(clients.Version, out var installed) && filePacket.Version > installed.ToVersionWithoutUndefined()
                                   select new UpdateableClientDto
                                   {
                                       MachineName = clients.Client.MachineName,
