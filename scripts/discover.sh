@@ -5,6 +5,6 @@
 # Run it where the SELLEZO programs run: inside the loopback-only network namespace.
 set -eo pipefail
 cd "$(dirname "$0")/.."
-CLI_DIR=${CLI_DIR:-$(ls -d 051_WcfDiscoveryHelperCli/bin/Release 051_WcfDiscoveryHelperCli/bin/Debug 2>/dev/null | head -1 || true)}
+CLI_DIR=${CLI_DIR:-$(ls -d WcfDiscoveryHelperCli/bin/Release WcfDiscoveryHelperCli/bin/Debug 2>/dev/null | head -1 || true)}
 [ -f "$CLI_DIR/WcfDiscoveryHelperCli.exe" ] || { echo "WcfDiscoveryHelperCli not built (dotnet build SELLEZO.sln -c Release)" >&2; exit 1; }
 exec mono "$CLI_DIR/WcfDiscoveryHelperCli.exe" "$@"

@@ -15,7 +15,7 @@
 set -eo pipefail
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
-CLIENT_DIR=${CLIENT_DIR:-$(ls -dU 029_SYRATO/bin/Release 029_SYRATO/bin/Debug 2>/dev/null | head -1 || true)}
+CLIENT_DIR=${CLIENT_DIR:-$(ls -dU SYRATO.SELLEZO.ClientService/bin/Release SYRATO.SELLEZO.ClientService/bin/Debug 2>/dev/null | head -1 || true)}
 [ -f "$CLIENT_DIR/SYRATO.SELLEZO.ClientService.exe" ] || { echo "ClientService not built (dotnet build SELLEZO.sln -c Release)"; exit 1; }
 export SELLEZO_CLIENT_STATE=${SELLEZO_CLIENT_STATE:-/tmp/sellezo-client}
 export XDG_CONFIG_HOME=$SELLEZO_CLIENT_STATE/config

@@ -21,7 +21,7 @@ set -eo pipefail
 cd "$(dirname "$0")/.."
 SELLEZO_ROOT=$(pwd)
 export MONO_IOMAP=all
-SERVER_DIR=${SERVER_DIR:-$(ls -dU 037_SYRATOSELLEZO/bin/Release 037_SYRATOSELLEZO/bin/Debug 2>/dev/null | head -1 || true)}
+SERVER_DIR=${SERVER_DIR:-$(ls -dU SYRATO.SELLEZO.ServerService/bin/Release SYRATO.SELLEZO.ServerService/bin/Debug 2>/dev/null | head -1 || true)}
 [ -f "$SERVER_DIR/SYRATO.SELLEZO.ServerService.exe" ] || { echo "ServerService not built (dotnet build SELLEZO.sln -c Release)"; exit 1; }
 export SELLEZO_STATE=${SELLEZO_STATE:-/tmp/sellezo-server}
 export XDG_CONFIG_HOME=$SELLEZO_STATE/config

@@ -1,15 +1,15 @@
 #!/usr/bin/env bash
 # Starts the SELLEZO admin web app (035 + the views of 027) under Mono: mono-fastcgi-server4 runs the ASP.NET app,
 # nginx serves it on http://127.0.0.1:${WEBAPP_PORT:-31380}/ (static files directly, the rest over FastCGI).
-# Build first (dotnet build SELLEZO.sln, or the web app's csproj: it lays out 035_SYRATOSELLEZOServerApp/bin/wwwroot).
+# Build first (dotnet build SELLEZO.sln, or the web app's csproj: it lays out SYRATO.SELLEZO.ServerApp/bin/wwwroot).
 # Start it after the ServerService (scripts/start-server.sh), in the same loopback-only network namespace, e.g.
 #   unshare -n bash -c 'ip link set lo up; scripts/start-server.sh & sleep 60; scripts/start-webapp.sh'
 # State (nginx config, logs, Mono's key store for the login cookie, the compiled views) lives in $WEBAPP_STATE (default /tmp/sellezo-webapp).
 # Runs in the foreground until interrupted; both processes end with it.
 set -eo pipefail
 cd "$(dirname "$0")/.."
-WEBROOT=$(pwd)/035_SYRATOSELLEZOServerApp/bin/wwwroot
-[ -f "$WEBROOT/bin/SYRATO.SELLEZO.ServerApp.dll" ] || { echo "web app not built (dotnet build 035_SYRATOSELLEZOServerApp/SYRATO.SELLEZO.ServerApp.csproj)"; exit 1; }
+WEBROOT=$(pwd)/SYRATO.SELLEZO.ServerApp/bin/wwwroot
+[ -f "$WEBROOT/bin/SYRATO.SELLEZO.ServerApp.dll" ] || { echo "web app not built (dotnet build SYRATO.SELLEZO.ServerApp/SYRATO.SELLEZO.ServerApp.csproj)"; exit 1; }
 PORT=${WEBAPP_PORT:-31380}
 FASTCGI_PORT=${WEBAPP_FASTCGI_PORT:-31381}
 STATE=${WEBAPP_STATE:-/tmp/sellezo-webapp}

@@ -89,7 +89,7 @@ namespace DiscoveryCli.Tests
 
         /// <summary>The CLI's own output folder (051/bin/&lt;configuration&gt;), next to this test's.</summary>
         private static readonly string CliFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-            "../../../../051_WcfDiscoveryHelperCli/bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Name));
+            "../../../../WcfDiscoveryHelperCli/bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Name));
 
         private static (int ExitCode, List<ServiceInfo> Found, string Error) RunCli(params string[] args)
         {

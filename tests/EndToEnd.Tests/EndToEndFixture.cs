@@ -102,11 +102,11 @@ namespace EndToEnd.Tests
                 Script(Path.Combine(State, "os", command), $"echo {command} \"$@\" >> '{log}'");
             Script(Path.Combine(State, "os", "who"), "echo 'anna     pts/1        2026-12-13 09:00'\necho 'bernd    tty2         2026-12-13 10:00'");
             (Setup, SignedSetup) = MakeSetups();
-            ClientDir = Copy("029_SYRATO", "SYRATO SELLEZO");
+            ClientDir = Copy("SYRATO.SELLEZO.ClientService", "SYRATO SELLEZO");
 
             // Each program runs from a copy of its output folder: under Mono their file stores (CommonDocuments is empty)
             // and the client's SYRATO.config lie in the working folder, which other servers started from it would share.
-            _server = Start("start-server.sh", "SERVER_DIR", Copy("037_SYRATOSELLEZO", "SYRATO SELLEZO Server FileStore"), new Dictionary<string, string>
+            _server = Start("start-server.sh", "SERVER_DIR", Copy("SYRATO.SELLEZO.ServerService", "SYRATO SELLEZO Server FileStore"), new Dictionary<string, string>
             {
                 ["SELLEZO_STATE"] = State,
                 ["XDG_DATA_HOME"] = Path.Combine(State, "server")

@@ -44,7 +44,7 @@ namespace ServerService.Tests
             // it, so it runs from a copy of its output folder.
             var serverDir = Path.Combine(State, "server");
             Directory.CreateDirectory(State);
-            Process.Start("cp", $"-a \"{Path.Combine(root, "037_SYRATOSELLEZO", "bin", Path.GetFileName(binDir.TrimEnd('/')))}\" \"{serverDir}\"")?.WaitForExit();
+            Process.Start("cp", $"-a \"{Path.Combine(root, "SYRATO.SELLEZO.ServerService", "bin", Path.GetFileName(binDir.TrimEnd('/')))}\" \"{serverDir}\"")?.WaitForExit();
             start.EnvironmentVariables["SERVER_DIR"] = serverDir;
             // A registry of its own, empty: the server computes the machine's SELLEZO id and stores it there.
             _registry = Path.Combine(State, "registry");
