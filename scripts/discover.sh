@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Runs WcfDiscoveryHelperCli (051) from its output folder under mono; all arguments go to the tool, e.g.
+# Runs WcfDiscoveryHelperCli from its output folder under mono; all arguments go to the tool, e.g.
 #   unshare -n bash -c 'ip link set lo up; scripts/discover.sh Filters --interfaceFilter IFileSvc --scopeFilter http://standard/'
 # Prints the found services as JSON on stdout; the exit code is the tool's (0 found, 1 argument error, 2 search error).
 # Run it where the SELLEZO programs run: inside the loopback-only network namespace.

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the SELLEZO ClientService (029, with its module 028) under mono in the console. Builds nothing: build first with
+# Starts the SELLEZO ClientService (with its module SYRATO.SELLEZO.ClientComponents) under mono in the console. Builds nothing: build first with
 #   dotnet build SELLEZO.sln -c Release
 # Run it inside a network namespace that has only the loopback, e.g.
 #   unshare -n bash -c 'ip link set lo up; scripts/start-server.sh & sleep 60; scripts/start-client.sh'

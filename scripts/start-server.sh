@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the SELLEZO ServerService (037) under mono in the console. Builds nothing: build first with
+# Starts the SELLEZO ServerService under mono in the console. Builds nothing: build first with
 #   dotnet build SELLEZO.sln -c Release
 # Run it inside a network namespace that has only the loopback (the server sends UDP broadcasts), e.g.
 #   unshare -n bash -c 'ip link set lo up; scripts/start-server.sh'

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the SELLEZO admin web app (035 + the views of 027) under Mono: mono-fastcgi-server4 runs the ASP.NET app,
+# Starts the SELLEZO admin web app (SYRATO.SELLEZO.ServerApp + the views of ASP) under Mono: mono-fastcgi-server4 runs the ASP.NET app,
 # nginx serves it on http://127.0.0.1:${WEBAPP_PORT:-31380}/ (static files directly, the rest over FastCGI).
 # Build first (dotnet build SELLEZO.sln, or the web app's csproj: it lays out SYRATO.SELLEZO.ServerApp/bin/wwwroot).
 # Start it after the ServerService (scripts/start-server.sh), in the same loopback-only network namespace, e.g.

@@ -1,5 +1,5 @@
 // Stand-in for the SELLEZO download portal (a vendor server; not part of this project): an HttpListener on
-// http://127.0.0.1:31403/ (or the first argument) that answers the calls of the server's AutoUpdateManager (036):
+// http://127.0.0.1:31403/ (or the first argument) that answers the calls of the server's AutoUpdateManager:
 //   GET GetNewestClientAndServerVersion?osaId&sellezoId  -> {"Client":{Major,Minor,Build,Revision},"Server":{...}}
 //   GET DownloadClient?osaId&sellezoId, GET DownloadServer?osaId&sellezoId -> the setup, "Content-Disposition: attachment; filename=…"
 // The releases are the setups in its folder (second argument, default $SELLEZO_STATE/setups, else ./setups), read at each

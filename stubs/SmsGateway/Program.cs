@@ -1,5 +1,5 @@
 // Stand-in for the SYRATO SMS gateway (a vendor service; not part of this project): an HttpListener on
-// http://127.0.0.1:31405/ (or the first argument) that answers the calls of the web app's SmsServiceController (035),
+// http://127.0.0.1:31405/ (or the first argument) that answers the calls of the web app's SmsServiceController,
 // POST api/{Function}?code={function key} with one form value:
 //   GetRegistrationById(osaId) -> {OsaId, Name, Active} of the customer's registration; without one {OsaId, Active: null}
 //   GetUsageStatistics(osaId)  -> {Labels, Values}: the number of the customer's messages per month ("MM.yyyy"), oldest first

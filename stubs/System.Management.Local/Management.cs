@@ -1,5 +1,5 @@
 // Stand-in for System.Management (WMI), written from the SELLEZO ClientService's queries and the ServerService's
-// machine id (015 EvsaNex, Machine.cs), answered from this machine:
+// machine id (SYRATO.EvsaNex, Machine.cs), answered from this machine:
 //   SELECT Name, NumberOfCores, NumberOfLogicalProcessors FROM Win32_Processor   <- lscpu (Model name, cores)
 //   SELECT EndingAddress FROM Win32_MemoryArray                                  <- /proc/meminfo (MemTotal, in KB, as WMI)
 //   SELECT Caption, Version FROM Win32_OperatingSystem                           <- /etc/os-release, kernel release

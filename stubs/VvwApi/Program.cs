@@ -1,5 +1,5 @@
 // Stand-in for the vendor's VVW API (release management; not part of this project): an HttpListener on
-// http://127.0.0.1:31402/ (or the first argument) that answers the calls of SYRATO.VvwApiClients (046/047),
+// http://127.0.0.1:31402/ (or the first argument) that answers the calls of SYRATO.VvwApiClients (ApiClient/ApiRestClient),
 // POST /{ApiAdmin|Query}/{Method} with a JSON body and the header AuthKey = BCrypt(shared secret + body).
 // The software and its product releases come from its data file (second argument, default vvw-data.json next to the exe).
 // GetSoftware lists the software; FindUpdates gives, for each product asked for, its newest released, customer-relevant

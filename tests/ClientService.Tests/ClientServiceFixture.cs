@@ -23,7 +23,7 @@ using SYRATO.SELLEZO.SharedContracts_.DataContracts;
 
 namespace SYRATO.SELLEZO.ClientService.Tests
 {
-    /// <summary>OWIN startup as the ServerService's: the hubs of 041, resolved by their module container.</summary>
+    /// <summary>OWIN startup as the ServerService's: the hubs of SYRATO.SELLEZO.SignalRComponents, resolved by their module container.</summary>
     public class Startup
     {
         internal static Container Container;

@@ -142,7 +142,7 @@ namespace SYRATO.SELLEZO.Contracts.Tests
         [Fact]
         public void VersionsAndTextsCompareAsTheCallersExpect()
         {
-            // 037 compares the installed "1.2" with a full four-part version.
+            // SYRATO.SELLEZO.ServerService compares the installed "1.2" with a full four-part version.
             Assert.False(new Version(1, 2, 0, 0) > new Version("1.2").ToVersionWithoutUndefined());
             Assert.True(new Version(1, 2, 0, 1) > new Version("1.2").ToVersionWithoutUndefined());
 

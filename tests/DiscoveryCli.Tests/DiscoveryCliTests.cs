@@ -53,7 +53,7 @@ namespace DiscoveryCli.Tests
     }
 
     /// <summary>
-    /// Two WCF hosts that answer WS-Discovery probes: a SELLEZO one made as the services make theirs (031's
+    /// Two WCF hosts that answer WS-Discovery probes: a SELLEZO one made as the services make theirs (SYRATO.SELLEZO.Communication's
     /// host factory, secure net.tcp endpoint, scope from SYRATO.config) and an http one with its own scope.
     /// </summary>
     public sealed class DiscoverableHosts : IDisposable
@@ -87,7 +87,7 @@ namespace DiscoveryCli.Tests
     {
         private const string Standard = "http://standard/";
 
-        /// <summary>The CLI's own output folder (051/bin/&lt;configuration&gt;), next to this test's.</summary>
+        /// <summary>The CLI's own output folder (WcfDiscoveryHelperCli/bin/&lt;configuration&gt;), next to this test's.</summary>
         private static readonly string CliFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
             "../../../../WcfDiscoveryHelperCli/bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Name));
 
@@ -109,7 +109,7 @@ namespace DiscoveryCli.Tests
         }
 
         /// <summary>
-        /// The client service's endpoints directory as the ClientService opens it (029 over 028 and 039); the
+        /// The client service's endpoints directory as the ClientService opens it (SYRATO.SELLEZO.ClientService over SYRATO.SELLEZO.ClientComponents and SYRATO.SELLEZO.SharedComponents); the
         /// server address comes from SELLEZO_ServerAddress in SYRATO.config.
         /// </summary>
         private static ClientSvcSignalR OpenEndpointsDirectory()
@@ -179,7 +179,7 @@ namespace DiscoveryCli.Tests
         public void WithoutDirectory_AScopeIsAskedForByUdpBroadcast()
         {
             // No endpoints directory is open: the CLI sends each scope of the filter to port 31347, where the
-            // ServerService's listener (036) answers its own scope with the server's service list.
+            // ServerService's listener answers its own scope with the server's service list.
             _ = new UdpBroadcastDiscoveryListener(new ServiceInfoCollector(), null, null).Start();
 
             var result = RunCli("-s", Standard);

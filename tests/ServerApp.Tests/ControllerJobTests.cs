@@ -76,7 +76,7 @@ namespace ServerApp.Tests
         [Fact]
         public void Tools_page_shows_a_service_found_by_discovery()
         {
-            // A host made as the services make theirs (031's host factory, secure net.tcp endpoint, discovery).
+            // A host made as the services make theirs (SYRATO.SELLEZO.Communication's host factory, secure net.tcp endpoint, discovery).
             var host = BaseServiceHostFactory.CreateBaseServiceHost(new ToolsTestSvc(), new Uri("net.tcp://127.0.0.1:31374/ToolsTest"));
             try
             {

@@ -20,7 +20,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
     }
 
     /// <summary>
-    /// 038 Discovery lists the endpoints a discoverable WCF host offers (WS-Discovery over UDP on the loopback).
+    /// SYRATO.SELLEZO.ServiceDiscovery Discovery lists the endpoints a discoverable WCF host offers (WS-Discovery over UDP on the loopback).
     /// </summary>
     public class DiscoveryTests
     {

@@ -46,7 +46,7 @@ namespace SYRATO.SELLEZO.ServerComponents.Tests
     }
 
     /// <summary>
-    /// The SignalR hubs of 041, loaded as a module like the server does, self-hosted on the loopback; a
+    /// The SignalR hubs of SYRATO.SELLEZO.SignalRComponents, loaded as a module like the server does, self-hosted on the loopback; a
     /// "server-service" connection and a "client-service" connection talk through them.
     /// </summary>
     public sealed class SignalRHubTests : IDisposable

@@ -14,9 +14,9 @@ using static ServerService.Tests.ServerFixture;
 namespace ServerService.Tests
 {
     /// <summary>
-    /// Setups and updates of the running ServerService: the setup offers of the web app's setup page (036 SetupProvider,
-    /// which asks the VVW API stand-in through 046/047, the products and their VVW ids from the PCSv2 stand-in) and the
-    /// automatic update from the download portal (036 AutoUpdateManager, asked while the server starts).
+    /// Setups and updates of the running ServerService: the setup offers of the web app's setup page (SYRATO.SELLEZO.ServerComponents SetupProvider,
+    /// which asks the VVW API stand-in through SYRATO.VvwApiClients.ApiClient/SYRATO.VvwApiClients.ApiRestClient, the products and their VVW ids from the PCSv2 stand-in) and the
+    /// automatic update from the download portal (SYRATO.SELLEZO.ServerComponents AutoUpdateManager, asked while the server starts).
     /// </summary>
     [Collection("Server")]
     public class SetupOfferTests

@@ -13,7 +13,7 @@ using User = SYRATO.Vb6Foundation.DataContracts.AppUserParameters;
 
 namespace SqlLibraries.Tests
 {
-    /// <summary>SYRATO.Vb6Foundation.DatabaseFunctions (044) on its own tables.</summary>
+    /// <summary>SYRATO.Vb6Foundation.DatabaseFunctions on its own tables.</summary>
     public class DatabaseFunctionsTests
     {
         private static readonly string Cs = Db.ConnectionString;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SqlLibraries.Tests
 {
-    /// <summary>SYRATO.EmployeeManager (050) as 031's EmployeeManagerFactory builds it, on a small Staff table.</summary>
+    /// <summary>SYRATO.EmployeeManager as SYRATO.SELLEZO.Communication's EmployeeManagerFactory builds it, on a small Staff table.</summary>
     public class EmployeeManagerTests
     {
         private static IManager CreateManager() =>

@@ -7,7 +7,7 @@ using Xunit;
 namespace SqlLibraries.Tests
 {
     /// <summary>
-    /// SYRATO.Licensing (017), the legacy database licensing. No licence, installation or verify key is made here: the
+    /// SYRATO.Licensing, the legacy database licensing. No licence, installation or verify key is made here: the
     /// tables hold no valid key, so every request must be refused with the library's own codes.
     /// </summary>
     public class LicensingTests

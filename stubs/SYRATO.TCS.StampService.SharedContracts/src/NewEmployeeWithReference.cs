@@ -1,5 +1,5 @@
 // Stand-in: data contract of the TCS StampService (separate SYRATO product, not in the first commit),
-// written from the SELLEZO callers (035 UserController, 042 IDataChanges).
+// written from the SELLEZO callers (SYRATO.SELLEZO.ServerApp UserController, SYRATO.SELLEZO.TcsServiceClient IDataChanges).
 using System;
 using System.Runtime.Serialization;
 

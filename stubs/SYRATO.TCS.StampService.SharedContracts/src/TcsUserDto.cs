@@ -1,5 +1,5 @@
 // Stand-in: data contract of the TCS StampService (separate SYRATO product, not in the first commit),
-// written from the SELLEZO callers (035 LicensingController/UserController, 037 ServerSvcCore, 042 IDataExport).
+// written from the SELLEZO callers (SYRATO.SELLEZO.ServerApp LicensingController/UserController, SYRATO.SELLEZO.ServerService ServerSvcCore, SYRATO.SELLEZO.TcsServiceClient IDataExport).
 using System;
 using System.Runtime.Serialization;
 
