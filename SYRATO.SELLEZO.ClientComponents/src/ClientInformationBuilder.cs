@@ -141,13 +141,13 @@ public class ClientInformationBuilder : IClientInformationBuilder
     {
         var tempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(tempPath);
-        var tempFlleName = Path.Combine(tempPath, filename);
+        var tempFileName = Path.Combine(tempPath, filename);
         WriteResourceToFile(filename, Path.Combine(tempPath, filename));
         var proc = new Process
         {
             StartInfo = new ProcessStartInfo
             {
-                FileName = tempFlleName,
+                FileName = tempFileName,
                 UseShellExecute = false
             }
         };
