@@ -63,7 +63,6 @@ namespace SYRATO.SELLEZO.SharedComponents_
                     }
                     catch (Exception)
                     {
-                        tempReadable = false;
                     }
                 }
 

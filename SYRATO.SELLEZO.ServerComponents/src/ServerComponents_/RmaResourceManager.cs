@@ -23,10 +23,10 @@ namespace SYRATO.SELLEZO.ServerComponents_
 
         public IReadOnlyList<RmaResource> GetAllResources()
         {
-            var channel = ChannelFactoryBuilder
+            var connections = ChannelFactoryBuilder
                 .GetPipeFactory<SYRATO.ConnectionInfoServiceShared.OperationContracts.IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient)
-                .CreateChannel();
-            var connections = CallAndClose(channel, c => c
+                .CreateChannel()
+                .Execute(c => c
                 .GetConnectionsByAppId(195000)
                 .ToList());
 
@@ -111,22 +111,6 @@ namespace SYRATO.SELLEZO.ServerComponents_
                 }).ToList());
 
             return result;
-        }
-
-        private static T CallAndClose<TChannel, T>(TChannel channel, Func<TChannel, T> call)
-        {
-            var communicationObject = (System.ServiceModel.ICommunicationObject)channel;
-            try
-            {
-                var result = call(channel);
-                communicationObject.Close();
-                return result;
-            }
-            catch
-            {
-                communicationObject.Abort();
-                throw;
-            }
         }
 
         private IReadOnlyList<RmaResource> DeserializeRmaResource(string responseContent)

@@ -50,7 +50,7 @@ namespace SYRATO.SELLEZO.ServerService_
             // RegAsmPossible are offered.
             var result = availableFiles
                 .Join(availableClients, x => x.ProductName, c => c.ProductName, (x, y) => new {Files = x, Client = y})
-                .Where(filesAndClients => { Version installed; return Version.TryParse(filesAndClients.Client.Version, out installed) && filesAndClients.Files.Version > installed.ToVersionWithoutUndefined() && filesAndClients.Client.Client.RegAsmPossible; })
+                .Where(filesAndClients => Version.TryParse(filesAndClients.Client.Version, out var installed) && filesAndClients.Files.Version > installed.ToVersionWithoutUndefined() && filesAndClients.Client.Client.RegAsmPossible)
                  .Select(x =>
                       new UpdateableClientDto()
                       {
