@@ -115,7 +115,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                                     connectionTypeName = connectionType.Name,
                                     ConnectionType = connectionType,
                                     Server = conStrBuilder.DataSource,
-                                    Password = conStrBuilder.Password,
+                                    Password = string.Empty,
                                     Username = conStrBuilder.UserID,
                                     IsWinAuth = conStrBuilder.IntegratedSecurity,
                                     Database = conStrBuilder.InitialCatalog,
@@ -187,7 +187,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                                 ApplicationName = connectionType.Name,
                                 Type = connectionType,
                                 DataSource = conStrBuilder.DataSource,
-                                Password = conStrBuilder.Password,
+                                Password = string.Empty,
                                 UserId = conStrBuilder.UserID,
                                 IntegratedSecurity = conStrBuilder.IntegratedSecurity,
                                 Provider = conStrBuilder.InitialCatalog,
@@ -229,7 +229,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                     connection.Name,
                     connection.ApplicationId,
                     conStrBuilder.DataSource,
-                    conStrBuilder.Password,
+                    Password = string.Empty,
                     conStrBuilder.UserID,
                     conStrBuilder.IntegratedSecurity,
                     conStrBuilder.InitialCatalog,
@@ -351,11 +351,27 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
             conStrBuilder.DataSource = connectionInfo.Server;
             conStrBuilder.InitialCatalog = connectionInfo.Database ?? string.Empty;
             conStrBuilder.IntegratedSecurity = connectionInfo.IsWinAuth;
-            conStrBuilder.UserID = connectionInfo.Username;
-            conStrBuilder.Password = connectionInfo.Password;
+            // With Windows authentication the page sends neither user nor password (its fields are disabled).
+            conStrBuilder.UserID = connectionInfo.Username ?? string.Empty;
+            // The page never gets a stored password back: a SQL login sent without one keeps the password stored under its name.
+            conStrBuilder.Password = string.IsNullOrEmpty(connectionInfo.Password) && !connectionInfo.IsWinAuth ? StoredPassword(connectionInfo.Name) : connectionInfo.Password ?? string.Empty;
 
             //get the connection string from the connection string builder
             return conStrBuilder.ConnectionString;
+        }
+
+        // Its own channel factory: a backup still reads it after the request, when the controller's factory is closed.
+        private static string StoredPassword(string connectionName)
+        {
+            var factory = ChannelFactoryBuilder.GetPipeFactory<IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient);
+            try
+            {
+                return new SqlConnectionStringBuilder(factory.CreateChannel().Execute(x => x.GetConnectionByName(connectionName)).ConnectionString).Password;
+            }
+            finally
+            {
+                factory.Abort();
+            }
         }
 
         //switch the service address / connection string from on connection information to another (only one default is possible)
