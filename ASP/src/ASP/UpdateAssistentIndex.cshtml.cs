@@ -1051,7 +1051,7 @@ WriteLiteral("\", { allSetups: false }).done(function (response) {\r\n          
             
             #line default
             #line hidden
-WriteLiteral("\").done(function(response) {\r\n                        resolve(response);\r\n                    });\r\n                });\r\n            }\r\n\r\n            async function getUpdatesFromFilestore() {\r\n                return new Promise((resolve) => {\r\n                    $.post(\"");
+WriteLiteral("\", { token: new URLSearchParams(window.location.search).get(\"token\") }).done(function(response) {\r\n                        resolve(response);\r\n                    });\r\n                });\r\n            }\r\n\r\n            async function getUpdatesFromFilestore() {\r\n                return new Promise((resolve) => {\r\n                    $.post(\"");
 
             
             #line 652 "..\..\Views\UpdateAssistent\Index.cshtml"

@@ -166,10 +166,14 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 
         [HttpPost]
         [AllowAnonymous]
-        public JsonResult GetClientsWithSoftware()
+        public JsonResult GetClientsWithSoftware(string token)
         {
             return SharedControllerMethods.TryExecute(() =>
             {
+                // Without log-in the clients go, as the page itself (Index), only to the assistant's link with its token.
+                if (!User.Identity.IsAuthenticated &&
+                    !string.Equals(Md5Converter.CreateMd5(_serverAppToServerSvc.GetOsaSellezoIds().OsaId.ToString()).Substring(0, 6), token, StringComparison.InvariantCultureIgnoreCase))
+                    return Json(JsonResponseFactory.ErrorResponse("Bitte melden Sie sich an oder öffnen Sie den Update-Assistenten über seinen Link."));
                 var clients = GetClientsWithUpgradedSoftwareDto();
                 return Json(clients);
             });
@@ -225,6 +229,8 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
                                     x.Publisher == "EurotaxGlass's Österreich GmbH" ||
                                     x.Publisher == "GCS Garage + Carrosserie System GmbH" ||
                                     x.Publisher == "DF Deutsche Fiskal GmbH")
+                        // A version that is no plain numeric version (such as "5") is skipped, as in the server's updateable clients.
+                        .Where(x => Version.TryParse(x.Version, out _))
                         .Select(v => new SoftwareDto
                         {
                             Name = v.Name,
