@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Concurrent;
 using System.Data.SqlClient;
+using System.IO;
+using System.Security.Principal;
+using System.Web;
+using System.Web.Routing;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
@@ -10,12 +14,14 @@ using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json.Linq;
 using ServerService.Tests;
 using SYRATO.ConnectionInfoServiceShared.DataContracts;
+using SYRATO.ConnectionInfoServiceShared.OperationContracts;
 using SYRATO.PCSv2Clients.ApiClient;
 using SYRATO.PCSv2Clients.ApiRestClient_;
 using SYRATO.SELLEZO.Communication_;
 using SYRATO.SELLEZO.ServerApp_;
 using SYRATO.SELLEZO.ServerApp_.Controllers;
 using SYRATO.SELLEZO.ServerApp_.EventBroker;
+using SYRATO.SELLEZO.ServerApp_.Helper;
 using SYRATO.SELLEZO.ServerApp_.Models;
 using SYRATO.SELLEZO.ServerApp_.Services;
 using SYRATO.SELLEZO.ServerApp_.ViewModels;
@@ -41,6 +47,9 @@ namespace ServerApp.Tests
         }
 
         private static JToken Json(ActionResult result) => JToken.Parse(new JavaScriptSerializer().Serialize(((JsonResult)result).Data));
+
+        private static string StoredConnectionString(string name) => ChannelFactoryBuilder
+            .GetPipeFactory<IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient).CreateChannel().Execute(x => x.GetConnectionByName(name)).ConnectionString;
 
         private static void Sql(string sql, params SqlParameter[] parameters)
         {
@@ -171,7 +180,8 @@ namespace ServerApp.Tests
                 var toServer = connection.CreateHubProxy("ClientSvcToServerSvcHub");
                 var toClient = connection.CreateHubProxy("ServerSvcToClientSvcHub");
                 connection.Start().Wait(TimeSpan.FromSeconds(30));
-                foreach (var (machine, version) in new[] { ("KASSE01", "2.80.0.1"), ("KASSE02", "2.81.0.0") })
+                // KASSE03's VCS reports a version that is a single number.
+                foreach (var (machine, version) in new[] { ("KASSE01", "2.80.0.1"), ("KASSE02", "2.81.0.0"), ("KASSE03", "5") })
                 {
                     toClient.Invoke("RegisterClient", machine).Wait();
                     toServer.Invoke("SendClient", new ClientDto { MachineName = machine, OsName = "Microsoft Windows 10 Pro", Network = new NetworkDto { IpAddress = "127.0.0.1" },
@@ -183,7 +193,16 @@ namespace ServerApp.Tests
                 }
             }
 
-            Assert.Equal(new object[] { false, true }, answers);
+            Assert.Equal(new object[] { false, true, true }, answers);
+
+            // Without log-in the clients go only to the assistant's link, which carries the token of the installation.
+            var visitor = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(TextWriter.Null)) { User = new GenericPrincipal(new GenericIdentity(""), new string[0]) };
+            assistant.ControllerContext = new ControllerContext(new HttpContextWrapper(visitor), new RouteData(), assistant);
+            Assert.False((bool)Json(assistant.GetClientsWithSoftware(null))["Success"]);
+            var token = Md5Converter.CreateMd5(_svc.GetOsaSellezoIds().OsaId.ToString()).Substring(0, 6);
+            var clients = Json(assistant.GetClientsWithSoftware(token));
+            Assert.Equal(new[] { "2.80.0.1", "2.81.0.0", "" }, new[] { "KASSE01", "KASSE02", "KASSE03" }.Select(m =>
+                string.Join(",", clients.Single(c => (string)c["MachineName"] == m)["SoftwareDtos"].Select(x => (string)x["Version"]))));
         }
 
         [Fact]
@@ -206,10 +225,21 @@ namespace ServerApp.Tests
                     Assert.Equal(new object[] { "127.0.0.1,1433", "SELLEZO", "sa", false, 1 },
                         new object[] { (string)database["Server"], (string)database["Database"], (string)database["Username"], (bool)database["IsWinAuth"], (int)database["ConnectionType"]["Kind"] });
                     Assert.Equal("net.tcp://127.0.0.1:31339/Kasse", (string)nodes.Single(n => (string)n["Name"] == "Kassen-Dienst")["ServiceAddress"]);
+
+                    // The page gets no stored password; saved again without one, the connection keeps it.
+                    Assert.Equal("", (string)database["Password"]);
+                    Assert.True((bool)Json(connections.Save(new ConnectionInfoViewModel { Name = "Werkstatt-DB", ApplicationId = 196000, ConnectionType = Kind.Database,
+                        Server = "127.0.0.1,1433", Database = "SELLEZO", Username = "sa" }))["Success"]);
+                    Assert.Equal("x", new SqlConnectionStringBuilder(StoredConnectionString("Werkstatt-DB")).Password);
+                    // Windows authentication: the page sends neither user nor password (the answer is Mono's missing Kerberos).
+                    connections.Save(new ConnectionInfoViewModel { Name = "Werkstatt-Win", ApplicationId = 196000, ConnectionType = Kind.Database,
+                        Server = "127.0.0.1,1433", Database = "SELLEZO", IsWinAuth = true });
+                    Assert.True(new SqlConnectionStringBuilder(StoredConnectionString("Werkstatt-Win")).IntegratedSecurity);
                 }
                 finally
                 {
                     connections.DeleteConnection("Werkstatt-DB");
+                    connections.DeleteConnection("Werkstatt-Win");
                     connections.DeleteConnection("Kassen-Dienst");
                 }
             }
