@@ -85,7 +85,7 @@ namespace EndToEnd.Tests
         public readonly byte[] SignedSetup;
         private readonly string _configuration;
         private readonly Process _server;
-        private readonly ServiceHost _appHost;
+        private ServiceHost _appHost;
         private Process _client;
         private readonly Dictionary<string, IHubProxy> _hubs = new Dictionary<string, IHubProxy>();
 
@@ -122,9 +122,7 @@ namespace EndToEnd.Tests
             // HTTPS callers (the hub calls) accept exactly the certificate start-server.sh made for the server's ports.
             var certificate = File.ReadAllBytes(Path.Combine(State, "tls", "cert.cer"));
             ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => c.GetRawCertData().SequenceEqual(certificate);
-            _appHost = new ServiceHost(App, ServiceAddresses.ServerAppPipeBase);
-            _appHost.AddServiceEndpoint(typeof(IServerSvcToServerApp), BindingFactory.CreateNetNamedPipeBinding(), ServiceAddresses.ServerAppPipeUri);
-            _appHost.Open();
+            OpenApp();
             ServerApp(x => x.SaveOsaRegistration(new OsaRegistration { Osa = Guid.NewGuid(), Name = "Autohaus Muster", Street = "Hauptstr. 1", Postal = "12345", City = "Musterstadt" }));
             ServerApp(x => x.SaveEmailAddresses("info@example.org", "technik@example.org", "updates@example.org"));
             StartClient(true);
@@ -308,6 +306,16 @@ namespace EndToEnd.Tests
             Run("signcode", $"-spc {State}/sign.spc -v {State}/sign.pvk -a sha1 {exe}");
             return (unsigned, File.ReadAllBytes(exe));
         }
+
+        /// <summary>The web app's pipe, which the server reports to; <see cref="CloseApp"/> is the app not running.</summary>
+        public void OpenApp()
+        {
+            _appHost = new ServiceHost(App, ServiceAddresses.ServerAppPipeBase);
+            _appHost.AddServiceEndpoint(typeof(IServerSvcToServerApp), BindingFactory.CreateNetNamedPipeBinding(), ServiceAddresses.ServerAppPipeUri);
+            _appHost.Open();
+        }
+
+        public void CloseApp() => _appHost.Close();
 
         public void Dispose()
         {

@@ -103,7 +103,17 @@ namespace EndToEnd.Tests
             Assert.Contains("updates@example.org", _f.OsLog);
             Assert.Contains("\"RemainingCount\":1", ServerApp(x => x.GetClientUpdatesInProgress(new[] { Machine })));
 
-            _f.App.Next($"Status {Machine} Updated VCS Kasse 3.0 Setup.exe", 240);
+            // The web app is not running while the setups report their end: the batch goes on all the same.
+            _f.CloseApp();
+            try
+            {
+                WaitUntil(() => File.Exists(marker) && File.ReadAllLines(marker).Length == 2, 240);
+                WaitUntil(() => ServerApp(x => x.GetClientUpdatesInProgress(new[] { Machine })) == "[]");
+            }
+            finally
+            {
+                _f.OpenApp();
+            }
             Assert.Equal(new[] { "JPS 3.1 Setup.exe", "VCS Kasse 3.0 Setup.exe" }, File.ReadAllLines(marker));
             Assert.Contains("logoff pts/1", _f.OsLog);
             Assert.Equal("[]", ServerApp(x => x.GetClientUpdatesInProgress(new[] { Machine })));

@@ -962,9 +962,16 @@ namespace SYRATO.SELLEZO.ServerService_
                 };
 
                 ProtocolEntryWritten?.Invoke(this, new ProtocolEntryWrittenArgs { ProtocolDto = protocolDto });
-                // The service, the protocol event and the batch step all share this try block, so
-                // an unreachable endpoint silently skips the batch step for this status.
-                ChannelHelper.Execute(ServerAppChannelFactory.CreateChannel(), x => x.SendClientStatus(clientWithStatus));
+                // A management app that is not running (no pipe: EndpointNotFoundException, under Mono a refused socket)
+                // or failing does not stop the batch step below.
+                try
+                {
+                    ChannelHelper.Execute(ServerAppChannelFactory.CreateChannel(), x => x.SendClientStatus(clientWithStatus));
+                }
+                catch (Exception e)
+                {
+                    if (!(e is EndpointNotFoundException)) _log.Warn(m => m(e.Message), e);
+                }
 
                 // These are the final states of one install, and each of them moves the batch on
                 // to its next file.
