@@ -415,7 +415,13 @@ WriteLiteral("\", { connectionName: connection })\r\n                        .do
                                     } else {
                                         resolve(""ok"");
                                     }
+                                } else {
+                                    showSnackSidebarMessage(""Fehler beim Lesen der Mandantenbeschreibung"", data.ErrorMessage, window.showConnectionsAction, SnackSidebarMessageType.Error);
+                                    reject(data.ErrorMessage);
                                 }
+                            }).fail(function(xhr, status, error) {
+                                showSnackSidebarMessage(""Fehler beim Lesen der Mandantenbeschreibung"", error, window.showConnectionsAction, SnackSidebarMessageType.Error);
+                                reject(error);
                             });
                         } else {
                             resolve(""ok"");
