@@ -421,17 +421,17 @@ namespace SYRATO.MssqlMaintenance.Extensions
             }
 
             var servername = "";
+            var dnsResolved = false;
 
             try
             {
                 servername = Dns.GetHostEntry(host).HostName;
+                dnsResolved = true;
             }
             catch (Exception e)
             {
                 Log.Error(m => m(e.Message), e);
             }
-
-            var dnsResolved = false;
 
             try
             {
@@ -442,8 +442,6 @@ namespace SYRATO.MssqlMaintenance.Extensions
                     hasAdminPriviledges =
                         conn.Query<int>("select IS_SRVROLEMEMBER('sysadmin')").ToList().FirstOrDefault() != 0;
                 }
-
-                dnsResolved = true;
             }
             catch (Exception e)
             {
