@@ -73,7 +73,9 @@ namespace SYRATO.MssqlMaintenance.Common
 
 			// Unlike AddSellezoDatabase, here the SELLEZO connection is added as a default connection,
 			// with no duplicate check.
-			connections.Add(new ConnectionInfo("SELLEZO", 184000, sellezoConnection.ConnectionString, true));
+			// A null query result leaves the list unchanged, as in AddSellezoDatabase.
+			if (sellezoConnection != null)
+				connections.Add(new ConnectionInfo("SELLEZO", 184000, sellezoConnection.ConnectionString, true));
 
 			return connections; 
 		}
