@@ -51,9 +51,10 @@ namespace SYRATO.SELLEZO.InformationTransmitter_
             {
                 var now = DateTime.Now;
 
-                // Stops a second send within a day, for example when the timer fires soon after
-                // the call made in the constructor.
-                if ((now - _lastTransmition).TotalDays < INTERVAL_DAYS)
+                // Stops a second send within a day, for example on resume soon after the last one. A tick
+                // comes one interval after the timer started, a moment less than a day after the send time
+                // taken then, so a minute's leeway keeps the daily tick from being skipped.
+                if ((now - _lastTransmition).TotalDays < INTERVAL_DAYS - TimeSpan.FromMinutes(1).TotalDays)
                     return;
 
                 // Keeps the first entry for each name, so two computers with the same name are
