@@ -104,11 +104,15 @@ namespace SYRATO.SELLEZO.ClientService
                             Task.Run(() =>
                             {
                                 // Open runs on its own task, so the endpoint list below can be
-                                // read before the host is actually open, and an error from Open is
-                                // not observed here.
+                                // read before the host is actually open; an error from Open is
+                                // logged by the continuation.
                                 _serviceHost.Open();
                                 // Über WCF erreicht der Server den Client erst jetzt: die Anmeldung wird wiederholt, damit er ihn prüft und einträgt.
                                 if (_clientSvcSignalR.UseWcf) _clientSvcSignalR.SendClientInfo();
+                            }).ContinueWith(o =>
+                            {
+                                if (o.IsFaulted)
+                                    _log.Error(m => m("ServiceHost konnte nicht geöffnet werden, der Server erreicht den Client nicht über WCF."), o.Exception);
                             });
 
                             string endpoints = string.Join("\n", _serviceHost.Description.Endpoints.Select(x => x.Address.ToString()));
