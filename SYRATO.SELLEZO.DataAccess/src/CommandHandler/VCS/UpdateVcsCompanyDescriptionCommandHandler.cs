@@ -127,7 +127,7 @@ namespace SYRATO.SELLEZO.DataAccess_.CommandHandler.VCS
         }
 
         /// <summary>
-        /// The Contains call throws when no matching row exists or the field is null.
+        /// No matching row, or a null field, counts as not the placeholder.
         /// </summary>
         private bool CompanyAddressNameIsDefault(string vcsConnectionString)
         {
