@@ -231,6 +231,9 @@ namespace ServerApp.Tests
                     Assert.True((bool)Json(connections.Save(new ConnectionInfoViewModel { Name = "Werkstatt-DB", ApplicationId = 196000, ConnectionType = Kind.Database,
                         Server = "127.0.0.1,1433", Database = "SELLEZO", Username = "sa" }))["Success"]);
                     Assert.Equal("x", new SqlConnectionStringBuilder(StoredConnectionString("Werkstatt-DB")).Password);
+                    // So does the VCS description lookup the page makes before saving (the SELLEZO database has an empty one).
+                    Assert.True((bool)Json(new LicensingController(new LicenseServiceClient(), _svc, null).GetVcsCompanyDescription(new ConnectionInfoViewModel
+                        { Name = "Werkstatt-DB", ApplicationId = 196000, Server = "127.0.0.1,1433", Database = "SELLEZO", Username = "sa" }))["Success"]);
                     // Windows authentication: the page sends neither user nor password (the answer is Mono's missing Kerberos).
                     connections.Save(new ConnectionInfoViewModel { Name = "Werkstatt-Win", ApplicationId = 196000, ConnectionType = Kind.Database,
                         Server = "127.0.0.1,1433", Database = "SELLEZO", IsWinAuth = true });

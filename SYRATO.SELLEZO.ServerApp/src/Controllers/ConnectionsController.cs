@@ -361,7 +361,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
         }
 
         // Its own channel factory: a backup still reads it after the request, when the controller's factory is closed.
-        private static string StoredPassword(string connectionName)
+        internal static string StoredPassword(string connectionName)
         {
             var factory = ChannelFactoryBuilder.GetPipeFactory<IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient);
             try

@@ -352,8 +352,9 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 				              DataSource = connectionInfo.Server,
 				              InitialCatalog = connectionInfo.Database ?? string.Empty,
 				              IntegratedSecurity = connectionInfo.IsWinAuth,
-				              UserID = connectionInfo.Username,
-				              Password = connectionInfo.Password
+				              UserID = connectionInfo.Username ?? string.Empty,
+				              // As on the connections page itself: no password sent keeps the one stored under the connection's name.
+				              Password = string.IsNullOrEmpty(connectionInfo.Password) && !connectionInfo.IsWinAuth ? ConnectionsController.StoredPassword(connectionInfo.Name) : connectionInfo.Password ?? string.Empty
 			              };
 			return builder.ConnectionString;
 		}
