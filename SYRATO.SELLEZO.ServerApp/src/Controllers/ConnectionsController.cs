@@ -353,20 +353,22 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
             conStrBuilder.IntegratedSecurity = connectionInfo.IsWinAuth;
             // With Windows authentication the page sends neither user nor password (its fields are disabled).
             conStrBuilder.UserID = connectionInfo.Username ?? string.Empty;
-            // The page never gets a stored password back: a SQL login sent without one keeps the password stored under its name.
-            conStrBuilder.Password = string.IsNullOrEmpty(connectionInfo.Password) && !connectionInfo.IsWinAuth ? StoredPassword(connectionInfo.Name) : connectionInfo.Password ?? string.Empty;
+            conStrBuilder.Password = SentOrStoredPassword(connectionInfo);
 
             //get the connection string from the connection string builder
             return conStrBuilder.ConnectionString;
         }
 
+        // The page never gets a stored password back: a SQL login sent without one keeps the password stored under its name.
         // Its own channel factory: a backup still reads it after the request, when the controller's factory is closed.
-        internal static string StoredPassword(string connectionName)
+        internal static string SentOrStoredPassword(ConnectionInfoViewModel connectionInfo)
         {
+            if (!string.IsNullOrEmpty(connectionInfo.Password) || connectionInfo.IsWinAuth)
+                return connectionInfo.Password ?? string.Empty;
             var factory = ChannelFactoryBuilder.GetPipeFactory<IConnectionInfoServiceAdminClient>(ServiceAddresses.ConnectionInfoServiceAdminPipeClient);
             try
             {
-                return new SqlConnectionStringBuilder(factory.CreateChannel().Execute(x => x.GetConnectionByName(connectionName)).ConnectionString).Password;
+                return new SqlConnectionStringBuilder(factory.CreateChannel().Execute(x => x.GetConnectionByName(connectionInfo.Name)).ConnectionString).Password;
             }
             finally
             {

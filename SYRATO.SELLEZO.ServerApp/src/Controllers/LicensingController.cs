@@ -354,7 +354,7 @@ namespace SYRATO.SELLEZO.ServerApp_.Controllers
 				              IntegratedSecurity = connectionInfo.IsWinAuth,
 				              UserID = connectionInfo.Username ?? string.Empty,
 				              // As on the connections page itself: no password sent keeps the one stored under the connection's name.
-				              Password = string.IsNullOrEmpty(connectionInfo.Password) && !connectionInfo.IsWinAuth ? ConnectionsController.StoredPassword(connectionInfo.Name) : connectionInfo.Password ?? string.Empty
+				              Password = ConnectionsController.SentOrStoredPassword(connectionInfo)
 			              };
 			return builder.ConnectionString;
 		}
