@@ -30,6 +30,8 @@ else
 fi
 
 cd "$CLIENT_DIR"
+# COM creation finds the stand-in libole32.so of the output folder (stubs/ole32).
+export LD_LIBRARY_PATH=$PWD${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}
 # The console host waits for a key (Console.ReadKey), which Mono answers at once when the input is no terminal:
 # without one the client gets a pseudo-terminal from script(1) that never sends a key; stop it then with SIGTERM.
 if [ $# -eq 0 ] && [ ! -t 0 ]; then

@@ -1,6 +1,6 @@
 // Stand-in (part of Interop.NetFwTypeLib, see NetFwTypeLib.cs): the Windows Firewall manager interfaces the SELLEZO
 // ClientService's SecurityBuilder reads (HNetCfg.FwMgr, LocalPolicy.CurrentProfile.FirewallEnabled). Without the
-// COM class on this machine, Type.GetTypeFromCLSID gives a type that cannot be created and the caller's own error path runs.
+// COM class on this machine, the COM stand-in (stubs/ole32) creates an object that lacks INetFwMgr: the caller's cast fails.
 using System.Runtime.InteropServices;
 
 namespace NetFwTypeLib
